@@ -1,0 +1,12 @@
+namespace Runtime.API.Commands;
+
+/// <summary>
+/// The only result defined here carries an exception message.
+/// </summary>
+public abstract class EditSecurityConfigurationResult
+{
+    public class UnexpectedError(string message) : EditSecurityConfigurationResult
+    {
+        public string Message => message;
+    }
+}

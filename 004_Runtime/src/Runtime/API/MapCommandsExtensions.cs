@@ -1,0 +1,355 @@
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http.HttpResults;
+using Microsoft.AspNetCore.Mvc;
+using Runtime.API.Commands;
+using Runtime.API.Commands.Authentication;
+using Runtime.API.Data;
+using Runtime.API.HttpsResults.OutputTransformers;
+
+namespace Runtime.API;
+
+/// <summary>
+/// Each method is a minimal API endpoint. ASP.NET Core injects the handler and the transformer, and
+/// every method hands the request, the handler, the transformer and the context to
+/// CommandRunner.ApplyAsync. Policies come from the Authorize attributes on each method, and a
+/// method without one adds no policy of its own.
+/// </summary>
+public static class MapCommandsExtensions
+{
+    // Authentification
+    [Authorize("WindowsUsers")]
+    public static Task<IResult> AuthenticateByWindowsIdentity(
+        HttpContext context,
+        [FromServices] AuthenticateByLocalUserWindowsIdentityCommand commandHandler,
+        [FromServices] AuthenticateTransformer transformer
+    )
+    {
+        // The request is built from the HttpContext, so the caller's Windows identity is taken
+        // from the current request. This only runs for callers admitted by the "WindowsUsers"
+        // policy.
+        var request = new AuthenticateByWindowsIdentityRequest(context);
+        return CommandRunner.ApplyAsync(request, commandHandler, transformer, context);
+    }
+
+    /// <summary>
+    /// This method carries no Authorize attribute, so it sets no policy of its own. It is the
+    /// endpoint that lets a caller sign in with a password before holding any authenticated
+    /// identity.
+    /// </summary>
+    public static Task<IResult> AuthenticateByPassword(
+        HttpContext context,
+        [FromBody] AuthenticateByPasswordRequest request,
+        [FromServices] AuthenticateByPasswordCommand commandHandler,
+        [FromServices] AuthenticateTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(request, commandHandler, transformer, context);
+    }
+
+    // Domain
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> ConnectToDomain(
+        HttpContext context,
+        [FromServices] DomainConnectHandler commandHandler,
+        [FromServices] ConnectToDomainTransformer transformer
+    )
+    {
+        // This command takes no input, so a fresh empty request is created on every call. The same
+        // holds for the other parameterless endpoints.
+        return CommandRunner.ApplyAsync(new ConnectToDomainRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> DisconnectFromDomain(
+        HttpContext context,
+        [FromServices] DisconnectFromDomainHandler commandHandler,
+        [FromServices] DisconnectFromDomainTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new DisconnectFromDomainRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> ResetIdentity(
+        HttpContext context,
+        [FromServices] ResetIdentityHandler commandHandler,
+        [FromServices] ResetIdentityTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new ResetIdentityRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> RenewAnonymousPassword(
+        HttpContext context,
+        [FromServices] AnonymousPasswordRenewHandler commandHandler,
+        [FromServices] RenewAnonymousPasswordTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new RenewAnonymousPasswordRequest(), commandHandler, transformer, context);
+    }
+
+    // Certificate
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> OpenAssistanceRequest(
+        HttpContext context,
+        [FromBody] OpenAssistanceRequestRequest? requestAssistance,
+        [FromServices] OpenAssistanceRequestHandler commandHandler,
+        [FromServices] OpenAssistanceRequestTransformer transformer
+    )
+    {
+        // The body is nullable and is passed to the runner as it is. An empty body therefore
+        // reaches CommandRunner and the handler as null, not as a request object.
+        return CommandRunner.ApplyAsync(requestAssistance, commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> CloseAssistanceRequest(
+        HttpContext context,
+        [FromServices] CloseAssistanceRequestHandler commandHandler,
+        [FromServices] CloseAssistanceRequestTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new CloseAssistanceRequestRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> ImportCertificateAuthority(
+        HttpContext context,
+        [FromBody] ImportCertificateAuthorityRequest? importCaRequest,
+        [FromServices] ImportCertificateAuthorityHandler commandHandler,
+        [FromServices] ImportCertificateAuthorityTransformer transformer
+    )
+    {
+        // As with the assistance request, a missing body reaches the runner as null. Any null
+        // check happens downstream.
+        return CommandRunner.ApplyAsync(importCaRequest, commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> RestartRuntimeService(
+        HttpContext context,
+        [FromServices] RestartRuntimeServiceHandler commandHandler,
+        [FromServices] RestartRuntimeServiceTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new RestartRuntimeServiceRequest(), commandHandler, transformer, context);
+    }
+
+    // Connection
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> ConnectionConfiguration(
+        HttpContext context,
+        [FromServices] ConnectionConfigurationHandler commandHandler,
+        [FromServices] ConnectionConfigurationTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new ConnectionConfigurationRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> EditConnectionConfiguration(
+        HttpContext context,
+        [FromBody] ConnectionConfiguration? connectionConfiguration,
+        [FromServices] EditConnectionConfigurationHandler commandHandler,
+        [FromServices] EditConnectionConfigurationTransformer transformer
+    )
+    {
+        // The deserialized ConnectionConfiguration is used directly as the request, so a null body
+        // is forwarded unchanged.
+        return CommandRunner.ApplyAsync(connectionConfiguration, commandHandler, transformer, context);
+    }
+
+    // Logs
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> ConnectionLogsQuery(
+        HttpContext context,
+        [FromQuery(Name = "from")] DateTimeOffset from,
+        [FromQuery(Name = "to")] DateTimeOffset to,
+        [FromServices] ConnectionLogsQueryHandler commandHandler,
+        [FromServices] ConnectionLogsQueryTransformer transformer
+    )
+    {
+        // "from" and "to" are non-nullable value types bound from the query string. When either is
+        // missing or cannot be parsed, minimal API binding rejects the request with 400 before
+        // this body runs. Nothing here checks that from comes before to.
+        return CommandRunner.ApplyAsync(
+            new ConnectionLogsQueryRequest(from, to),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> RuntimeLogsQuery(
+        HttpContext context,
+        [FromServices] RuntimeLogsQuery commandHandler,
+        [FromServices] RuntimeLogsQueryTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new RuntimeLogsQueryRequest(), commandHandler, transformer, context);
+    }
+
+    // VPN Server
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> VpnConfiguration(
+        HttpContext context,
+        [FromServices] VpnConfigurationQuery commandHandler,
+        [FromServices] VpnConfigurationTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new VpnConfigurationRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> EditVpnConfiguration(
+        HttpContext context,
+        [FromBody] VpnConfigurationPatch? VpnConfiguration,
+        [FromServices] EditVpnConfigurationHandler commandHandler,
+        [FromServices] EditVpnConfigurationTransformer transformer
+    )
+    {
+        // The patch may be null. It is wrapped rather than passed bare, so the runner always gets
+        // a non-null EditVpnConfigurationRequest, and the handler sees the null inside it.
+        return CommandRunner.ApplyAsync(
+            new EditVpnConfigurationRequest(VpnConfiguration),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+
+    // Local
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> LocalConnectionConfiguration(
+        HttpContext context,
+        [FromServices] LocalConnectionConfigurationHandler commandHandler,
+        [FromServices] LocalConnectionConfigurationTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new LocalConnectionConfigurationRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> EditLocalConnectionConfiguration(
+        HttpContext context,
+        [FromBody] LocalConnectionConfigurationPatch? configuration,
+        [FromServices] EditLocalConnectionConfigurationHandler commandHandler,
+        [FromServices] EditLocalConnectionConfigurationTransformer transformer
+    )
+    {
+        // The same wrapping applies here. A null patch stays inside a non-null
+        // EditLocalConnectionConfigurationRequest.
+        return CommandRunner.ApplyAsync(
+            new EditLocalConnectionConfigurationRequest(configuration),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+
+    // Internet Sharing
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> InternetSharingConfiguration(
+        HttpContext context,
+        [FromServices] InternetSharingConfigurationQuery commandHandler,
+        [FromServices] InternetSharingConfigurationTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(
+            new InternetSharingConfigurationRequest(),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> EditInternetSharingConfiguration(
+        HttpContext context,
+        [FromBody] InternetSharingConfigurationPatch? configuration,
+        [FromServices] EditInternetSharingConfigurationCommand commandHandler,
+        [FromServices] EditInternetSharingConfigurationTransformer transformer
+    )
+    {
+        // The same wrapping applies here. A null patch stays inside a non-null
+        // EditInternetSharingConfigurationRequest.
+        return CommandRunner.ApplyAsync(
+            new EditInternetSharingConfigurationRequest(configuration),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+
+    // Runtime Service
+    public static Task<IResult> RuntimeInfo(
+        HttpContext context,
+        [FromServices] RuntimeInfoHandler commandHandler,
+        [FromServices] RuntimeInfoTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new RuntimeInfoRequest(), commandHandler, transformer, context);
+    }
+
+    /// <summary>
+    /// This method has no Authorize attribute, so reading the language needs no policy of its own.
+    /// Changing the language requires "AuthenticatedUsers".
+    /// </summary>
+    public static Task<IResult> RuntimeLanguage(
+        HttpContext context,
+        [FromServices] RuntimeLanguageQuery commandHandler,
+        [FromServices] RuntimeLanguageTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new RuntimeLanguageRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> EditRuntimeLanguage(
+        HttpContext context,
+        [FromBody] RuntimeLanguage? configuration,
+        [FromServices] EditRuntimeLanguageCommand commandHandler,
+        [FromServices] EditRuntimeLanguageTransformer transformer
+    )
+    {
+        // The same wrapping applies here. A null language stays inside a non-null
+        // EditRuntimeLanguageRequest.
+        return CommandRunner.ApplyAsync(
+            new EditRuntimeLanguageRequest(configuration),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+
+    // Security
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> SecurityConfiguration(
+        HttpContext context,
+        [FromServices] SecurityConfigurationHandler commandHandler,
+        [FromServices] SecurityConfigurationTransformer transformer
+    )
+    {
+        return CommandRunner.ApplyAsync(new SecurityConfigurationRequest(), commandHandler, transformer, context);
+    }
+
+    [Authorize("AuthenticatedUsers")]
+    public static Task<IResult> EditSecurityConfiguration(
+        HttpContext context,
+        [FromBody] SecurityConfiguration? securityConfiguration,
+        [FromServices] EditSecurityConfigurationHandler commandHandler,
+        [FromServices] EditSecurityConfigurationTransformer transformer
+    )
+    {
+        // The same wrapping applies here. A null security configuration stays inside a non-null
+        // EditSecurityConfigurationRequest.
+        return CommandRunner.ApplyAsync(
+            new EditSecurityConfigurationRequest(securityConfiguration),
+            commandHandler,
+            transformer,
+            context
+        );
+    }
+}
