@@ -41,7 +41,8 @@ internal sealed class AppConfiguration
 #pragma warning restore CA1416 // Validate platform compatibility
         }
         // Watches only the settings file itself, so changes to other files in the directory are
-        // ignored.
+        // ignored. The directory is created first: a watcher on a missing directory throws.
+        Directory.CreateDirectory(GetSettingsDirectory());
         _watcher = new FileSystemWatcher(GetSettingsDirectory(), ObfuscatedStrings.GetString(1865677846))
         {
             EnableRaisingEvents = true
@@ -399,6 +400,12 @@ internal sealed class AppConfiguration
     private void ReadScaleFactor(XmlDocument xmlDoc)
     {
         XmlNodeList scaleNodes = xmlDoc.SelectNodes(ObfuscatedStrings.GetString(1865678278))!;
+        // SaveSettings writes no scale node, so a file it saved keeps the current factor.
+        if (scaleNodes.Count == 0)
+        {
+            return;
+        }
+
         // Only the first matching node is used; parsing with the invariant culture means "1.5"
         // reads the same under every locale.
         SetScaleFactor(float.Parse(scaleNodes[0]!.InnerText, CultureInfo.InvariantCulture.NumberFormat));
@@ -418,7 +425,8 @@ internal sealed class AppConfiguration
 
     private void ProcessAppSettings(XmlDocument xmlDoc, Dictionary<string, string> settings)
     {
-        XmlNodeList prefixSettingNodes = xmlDoc.SelectNodes(ObfuscatedStrings.GetString(1865678256))!;
+        // The path is built from the same element names SaveAppSettings writes.
+        XmlNodeList prefixSettingNodes = xmlDoc.SelectNodes("/" + ObfuscatedStrings.GetString(1865678053) + "/" + ObfuscatedStrings.GetString(1865678456))!;
         foreach (XmlNode prefixSettingNode in prefixSettingNodes)
         {
             XmlNode persistentDataNode = prefixSettingNode;
@@ -544,7 +552,8 @@ internal sealed class AppConfiguration
     {
         _enabledEntries.Clear();
         _disabledEntries.Clear();
-        XmlNodeList prefixSettingNodes = xmlDoc.SelectNodes(ObfuscatedStrings.GetString(1865678411))!;
+        // The path is built from the same element names SaveEntries writes.
+        XmlNodeList prefixSettingNodes = xmlDoc.SelectNodes("/" + ObfuscatedStrings.GetString(1865678053) + "/" + ObfuscatedStrings.GetString(1865678572))!;
         foreach (XmlNode prefixSettingNode in prefixSettingNodes)
         {
             foreach (XmlNode childNode in prefixSettingNode.ChildNodes)

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Runtime;
+using Runtime.Grpc;
 
 internal sealed class AssistanceSession : IDataSource
 {
@@ -12,11 +13,11 @@ internal sealed class AssistanceSession : IDataSource
     private string _anonymousId;
     private string _anonymousPassword;
     private readonly int _waitForRegistrationTimeout = 2000;
-    private readonly LazyTaskSource<ValueHolder> _deviceOpenRequestReplySource = new LazyTaskSource<ValueHolder>(TaskCreationOptions.None);
-    private readonly LazyTaskSource<ArtHolder> _deviceCloseRequestReplySource = new LazyTaskSource<ArtHolder>(TaskCreationOptions.None);
-    private readonly LazyTaskSource<ReportRecord> _exportConnectionLogsReplySource = new LazyTaskSource<ReportRecord>(TaskCreationOptions.None);
-    private readonly LazyTaskSource<DeviceTokenReply> _copcDeviceTokenReplySource = new LazyTaskSource<DeviceTokenReply>(TaskCreationOptions.None);
-    private readonly LazyTaskSource<SessionHolder> _checkRuntimeUpdateSetupReplySource = new LazyTaskSource<SessionHolder>(TaskCreationOptions.None);
+    private readonly TaskCompletionSourceSync<ValueHolder> _deviceOpenRequestReplySource = new TaskCompletionSourceSync<ValueHolder>(TaskCreationOptions.None);
+    private readonly TaskCompletionSourceSync<ArtHolder> _deviceCloseRequestReplySource = new TaskCompletionSourceSync<ArtHolder>(TaskCreationOptions.None);
+    private readonly TaskCompletionSourceSync<ConnectionLogsExportReply> _exportConnectionLogsReplySource = new TaskCompletionSourceSync<ConnectionLogsExportReply>(TaskCreationOptions.None);
+    private readonly TaskCompletionSourceSync<DeviceTokenReply> _copcDeviceTokenReplySource = new TaskCompletionSourceSync<DeviceTokenReply>(TaskCreationOptions.None);
+    private readonly TaskCompletionSourceSync<SessionHolder> _checkRuntimeUpdateSetupReplySource = new TaskCompletionSourceSync<SessionHolder>(TaskCreationOptions.None);
 
     public AssistanceSession(RuntimeHostService runtimeHostService, AgentController prirozaAgentService, IServiceHost serviceHost, ILogger<AssistanceSession> logger)
     {
@@ -28,10 +29,10 @@ internal sealed class AssistanceSession : IDataSource
         this._prirozaAgentService.ico += _callbackHandler;
         this._logger = logger;
 
-        // The stored values seed the anonymous id and password, so these getters return data
-        // before any setter is called.
-        SetSessionKey(serviceHost.GetStorage().gty());
-        SetUserEmail(serviceHost.GetStorage().gua());
+        // The agent's stored anonymous id and password seed these values, so these getters return
+        // data before any setter is called.
+        SetSessionKey(_prirozaAgentService.AnonymousID);
+        SetUserEmail(_prirozaAgentService.AnonymousPassword);
     }
 
     public string GetHostName() => _anonymousId;
@@ -50,7 +51,7 @@ internal sealed class AssistanceSession : IDataSource
 
     public bool HasAccess() => !_prirozaAgentService.IsAnonymous;
 
-    public bool IsServerConnected()
+    public bool IsRuntimeConnected()
     {
         // Both Connected and ConnectedAndValidated count as connected to the server.
         if (_prirozaAgentService.ServerConn.ConnectionStatus != ConnectionState.Connected)
@@ -79,13 +80,13 @@ internal sealed class AssistanceSession : IDataSource
 
     public string GetRegionName() => _prirozaAgentService.AnonymousPassword ?? string.Empty;
 
-    public int GetSessionId() => _prirozaAgentService.GetSessionCount();
+    public int GetRemoteAccessSessionCount() => _prirozaAgentService.GetSessionCount();
 
     public byte[] GetKeyBytes() => _prirozaAgentService.DeviceID;
 
-    public byte[] GetDomainGuid() => _prirozaAgentService.DomainGuid;
+    public byte[] GetDomainId() => _prirozaAgentService.DomainGuid;
 
-    public byte[] GetTenantGuid() => _prirozaAgentService.TenantGuid;
+    public byte[] GetTenantId() => _prirozaAgentService.TenantGuid;
 
     public ConnectionState GetPrimaryKey() => _prirozaAgentService.ServerConn.ConnectionStatus;
 
@@ -93,12 +94,12 @@ internal sealed class AssistanceSession : IDataSource
 
     public void Refresh()
     {
-        _runtimeHostService.ReconnectIfDisconnected();
+        _runtimeHostService.Connect();
     }
 
     public void Reset()
     {
-        _runtimeHostService.MarkServerDisconnected();
+        _runtimeHostService.Disconnect();
     }
 
     public async Task<ValueHolder> LoadAccountAsync(string deviceId, string sessionKey, string userEmail)
@@ -110,7 +111,7 @@ internal sealed class AssistanceSession : IDataSource
 
         // RunWithTimeout has already awaited this task to completion, so reading Result here does
         // not block.
-        return _deviceOpenRequestReplySource.GetTask().Result;
+        return _deviceOpenRequestReplySource.Task.Result;
     }
 
     public async Task<ArtHolder> LoadStatusAsync()
@@ -120,17 +121,17 @@ internal sealed class AssistanceSession : IDataSource
             _prirozaAgentService.RequestAssistanceClose();
         }, _deviceCloseRequestReplySource, _waitForRegistrationTimeout);
 
-        return _deviceCloseRequestReplySource.GetTask().Result;
+        return _deviceCloseRequestReplySource.Task.Result;
     }
 
-    public async Task<ReportRecord> LoadRangeAsync(DateTimeOffset from, DateTimeOffset to)
+    public async Task<ConnectionLogsExportReply> LoadRangeAsync(DateTimeOffset from, DateTimeOffset to)
     {
         await RunWithTimeout(() =>
         {
             _prirozaAgentService.RequestConnectionLogExport(from, to, string.Empty);
         }, _exportConnectionLogsReplySource, _waitForRegistrationTimeout);
 
-        return _exportConnectionLogsReplySource.GetTask().Result;
+        return _exportConnectionLogsReplySource.Task.Result;
     }
 
     public async Task<DeviceTokenReply> LoadProfileAsync(string dataChangeCallbackUri)
@@ -140,7 +141,7 @@ internal sealed class AssistanceSession : IDataSource
             _prirozaAgentService.SendCredentialText(dataChangeCallbackUri);
         }, _copcDeviceTokenReplySource, _waitForRegistrationTimeout);
 
-        return _copcDeviceTokenReplySource.GetTask().Result;
+        return _copcDeviceTokenReplySource.Task.Result;
     }
 
     public async Task<SessionHolder> LoadTokenAsync(string updateUser)
@@ -150,7 +151,7 @@ internal sealed class AssistanceSession : IDataSource
             _prirozaAgentService.SendAnonymousText(updateUser);
         }, _checkRuntimeUpdateSetupReplySource, _waitForRegistrationTimeout);
 
-        return _checkRuntimeUpdateSetupReplySource.GetTask().Result;
+        return _checkRuntimeUpdateSetupReplySource.Task.Result;
     }
 
     public void Save()
@@ -168,11 +169,11 @@ internal sealed class AssistanceSession : IDataSource
     /// source, so only one call of a kind can be in flight at a time, while calls of different
     /// kinds may overlap.
     /// </summary>
-    private static async Task<T> RunWithTimeout<T>(System.Action action, LazyTaskSource<T> replyObjectSource, int timeout)
+    private static async Task<T> RunWithTimeout<T>(System.Action action, TaskCompletionSourceSync<T> replyObjectSource, int timeout)
     {
         // TryCreate fails while an earlier task for this source is still pending, so a second call
         // of the same kind is rejected rather than allowed to share the first call's reply.
-        if (!replyObjectSource.TryCreate())
+        if (!replyObjectSource.SafeInitialize())
         {
             throw new InvalidOperationException("Previous operation is still running");
         }
@@ -183,13 +184,13 @@ internal sealed class AssistanceSession : IDataSource
 
         // A reply that doesn't arrive within the timeout (2000 ms here) cancels the pending task,
         // which frees the source for the next call, and then surfaces as a TimeoutException.
-        if (await System.Threading.Tasks.Task.WhenAny(replyObjectSource.GetTask(), System.Threading.Tasks.Task.Delay(timeout)) != replyObjectSource.GetTask())
+        if (await System.Threading.Tasks.Task.WhenAny(replyObjectSource.Task, System.Threading.Tasks.Task.Delay(timeout)) != replyObjectSource.Task)
         {
             replyObjectSource.SetCanceled();
             throw new TimeoutException();
         }
 
-        return await replyObjectSource.GetTask();
+        return await replyObjectSource.Task;
     }
 
     /// <summary>
@@ -206,7 +207,7 @@ internal sealed class AssistanceSession : IDataSource
             switch (messageCode)
             {
                 // Each reply completes only the source for its own request kind. Whether a reply
-                // with no request waiting is dropped or fails depends on LazyTaskSource, and any
+                // with no request waiting is dropped or fails depends on TaskCompletionSourceSync, and any
                 // failure is caught and logged below.
                 case AgentMessageCode.DeviceOpenRequestAssistanceReply:
                     _deviceOpenRequestReplySource.SetResult((ValueHolder)message);
@@ -217,7 +218,7 @@ internal sealed class AssistanceSession : IDataSource
                     break;
 
                 case AgentMessageCode.ConnectionLogsExportReply:
-                    _exportConnectionLogsReplySource.SetResult((ReportRecord)message);
+                    _exportConnectionLogsReplySource.SetResult((ConnectionLogsExportReply)message);
                     break;
 
                 case AgentMessageCode.COPCDeviceTokenReply:

@@ -479,7 +479,12 @@ internal enum RemoteControlMessageType
 	GetSetupUploadDirectoryReply,
 	RegisterDeviceAgentV6,
 	/// <summary>
-	/// This is the highest code. Appending after it keeps every existing value.
+	/// Appending after it keeps every existing value.
 	/// </summary>
-	UpdateIPV4
+	UpdateIPV4,
+	/// <summary>
+	/// Serial-over-IP server events (LayoutElement, ErrorInfo2) and their status text (TitleText).
+	/// </summary>
+	ServerEvent,
+	StatusText
 }

@@ -10,11 +10,11 @@ using Runtime.API.Commands;
 /// </summary>
 internal sealed class ConnectionConfigurationHandler : ICommandHandler<ConnectionConfigurationRequest, QueryConnectionConfigurationResult>
 {
-    private readonly ConnectionSettingsMapper connectionSettingsMapper;
+    private readonly ConnectionConfigurationRepository connectionSettingsMapper;
     private readonly ILogger<ConnectionConfigurationHandler> logger;
 
     public ConnectionConfigurationHandler(
-        ConnectionSettingsMapper connectionSettingsMapper,
+        ConnectionConfigurationRepository connectionSettingsMapper,
         ILogger<ConnectionConfigurationHandler> logger
     )
     {
@@ -26,7 +26,7 @@ internal sealed class ConnectionConfigurationHandler : ICommandHandler<Connectio
     {
         try
         {
-            var configuration = this.connectionSettingsMapper.LoadConfiguration();
+            var configuration = this.connectionSettingsMapper.LoadConnectionConfiguration();
             // The password is obscured on the result, so callers never receive it in plain form
             // from this query.
             return await Task.FromResult(new QueryConnectionConfigurationResult.Succeeded(configuration.ObscureHttpProxyPassword()));

@@ -124,7 +124,8 @@ internal sealed class ConnectionSettings3
     public string SavePathList(IEnumerable<string> targetGroups)
     {
         string targetgroupString = string.Join(';', targetGroups);
-        m_Registry.SetStringSetting(RegistryKeys.InstallGroupSummary, targetgroupString);
+        // Saved under the key GetPathList reads, so on Linux an existing Linux key is updated.
+        m_Registry.SetStringSetting(OperatingSystem.IsLinux() && m_Registry.ContainsSetting(RegistryKeys.InstallGroupSummaryLinux) ? RegistryKeys.InstallGroupSummaryLinux : RegistryKeys.InstallGroupSummary, targetgroupString);
         m_Registry.SaveSettings();
         return targetgroupString;
     }

@@ -26,7 +26,7 @@ internal sealed class CopcDeviceService : CopcClient
         {
             // Connection is checked before enrollment, so a device that is neither connected nor
             // enrolled reports DeviceNotConnected.
-            if (!_cloudManager.IsConnected())
+            if (!_cloudManager.IsRuntimeConnected())
             {
                 return new GetSingleUseJWTResponse
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Serilog;
+using GaltatiaRuntimeService.NativeInterface;
 
 internal sealed class DeviceIdentity
 {

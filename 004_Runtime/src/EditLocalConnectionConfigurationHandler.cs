@@ -10,7 +10,7 @@ using Runtime.API.Data;
 
 internal sealed class EditLocalConnectionConfigurationHandler(
     IAgentControl runtime, 
-    ConnectionSettingsMapper localConnectionConfigurationService, 
+    ConnectionConfigurationRepository localConnectionConfigurationService, 
     ILogger<EditLocalConnectionConfigurationHandler> logger) : ICommandHandler<EditLocalConnectionConfigurationRequest, EditLocalConnectionConfigurationResult>
 {
     public async Task<EditLocalConnectionConfigurationResult> HandleAsync(EditLocalConnectionConfigurationRequest request)
@@ -20,7 +20,7 @@ internal sealed class EditLocalConnectionConfigurationHandler(
 
             // The configuration is loaded before validation but is read only when the patch
             // disables the connection.
-            var config = localConnectionConfigurationService.LoadLocalConfiguration();
+            var config = localConnectionConfigurationService.LoadLocalConnectionConfiguration();
 
             // Invalid input returns before any runtime call, so a rejected patch changes nothing.
             if (!TryValidate(patch, out var errors)) {

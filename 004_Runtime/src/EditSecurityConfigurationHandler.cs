@@ -1,8 +1,6 @@
-using AM.GrpcTypes;
 
 using Runtime.API;
 using Runtime.API.Commands;
-using Runtime.API.Entities;
 
 internal sealed class EditSecurityConfigurationHandler(
     FeatureFlags2 licensed,

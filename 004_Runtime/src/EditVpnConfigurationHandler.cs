@@ -71,20 +71,20 @@ internal sealed class EditVpnConfigurationHandler(
         {
             if (enabledAdaptersId == null)
             {
-                errors[nameof(VpnConfiguration.EnabledAdapters)] = [ErrorTranslate.Required];
+                errors[nameof(VpnConfigurationPatch.EnabledAdapters)] = [ErrorTranslate.Required];
                 return false;
             }
 
             // An empty list passes this check because Any finds no unknown id.
             if (enabledAdaptersId.Any(id => !allAdapters.Select(adapter => adapter.Id).Contains(id)))
             {
-                errors[nameof(VpnConfiguration.EnabledAdapters)] = [ErrorTranslate.InvalidValue];
+                errors[nameof(VpnConfigurationPatch.EnabledAdapters)] = [ErrorTranslate.InvalidValue];
                 return false;
             }
         }
         else if (enabledAdaptersId != null)
         {
-            errors[nameof(VpnConfiguration.EnabledAdapters)] = [ErrorTranslate.NotAllowed];
+            errors[nameof(VpnConfigurationPatch.EnabledAdapters)] = [ErrorTranslate.NotAllowed];
             return false;
         }
 

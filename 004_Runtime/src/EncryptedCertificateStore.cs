@@ -110,7 +110,7 @@ internal sealed class EncryptedCertificateStore
             ICryptoSession engine = new AesEncryptor(authIv, authKey);
             try
             {
-                decryptedData = engine.Decrypt(encryptedData, 4, encryptedData.Length - 4);
+                decryptedData = engine.DecryptData(encryptedData, 4, encryptedData.Length - 4);
             }
             finally
             {
@@ -202,7 +202,7 @@ internal sealed class EncryptedCertificateStore
         ICryptoSession engine = new AesEncryptor(authIv, authKey);
         try
         {
-            encryptedData = engine.Encrypt(data, 0, DataLength);
+            encryptedData = engine.EncryptData(data, 0, DataLength);
         }
         finally
         {

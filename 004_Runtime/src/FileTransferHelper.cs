@@ -46,7 +46,7 @@ internal sealed class FileTransferHelper : IFileSystemHelperStrategy
     {
         // Creates the directory if it is missing, so the caller always gets a path that exists at
         // return time.
-        var systemTempDirectory = WindowsSessionHelper.GetMachineName();
+        var systemTempDirectory = AppPaths.TempProductPath;
         if (!System.IO.Directory.Exists(systemTempDirectory)) System.IO.Directory.CreateDirectory(systemTempDirectory);
         return systemTempDirectory;
     }

@@ -22,7 +22,7 @@ internal sealed class FreeIpChecker : IFreeIPChecker
         {
             int num;
             byte[] data;
-            FindIPResultCode findIpResultCode = strategy.FindIP(startIP, subnetMask, out num, out data);
+            FindIPResultCode findIpResultCode = strategy.FindIP(startIP, out num, out data);
             if (findIpResultCode == FindIPResultCode.IPFound)
             {
                 returnValue = true;
@@ -30,7 +30,7 @@ internal sealed class FreeIpChecker : IFreeIPChecker
             else if (findIpResultCode == FindIPResultCode.Error)
             {
                 // Only the Error result is logged, with address, token and the strategy's code.
-                ILogger logger = Log.Logger;
+                Serilog.ILogger logger = Log.Logger;
                 string str1 = "RuntimeServiceClient initialization Failed(";
                 string? str2 = startIP?.ToString();
                 string token1 = token;

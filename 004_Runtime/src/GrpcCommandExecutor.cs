@@ -3,13 +3,13 @@ using System.Threading.Tasks;
 
 using Serilog;
 
-using Runtime.Connector.ClientCommunication;
+using RuntimeConnector;
+using GaltatiaRuntimeService.Ipc.Handlers;
 using Runtime.GrpcServices.Connector;
 
 using Runtime.API;
 using Runtime.API.Commands;
 
-using RuntimeConnector = Runtime.Connector.ClientCommunication;
 using RuntimeData = Runtime.API.Data;
 
 
@@ -270,13 +270,13 @@ internal sealed class GrpcCommandExecutor : IGrpcCommandExecutor
         try
         {
             // The runtime state is cast straight to the reply enum, so both enums must keep
-            // matching numeric values. Any exception thrown here becomes DisconnectedByError.
+            // matching numeric values. Any exception thrown here becomes Failed.
             return (ServerConnection)connectionState;
         }
         catch (System.Exception exception)
         {
             Log.Logger.Error(exception, exception.Message);
-            return ServerConnection.DisconnectedByError;
+            return ServerConnection.Failed;
         }
     }
 }

@@ -13,6 +13,7 @@ using Runtime.API.Commands;
 using Runtime.API.Commands.Authentication;
 using FluentValidation;
 using Runtime.WebUI;
+using GaltatiaRuntimeService.Ipc.Handlers;
 
 internal sealed class HostStartupService : BackgroundService
 {
@@ -55,7 +56,7 @@ internal sealed class HostStartupService : BackgroundService
         // the host starts up reach it too.
         this.RegisterBufferedLoggerSink();
         ServiceConfiguratorSet configuration = new(this.bootstrap);
-        IHostStartup apiModule = configuration.__n7405fc45ceaf35f6831f2a62();
+        IHostStartup apiModule = configuration.CreateServices();
         var builder = WebApplication.CreateBuilder(configuration.CreateWebAppOptions());
         builder.Host.UseSerilog(this.logger);
         // gRPC services are added only when this logger check returns true; endpoints that map
@@ -141,7 +142,7 @@ internal sealed class HostStartupService : BackgroundService
         builder.Services.AddSingleton<ISupervisors>((to) => to.GetRequiredService<RuntimeHostService>());
         builder.Services.AddSingleton<ILanguageUpdater>((to) => to.GetRequiredService<RuntimeHostService>());
         builder.Services.AddSingleton<IRestartRuntime>((to) => to.GetRequiredService<RuntimeHostService>());
-        builder.Services.AddSingleton<INetworkManager, ChannelNetworkManager>();
+        builder.Services.AddSingleton<INetworkManager, NetworkManager>();
 
         builder.Services.AddTransient<ISessionEvents, StatusNotifier>();
 
@@ -254,7 +255,7 @@ internal sealed class HostStartupService : BackgroundService
 
         builder.Services.AddScoped<Runtime.API.HttpsResults.OutputTransformers.RenewAnonymousPasswordTransformer>();
         builder.Services.AddSingleton<AnonymousPasswordRenewHandler>();
-        builder.Services.AddSingleton<ConnectionSettingsMapper>();
+        builder.Services.AddSingleton<ConnectionConfigurationRepository>();
 
         builder.Services.AddSingleton<Runtime.API.VpnConfigurationRepository>();
         builder.Services.AddSingleton<Runtime.API.InternetSharingConfigurationRepository>();

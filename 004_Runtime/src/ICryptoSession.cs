@@ -6,6 +6,11 @@ internal interface ICryptoSession : IDisposable
     public byte[] EncryptData(byte[] buffer, int start, int length);
 
     /// <summary>
+    /// Encrypts one packet for sending; the sender adds the 2-byte length prefix.
+    /// </summary>
+    public byte[] PackageDataForDtlsSending(byte[] buffer, int start, int length) => EncryptData(buffer, start, length);
+
+    /// <summary>
     /// This fills a 32-byte key and a 16-byte initialization vector from the cryptographic random
     /// number generator.
     /// </summary>

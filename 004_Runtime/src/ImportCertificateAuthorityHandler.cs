@@ -2,13 +2,13 @@ using Microsoft.Extensions.Logging;
 
 internal sealed class ImportCertificateAuthorityHandler : Runtime.API.ICommandHandler<Runtime.API.Commands.ImportCertificateAuthorityRequest, Runtime.API.Commands.ImportCertificateAuthorityResult>
 {
-	private ConnectionSettingsMapper settingsMapper;
+	private Runtime.API.ConnectionConfigurationRepository settingsMapper;
 
 	private FluentValidation.IValidator<Runtime.API.Commands.ImportCertificateAuthorityRequest> validator;
 
 	private Microsoft.Extensions.Logging.ILogger<ImportCertificateAuthorityHandler> logger;
 
-	public ImportCertificateAuthorityHandler(ConnectionSettingsMapper settingsMapper, FluentValidation.IValidator<Runtime.API.Commands.ImportCertificateAuthorityRequest> validator, Microsoft.Extensions.Logging.ILogger<ImportCertificateAuthorityHandler> logger)
+	public ImportCertificateAuthorityHandler(Runtime.API.ConnectionConfigurationRepository settingsMapper, FluentValidation.IValidator<Runtime.API.Commands.ImportCertificateAuthorityRequest> validator, Microsoft.Extensions.Logging.ILogger<ImportCertificateAuthorityHandler> logger)
 	{
 		this.settingsMapper = settingsMapper;
 		this.validator = validator;
@@ -24,7 +24,7 @@ internal sealed class ImportCertificateAuthorityHandler : Runtime.API.ICommandHa
 			{
 				return new Runtime.API.Commands.ImportCertificateAuthorityResult.InvalidArguments(validationResult.ToDictionary());
 			}
-			settingsMapper.WriteConfigFile(request.CertificateAuthority);
+			settingsMapper.ImportCertificateAuthority(request.CertificateAuthority);
 			return await System.Threading.Tasks.Task.FromResult<Runtime.API.Commands.ImportCertificateAuthorityResult.Succeeded>(new Runtime.API.Commands.ImportCertificateAuthorityResult.Succeeded());
 		}
 		catch (System.Exception exception)

@@ -4,10 +4,10 @@
 [MessageContract]
 struct IpcMessage
 {
-	[MessageMember(0)]
+	[Order(0)]
 	public Runtime.IPCMessageType MessageType;
-	[MessageMember(1)]
+	[Order(1)]
 	public int Argument1;
-	[MessageMember(2)]
+	[Order(2)]
 	public int Argument2;
 }

@@ -25,6 +25,8 @@ internal sealed class IpcMessageHub
     /// sends nothing and returns 0.
     /// </summary>
     private static bool mIs64Bit = true;
+    // Incoming queue messages carry the source module id in byte 0 and the message id in byte 1.
+    private IpcMessageHub() => PosixMessageBus.GetInstance().Listen((type, messageId, param) => Dispatch((int)type, messageId, param));
     public static IpcMessageHub Instance()
     {
         if (sInstance == null)
@@ -201,7 +203,7 @@ internal sealed class IpcMessageHub
 
     public uint AlarmDispatcherId()
     {
-        return 0x00000003;
+        return 0x00000004;
     }
 
     /// <summary>
@@ -225,7 +227,7 @@ internal sealed class IpcMessageHub
         }
         // The enum goes through uint before nint so the value is zero-extended; for example, 5
         // becomes a handle of value 5.
-        PosixMessageBus.GetInstance().Send2("com.zallanex-electric.elbevia.ubiquity.runtimecore",
+        PosixMessageBus.GetInstance().Send2("/com.zallanex-electric.elbevia.ubiquity.runtimecore",
                                 RuntimeSystemId(),
                                 (nint)(uint)mid,
                                 param);

@@ -90,5 +90,16 @@ public enum LicenseKind
 
     PackageStandard = 1604,
 
-    PackageCustom = 1605
+    PackageCustom = 1605,
+
+    /// <summary>
+    /// Device licence types; LicenseValidator allows inter-module communication only for these.
+    /// </summary>
+    Litesuite200_Android = 2001,
+
+    Litesuite200HD_Android = 2002,
+
+    Litesuite400HD = 2003,
+
+    Rdlog400Lite = 2004
 }

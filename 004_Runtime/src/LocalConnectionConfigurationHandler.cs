@@ -7,9 +7,9 @@ using Runtime.API.Commands;
 
 sealed class LocalConnectionConfigurationHandler : ICommandHandler<LocalConnectionConfigurationRequest, QueryLocalConnectionConfigurationResult>
 {
-	private ConnectionSettingsMapper settingsMapper;
+	private ConnectionConfigurationRepository settingsMapper;
 	private ILogger<LocalConnectionConfigurationHandler> logger;
-	public LocalConnectionConfigurationHandler(ConnectionSettingsMapper mapper, ILogger<LocalConnectionConfigurationHandler> logger)
+	public LocalConnectionConfigurationHandler(ConnectionConfigurationRepository mapper, ILogger<LocalConnectionConfigurationHandler> logger)
 	{
 		this.settingsMapper = mapper;
 		this.logger = logger;
@@ -23,7 +23,7 @@ sealed class LocalConnectionConfigurationHandler : ICommandHandler<LocalConnecti
 	{
 		try
 		{
-			QueryLocalConnectionConfigurationResult.Succeeded succeeded = await Task.FromResult(new QueryLocalConnectionConfigurationResult.Succeeded(this.settingsMapper.LoadLocalConfiguration()));
+			QueryLocalConnectionConfigurationResult.Succeeded succeeded = await Task.FromResult(new QueryLocalConnectionConfigurationResult.Succeeded(this.settingsMapper.LoadLocalConnectionConfiguration()));
 			return succeeded;
 		}
 		catch (Exception ex)

@@ -43,6 +43,34 @@ internal sealed class LocalWebSocketServer : ILocalConnectionServer, IDisposable
     /// </summary>
     public bool IsListening => m_app != null;
 
+    public bool StartListening()
+    {
+        if (m_app != null)
+        {
+            return true;
+        }
+
+        try
+        {
+            // Its own host with no configuration sources, so the outer host's settings do not add
+            // endpoints; only 5937 is bound.
+            var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
+            builder.WebHost.UseKestrelCore().UseKestrel(Options);
+            var app = builder.Build();
+            app.UseWebSockets();
+            app.Use(Handle);
+            app.UseStaticFiles(new StaticFileOptions { OnPrepareResponse = ReturnNotFoundForOtherPorts });
+            app.StartAsync().GetAwaiter().GetResult();
+            m_app = app;
+            return true;
+        }
+        catch (Exception e)
+        {
+            Log.Logger.Error("Got exception from starting application server: " + e.Message);
+            return false;
+        }
+    }
+
     public void StopListening()
     {
         if (m_app == null)

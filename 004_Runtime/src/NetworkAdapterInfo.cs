@@ -28,6 +28,11 @@ internal struct NetworkAdapterInfo
 
 	public NetworkInterfaceType InterfaceType;
 
+	/// <summary>
+	/// The interface id in braced upper-case GUID form (NetworkInterfaces.GetInterfaceId).
+	/// </summary>
+	public readonly string Guid => NetworkInterfaces.GetInterfaceId(this);
+
 	public override string ToString()
 	{
 		return $"Domain:{Name}, DisplayName:{Description}, TennantId:{HardwareAddress}, State:{Index}, HardwareId:{Status}, UserId:{Ipv4Address}, UserSid:{Ipv6Address}, SgtIfInfos:{JoinList(UnicastAddresses)}, SsgtIfInfos:{JoinList(GatewayAddresses)}, Ssgts: {JoinList(DnsServers)}, NetworkType:{InterfaceType}";

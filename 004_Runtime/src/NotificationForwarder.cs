@@ -198,7 +198,7 @@ internal sealed class NotificationForwarder : NotificationDispatcher<Notificatio
     }
 
     /// <summary>
-    /// A cast that throws is logged and reported as Unknown, so one bad state never stops the event
+    /// A cast that throws is logged and reported as Undefined, so one bad state never stops the event
     /// from being dispatched.
     /// </summary>
     private ServerConnection ConvertGrpc(ConnectionState status)
@@ -211,7 +211,7 @@ internal sealed class NotificationForwarder : NotificationDispatcher<Notificatio
         catch (Exception e)
         {
             Log.Logger.Error(e, e.Message);
-            return ServerConnection.Unknown;
+            return ServerConnection.Undefined;
         }
     }
 }

@@ -9,16 +9,16 @@ using System.Threading;
 [System.Runtime.Versioning.SupportedOSPlatform("linux")]
 internal sealed class PosixMessageBus
 {
-    private ZENSATIA.Posix.PosixMessageQueue m_MessageQueue;
+    private Runtime.PosixMessageQueue m_MessageQueue;
     private NativeCallback? m_MessageHandler;
     private bool m_HandlerinstalledListen = false;
-    private Dictionary<string, ZENSATIA.Posix.PosixMessageQueue> m_MessageQueues = new Dictionary<string, ZENSATIA.Posix.PosixMessageQueue>();
+    private Dictionary<string, Runtime.PosixMessageQueue> m_MessageQueues = new Dictionary<string, Runtime.PosixMessageQueue>();
     private PosixMessageBus()
     {
         // When disabled before first use, the listen queue is never created and Send2 and Listen
         // return early.
         if (!m_Enabled) return;
-        m_MessageQueue = new ZENSATIA.Posix.PosixMessageQueue(PipeConstants.PIPE_MQ_1, 128, 10);   
+        m_MessageQueue = new Runtime.PosixMessageQueue(PipeConstants.PIPE_MQ_1, 128, 10);   
     }
     private static PosixMessageBus? m_NamedPipePosix = null;
     private static bool m_Enabled = true;
@@ -74,7 +74,7 @@ internal sealed class PosixMessageBus
         // Queues are opened once per name and cached for later sends.
         if (false == m_MessageQueues.ContainsKey(filename))
         {
-            ZENSATIA.Posix.PosixMessageQueue createdQueue = new ZENSATIA.Posix.PosixMessageQueue(filename, 128, 10);   
+            Runtime.PosixMessageQueue createdQueue = new Runtime.PosixMessageQueue(filename, 128, 10);   
             m_MessageQueues.Add(filename, createdQueue);
         }
         

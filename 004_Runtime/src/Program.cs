@@ -21,7 +21,9 @@ public static class Program
 
     public static string LogFilePath = Path.Combine(LogPath, "tina-service.log");
 
-    private static void Start2(string[] args)
+    public static int Main(string[] args) => Start2(args);
+
+    private static int Start2(string[] args)
     {
         var loglevel = AppConfiguration.GetInstance().GetStringSetting(
             ObfuscatedStrings.GetString(1865678534),
@@ -55,7 +57,7 @@ public static class Program
             // The read-only interface below resolves through this registration, so both interfaces
             // share one repository instance; registering it separately would create a second,
             // independent copy.
-            services.AddSingleton<ISecurityConfigurationRepository, SecurityConfigurationRepository>();
+            services.AddSingleton<ISecurityConfigurationRepository>(SecurityConfigurationRepository.Instance);
 
 
             // регистрируем IReadOnlySecurityConfigurationRepository через реальную реализацию
@@ -100,11 +102,12 @@ public static class Program
 
 
         if (OperatingSystem.IsLinux())
-            ProgramLinux.Run(args, host);
+            return ProgramLinux.Run(args, host);
         else if (OperatingSystem.IsWindows())
             ProgramWin32.Run(host);
         else
             throw new PlatformNotSupportedException();
+        return 0;
 
     }
 

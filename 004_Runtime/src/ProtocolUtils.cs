@@ -23,7 +23,7 @@ internal static class ProtocolUtils
 
     public static int counter;
 
-    public static readonly int defaultCapacity;
+    public static readonly int defaultCapacity = 64 * 1024;
 
     public static readonly DateTime minDate;
 
@@ -105,12 +105,12 @@ internal static class ProtocolUtils
 
     public static byte[] SerializeWithPayload(ProtectedBlob msg)
     {
-        byte[] array = new byte[msg.Header.BodyLength + prefixLength];
+        byte[] array = new byte[msg.Header.length + prefixLength];
         byte[] array2 = SerializeStruct(msg.Header);
         Buffer.BlockCopy(array2, 0, array, 0, array2.Length);
-        if (msg.Header.BodyLength > 0)
+        if (msg.Header.length > 0)
         {
-            Buffer.BlockCopy(msg.Payload, 0, array, array2.Length, msg.Header.BodyLength);
+            Buffer.BlockCopy(msg.Payload, 0, array, array2.Length, msg.Header.length);
         }
 
         return array;
@@ -119,7 +119,7 @@ internal static class ProtocolUtils
     /// <summary>
     /// 出参（结构体）序列化
     /// </summary>
-    private static byte[] SerializeStruct(MessageHeader info)
+    private static byte[] SerializeStruct(ProtectedBlob.ProtectedBlobHeader info)
     {
         return StructMarshaller.ToBytes(info);
     }

@@ -19,6 +19,7 @@ internal partial class QueuedPacketSender : WrappedConnection
     
     public QueuedPacketSender(IRemoteSession handler) : base(handler)
     {
+        AddDisconnectedHandler((_, _) => _isDisconnected = true);
         Reset();
     }
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Runtime.API;
 using Runtime.API.Commands;
+using GaltatiaRuntimeService.Ipc.Handlers;
 
 /// <summary>
 ///     <see cref="RestartRuntimeServiceRequest" /> message processor.

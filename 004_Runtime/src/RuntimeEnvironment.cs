@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 /// </summary>
 internal sealed class RuntimeEnvironment : IServiceHost
 {
-    private RuntimeProfile _profile;
+    private DeviceIdentity _profile;
     private VendorInfo _vendorInfo;
     private byte[] _secretBytes;
     private bool _networkEnabled;
@@ -25,12 +25,12 @@ internal sealed class RuntimeEnvironment : IServiceHost
 
     public RuntimeEnvironment(ILogger<RuntimeEnvironment> logger)
     {
-        SetProductContext(RuntimeProfile.CreateForCurrentHost());
+        SetProductContext(new DeviceIdentity());
         logger.LogDebug($"{ObfuscatedStrings.GetString(1865631913)}{GetConfig()}");
 
         // Host type comes from the profile, so the profile must be set first; every flag below
         // depends on this value.
-        _runtimeHost = GetRuntimeHostType(GetConfig().GetKind());
+        _runtimeHost = GetRuntimeHostType(GetConfig().GetProductFamily());
         logger.LogInformation(ObfuscatedStrings.GetString(1865631878), _runtimeHost);
 
         // Brand resolution needs both the profile and the host type, and throws if the configured
@@ -66,11 +66,21 @@ internal sealed class RuntimeEnvironment : IServiceHost
         SetFolderPaths(GetPathsForSessionHandelingOperation());
     }
 
-    public RuntimeProfile GetConfig() => _profile;
+    public DeviceIdentity GetConfig() => _profile;
 
-    public void SetProductContext(RuntimeProfile profile) => _profile = profile;
+    public void SetProductContext(DeviceIdentity profile) => _profile = profile;
 
     public VendorInfo GetVendorInfo() => _vendorInfo;
+
+    public VendorInfo Branding() => GetVendorInfo();
+
+    public RuntimeHostTypeEnum GetPlatform() => _runtimeHost;
+
+    public bool IsLinuxReady => HasLinuxDataDir;
+
+    public bool IsLinuxActive => IsLinuxPanel;
+
+    public bool IsLinuxReachable => IsUbiquityRouter;
 
     public void SetBrandProfile(VendorInfo vendorInfo) => _vendorInfo = vendorInfo;
 
@@ -133,9 +143,9 @@ internal sealed class RuntimeEnvironment : IServiceHost
         bool isEnabled = vendorInfo.IsFenlevio()
             && (System.OperatingSystem.IsLinux() && !hasLinuxDataDir && !isVirtualized)
             && AppConfiguration.GetInstance().GetIntSetting(ObfuscatedStrings.GetString(1865632016), 0) == 1;
-        // The first flag is set exactly when the Linux data folder is absent, which includes every
-        // Windows host.
-        return new FlagSet(!hasLinuxDataDir, false, isEnabled);
+        // The connector is on exactly when the Linux data folder is absent, which includes every
+        // Windows host; the web UI is on for every host.
+        return new FlagSet(!hasLinuxDataDir, true, isEnabled);
     }
 
     private FeatureFlags2 CreateFeatureFlags(bool isGenericLinuxHost)
@@ -183,7 +193,7 @@ internal sealed class RuntimeEnvironment : IServiceHost
         }
     }
 
-    private static VendorInfo ResolveVendorInfo(RuntimeProfile profile, RuntimeHostTypeEnum runtimeHost)
+    private static VendorInfo ResolveVendorInfo(DeviceIdentity profile, RuntimeHostTypeEnum runtimeHost)
     {
         // The brand id must parse as an int and be a defined Vendor value; otherwise startup
         // fails.
@@ -197,7 +207,7 @@ internal sealed class RuntimeEnvironment : IServiceHost
         // ZENSATIA or not set.
         bool useZensatiaBrand = runtimeHost == RuntimeHostTypeEnum.UbiquityRouter
             && vendor != default(DeviceCodeMapper.Vendor)
-            && (profile.GetLevel() == DeviceIdentity.Vendor.ZENSATIA || profile.GetLevel() == DeviceIdentity.Vendor.NotSet);
+            && (profile.GetVendor() == DeviceIdentity.Vendor.ZENSATIA || profile.GetVendor() == DeviceIdentity.Vendor.NotSet);
 
         return useZensatiaBrand ? new VendorInfo(DeviceCodeMapper.Vendor.ZENSATIA) : new VendorInfo(vendor);
     }

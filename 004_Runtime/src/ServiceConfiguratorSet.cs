@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal sealed class ServiceConfiguratorSet : ServiceProvider
+internal sealed class ServiceConfiguratorSet
 {
 
     private readonly IServiceHost _config;
@@ -26,7 +26,7 @@ internal sealed class ServiceConfiguratorSet : ServiceProvider
         }
         if (_config.GetLogger().SPA)
         {
-            services.Add(new Startup(_config));
+            services.Add(new Runtime.RuntimeUIServiceConfigurator());
         }
         if (_config.GetLogger().CopcUa)
         {

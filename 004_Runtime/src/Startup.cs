@@ -31,7 +31,7 @@ internal sealed class Startup : IHostStartup
         {
             AddSwaggerServices(builder);
             builder.Services.AddSingleton(serviceHost);
-            builder.Services.AddHostedService<ServiceNames>();
+            builder.Services.AddHostedService<ServiceIdentity>();
         }
         ConfigureAuthentication(builder);
         ConfigureAuthorization(builder);

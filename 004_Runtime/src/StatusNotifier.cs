@@ -4,6 +4,7 @@ using System.Threading;
 using Runtime;
 using Runtime.API;
 using Runtime.API.Notifications;
+using ConnectionInfo = Runtime.API.Notifications.ConnectionInfo;
 
 sealed class StatusNotifier : ISessionEvents, IDisposable
 {

@@ -1,9 +1,6 @@
 using System.Diagnostics;
 using System.Net.Sockets;
 using System.Runtime.Versioning;
-using Runtime.Diagnostics;
-using Runtime.Serialization;
-using Runtime.Serialization.Serializers;
 using Runtime;
 using System.Runtime.CompilerServices;
 
@@ -21,19 +18,19 @@ internal static class SystemHelper
 	{
 		// some codeblocks are duplicated in GetIpv4Netmask, make sure to change both methods
 		// if you make changes in one.
-		var ifreq = new NetworkInterop.InterfaceRequest();
+		var ifreq = new MessageQueueNative.IoctlRequest();
 		// A datagram socket is opened only to get a descriptor for the ioctl; the result is read
 		// from ifreq, not the socket.
 		var sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.IP);
 		ifreq.InterfaceName = iface;
 		var buffer = new byte[8];
-		ifreq.Address.Buffer = buffer;
+		ifreq.Address.PaddingBytes = buffer;
 		// The ioctl result is not checked, so an unknown interface returns whatever the address
 		// field holds.
-		NetworkInterop.Ioctl(sock.Handle.ToInt32(), SIOCGIFADDR, ref ifreq);
+		MessageQueueNative.Ioctl(sock.Handle.ToInt32(), SIOCGIFADDR, ref ifreq);
 
 		sock.Close();
-		return ifreq.Address.Ipv4Address;
+		return ifreq.Address.IpAddress;
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -41,15 +38,15 @@ internal static class SystemHelper
 	{
 		// some code block are duplicated in GetIpv4Address, make sure to change both methods
 		// it you make changes in one.
-		var ifreq = new NetworkInterop.InterfaceRequest();
+		var ifreq = new MessageQueueNative.IoctlRequest();
 		var sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.IP);
 		ifreq.InterfaceName = iface;
 		var buffer = new byte[8];
-		ifreq.Address.Buffer = buffer;
-		NetworkInterop.Ioctl(sock.Handle.ToInt32(), SIOCGIFNETMASK, ref ifreq);
+		ifreq.Address.PaddingBytes = buffer;
+		MessageQueueNative.Ioctl(sock.Handle.ToInt32(), SIOCGIFNETMASK, ref ifreq);
 
 		sock.Close();
-		return ifreq.Address.Ipv4Address;
+		return ifreq.Address.IpAddress;
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

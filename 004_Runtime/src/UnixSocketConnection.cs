@@ -41,7 +41,7 @@ internal sealed class UnixSocketConnection : ConnectionClientBase
                 return;
             }
 
-            pipeStream = new LinuxNetworkStream(clientSocket);
+            pipeStream = new LinuxNetworkStream(clientSocket, true);
             base.Start();
         }
     }

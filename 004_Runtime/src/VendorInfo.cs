@@ -17,7 +17,7 @@ internal sealed class VendorInfo
 
     public bool IsObretix()
     {
-        return _vendor == DeviceCodeMapper.Vendor.OBRETIX;
+        return _vendor == DeviceCodeMapper.Vendor.COMBIVIS;
     }
 
     public bool IsFenlevio()

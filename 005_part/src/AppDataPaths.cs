@@ -17,6 +17,13 @@ internal static class AppDataPaths{
 	public static readonly string RootDirectory;
 	public static readonly string ScopeName;
 	public static readonly IReadOnlyCollection<string> AllDirectories;
+	// The names the service's callers use for the same locations.
+	public static string LocalDataPath => CachePath;
+	public static string ApplicationDataPath => ConfigPath;
+	public static string ProductDataPath => PlatformDirectory;
+	public static string ProgramDataPath => RootDirectory;
+	public static string TempPath => RootDirectory;
+	public static IReadOnlyCollection<string> AllDataPaths => AllDirectories;
 
 	static AppDataPaths(){
 		// The layout is chosen by whether this directory exists when the type is first used.

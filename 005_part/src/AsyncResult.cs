@@ -5,7 +5,7 @@ using System.Threading;
 /// Holds IAsyncResult state. The setters neither signal nor synchronize, so the caller keeps the
 /// handle and flags consistent.
 /// </summary>
-internal sealed class AsyncResult : IAsyncResult{
+internal sealed class AsyncOperationResult : IAsyncResult{
 	private object _asyncState;
 	private WaitHandle _asyncWaitHandle;
 	private bool _completedSynchronously;
@@ -50,7 +50,7 @@ internal sealed class AsyncResult : IAsyncResult{
 		}
 	}
 
-	public void SetIsDone(bool isDone){
+	public void SetCompletedFlag(bool isDone){
 		_isCompleted = isDone;
 	}
 }

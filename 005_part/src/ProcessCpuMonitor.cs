@@ -28,17 +28,17 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 	}
 
 	/// <inheritdoc />
-	public override List<ReloadedProcessStats> GetProcessSamples(){
+	public override List<ProcessInfo> GetSnapshot(){
 		lock (_syncObject){
 			UpdateProcessInfo();
 
-			List<ReloadedProcessStats> result = [];
+			List<ProcessInfo> result = [];
 			foreach (ProcessSample info in _processInfos.Values){
 				// CpuShare is scaled by 10000; for example, a share of 0.0125 is reported as 125.
-				result.Add(new ReloadedProcessStats{
-					Cpu			= (int)(info.CpuShare * 10000),
-					Id			= info.ProcessId,
-					Memory		= (int)info.WorkingSetBytes,
+				result.Add(new ProcessInfo{
+					CpuUsage	= (int)(info.CpuShare * 10000),
+					ProcessId	= info.ProcessId,
+					MemoryBytes	= (int)info.WorkingSetBytes,
 					Name		= info.ProcessName,
 				});
 			}
@@ -48,7 +48,7 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 	}
 
 	/// <inheritdoc />
-	public override string GetProcessNameById(int id){
+	public override string GetProcessName(int id){
 		lock (_syncObject){
 			// An unknown or already removed id gives an empty string rather than an exception.
 			if(_processInfos.ContainsKey(id)) return ((ProcessSample)_processInfos[id]!).ProcessName;

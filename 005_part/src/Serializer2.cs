@@ -3,7 +3,7 @@
 /// tag bytes without checking them, so writer and reader must agree field by field on types and
 /// order.
 /// </summary>
-internal sealed class Serializer2 {
+internal sealed class ObjectSerializer {
     /// <summary>
     /// Enums, primitives and generic value types are not treated as structs. Generic value types
     /// match no branch and encode to zero bytes.
@@ -22,7 +22,7 @@ internal sealed class Serializer2 {
     private static void Pack(ref byte[] data, bool compress) {
         if (compress) {
             try {
-                byte[] compressed = GzipCodec.ahl(data, System.IO.Compression.CompressionLevel.Optimal);
+                byte[] compressed = ZLibCompression.Compress(data, System.IO.Compression.CompressionLevel.Optimal);
                 byte[] flag = System.BitConverter.GetBytes(true);
                 // The original length is kept so the reader can size the decompressed buffer.
                 byte[] length = System.BitConverter.GetBytes(data.Length);
@@ -53,7 +53,7 @@ internal sealed class Serializer2 {
             System.Buffer.BlockCopy(data, 5, body, 0, body.Length);
             data = body;
             try {
-                byte[] decompressed = GzipCodec.ahm(data, originalLength);
+                byte[] decompressed = ZLibCompression.Decompress(data, originalLength);
                 data = decompressed;
             } catch {
                 // ignored
@@ -66,6 +66,9 @@ internal sealed class Serializer2 {
     }
     public static byte[] Serialize(object value, bool compress) {
         return ByteWriter.EncodeRoot(value, compress);
+    }
+    public static T Deserialize<T>(byte[] data) {
+        return ByteReader.Deserialize<T>(data);
     }
     private static class ByteWriter {
         /// <summary>
@@ -242,7 +245,7 @@ internal sealed class Serializer2 {
 
             // Tag 13, then a 4-byte element count (not a byte count), then the elements back to
             // back.
-            if (Serializer2.IsList(type)) {
+            if (ObjectSerializer.IsList(type)) {
                 System.Collections.IList items = (System.Collections.IList)value;
                 System.Collections.Generic.List<byte[]> list = new System.Collections.Generic.List<byte[]>();
                 foreach (object item in items) {
@@ -266,7 +269,7 @@ internal sealed class Serializer2 {
             } else {
                 // Nested structs get tag 14 and a 4-byte body length so the reader can skip bytes
                 // its fields did not consume.
-                if (Serializer2.IsStruct(type)) {
+                if (ObjectSerializer.IsStruct(type)) {
                     if (root) {
                         System.Collections.Generic.List<byte[]> rootParts = new System.Collections.Generic.List<byte[]>();
                         // Field order comes from FieldReflector.adz. The reader uses the same
@@ -317,7 +320,7 @@ internal sealed class Serializer2 {
                 return null;
             }
             byte[] data = EncodeValue(value, value.GetType(), true);
-            Serializer2.Pack(ref data, compress);
+            ObjectSerializer.Pack(ref data, compress);
             return data;
         }
     }
@@ -501,7 +504,7 @@ internal sealed class Serializer2 {
 
             // The list is created even when no data is left, so a missing list reads back empty,
             // not null.
-            if (Serializer2.IsList(type)) {
+            if (ObjectSerializer.IsList(type)) {
                 System.Collections.IList list = (System.Collections.IList)System.Activator.CreateInstance(type);
                 if (offset < end) {
                     offset++;
@@ -516,7 +519,7 @@ internal sealed class Serializer2 {
                 }
                 return list;
             } else {
-                if (Serializer2.IsStruct(type)) {
+                if (ObjectSerializer.IsStruct(type)) {
                     object instance = System.Activator.CreateInstance(type);
                     length = 0;
                     // A root struct runs to the end of the buffer. A nested struct is bounded by
@@ -550,7 +553,7 @@ internal sealed class Serializer2 {
         /// </summary>
         public static T Deserialize<T>(byte[] data) {
             if (data != null) {
-                Serializer2.Unpack(ref data);
+                ObjectSerializer.Unpack(ref data);
             }
             // Unpack has already removed the header, so the body starts at 0.
             int offset = 0;

@@ -17,12 +17,15 @@ namespace Runtime {
 
         public void Emit(LogEvent logEvent)
         {
-            // Drops the oldest event to keep the buffer capped at MaxLogs.
+            // Drops the oldest event to keep the buffer capped at MaxLogs. Events arrive from many
+            // threads, so the buffer is used under its lock.
+            lock (_buffer) {
             if (_buffer.Count >= MaxLogs) {
             _buffer.Dequeue();
             }
             _buffer.Enqueue(logEvent);
             writeAction?.Invoke(LoggerUtils.FormatLogEvent(logEvent));
+            }
         }
 
         /// <summary>
@@ -31,10 +34,12 @@ namespace Runtime {
         /// </summary>
         public void Subscribe(Action<string> postLogAction)
         {
+            lock (_buffer) {
             foreach (var log in _buffer) {
                 postLogAction.Invoke(LoggerUtils.FormatLogEvent(log));
             }
             writeAction = postLogAction;
+            }
         }
 
         public void Unsubscribe()

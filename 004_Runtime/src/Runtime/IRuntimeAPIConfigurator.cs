@@ -1,3 +1,5 @@
+global using IHostStartup = Runtime.IRuntimeAPIConfigurator;
+global using CompositeConfigurator = Runtime.RuntimeAPIConfiguratorChain;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.Extensions.Hosting;

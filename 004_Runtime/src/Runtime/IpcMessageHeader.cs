@@ -3,19 +3,19 @@ namespace Runtime;
 /// <summary>
 /// Header of a message exchanged over the message queue.
 /// </summary>
-[IpcSerializable]
+[MessageContract]
 internal struct IpcMessageHeader
 {
     /// <summary>
     /// Field index 0 fixes this value's position in the serialized header; changing indexes breaks
     /// peers that read the queue.
     /// </summary>
-    [IpcField(0)]
+    [Order(0)]
     public IPCMessageType MessageType;
 
-    [IpcField(1)]
+    [Order(1)]
     public int Parameter1;
 
-    [IpcField(2)]
+    [Order(2)]
     public int Parameter2;
 }

@@ -7,7 +7,7 @@ namespace Runtime;
 /// correspondige to Linux imports.
 /// </summary>
 [System.Runtime.Versioning.SupportedOSPlatform("linux")]
-internal static class PosixMessageQueue
+internal sealed partial class PosixMessageQueue
 {
     /// <summary>
     /// Declared with the ioctl entry point; the signature fixes the third argument to a

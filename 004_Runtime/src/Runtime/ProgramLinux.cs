@@ -26,10 +26,13 @@ namespace Runtime
             {
                 try
                 {
-                    // FileMode.Create truncates the file, and the stream is never disposed, so the
-                    // lock is held for the life of the process.
-                    LockFile = new FileStream(AppPaths.LockFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                    // The file is emptied only once the lock is held, so a second start leaves the
+                    // running instance's PID in place. The stream is never disposed, so the lock is
+                    // held for the life of the process.
+                    Directory.CreateDirectory(Path.GetDirectoryName(AppPaths.LockFilePath));
+                    LockFile = new FileStream(AppPaths.LockFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
                     LockFile.Lock(0, 10);
+                    LockFile.SetLength(0);
                     StreamWriter StreamWriter = new StreamWriter(LockFile) { AutoFlush = true };
                     StreamWriter.WriteLine(System.Diagnostics.Process.GetCurrentProcess().Id);
                     return false;

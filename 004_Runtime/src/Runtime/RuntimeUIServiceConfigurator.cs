@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Authentication.Negotiate;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Cors.Infrastructure;
 using Microsoft.AspNetCore.Hosting;
@@ -73,7 +74,7 @@ public class RuntimeUIServiceConfigurator : IRuntimeAPIConfigurator
 
         // Authentication must come before authorization so the cookie principal is set when
         // policies run.
-        app.AddSecurityHeaders();
+        app.AddWebUISecurityHeaders();
         app.UseAuthentication();
         app.UseAuthorization();
 
@@ -145,6 +146,16 @@ public class RuntimeUIServiceConfigurator : IRuntimeAPIConfigurator
             });
 
         builder.Services.AddAuthorization();
+        // The policies the endpoints name. Windows sign-in is added only where link-local access is
+        // on, as its command is registered only then.
+        var authorization = builder.Services.AddAuthorizationBuilder().AddPolicy("AuthenticatedUsers", policy =>
+            policy.AddAuthenticationSchemes(CookieAuthenticationDefaults.AuthenticationScheme).RequireAuthenticatedUser());
+        if (Program.ServiceProvider.GetRequiredService<IServiceHost>().GetScheduler().IncludeLinkLocal)
+        {
+            builder.Services.AddAuthentication().AddNegotiate();
+            authorization.AddPolicy("WindowsUsers", policy =>
+                policy.AddAuthenticationSchemes(NegotiateDefaults.AuthenticationScheme).RequireAuthenticatedUser());
+        }
     }
 
     private static Action<ListenOptions> GetHttpsListenOptionsConfigure(IHostEnvironment environment)
@@ -160,9 +171,9 @@ public class RuntimeUIServiceConfigurator : IRuntimeAPIConfigurator
                 // Resolved from the root provider when Kestrel binds, so these services must
                 // already be registered by then.
                 var certificateExtractor = Program.ServiceProvider.GetRequiredService<Runtime.CoreOperations.ICoreCertificateGenerator>();
-                var commClient = Program.ServiceProvider.GetRequiredService<ICommunicationServiceClient>();
-                var certManager = new CertificateManager(certificateExtractor, commClient);
-                var cert = certManager.GetCertificate2();
+                var commClient = Program.ServiceProvider.GetRequiredService<ICertificateProvider>();
+                var certManager = new LocalhostCertificateSource(certificateExtractor, commClient);
+                var cert = certManager.GetSecondaryCertificate();
                 // The certificate is fetched once up front to decide whether HTTPS is on. After
                 // that, the selector fetches it on each handshake, so a renewed certificate takes
                 // effect without a restart. If the first fetch returns null, the port is left
@@ -171,7 +182,7 @@ public class RuntimeUIServiceConfigurator : IRuntimeAPIConfigurator
                 {
                     listenOptions.UseHttps(httpsOptions =>
                     {
-                        httpsOptions.ServerCertificateSelector = (_, _) => certManager.GetCertificate2();
+                        httpsOptions.ServerCertificateSelector = (_, _) => certManager.GetSecondaryCertificate();
                     });
                 }
                 else

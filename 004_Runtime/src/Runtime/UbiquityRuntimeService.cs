@@ -6,27 +6,21 @@ using Microsoft.Extensions.Hosting;
 using Runtime;
 using Runtime.API;
 using Runtime.API.Data;
-using Runtime.Base;
 using Runtime.Internal;
-using Runtime.Internal.Cryptography;
 using Runtime.Internal.Helpers;
-using Runtime.Internal.Helpers.LogsExport;
 using Runtime.Internal.IPC;
 using Runtime.Internal.Server;
 using Runtime.Internal.Sessions;
 using Runtime.Internal.Supervisors;
 using Runtime.Internal.UI;
-using Runtime.Internal.Updates;
 
 using Serilog;
-
-using BrandingResources = Runtime.Internal.Branding.BrandingResources;
 
 using RuntimeGrpcServer = Runtime.Server.RuntimeServer;
 
 namespace Runtime;
 
-public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISupervisors, ILocalConnectionControl, ILanguageUpdater, IRestartRuntime
+internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupervisors, IAgentControl, ILanguageUpdater, IRestartRuntime
 {
     #region Static members
 
@@ -38,8 +32,8 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     #endregion
 
     #region Members
-    internal RuntimeAccessApplicationContext m_AccessCtx;
-    private AppSettings? m_appSettings;
+    internal AgentController m_AccessCtx;
+    private AppConfiguration? m_appSettings;
     private IPCChannel? m_IPCChannel;
     private List<Supervisor> m_supervisorsList = new List<Supervisor>();
     private object m_supervisorsListLock = new object();
@@ -58,9 +52,10 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     private ILocalConnectionAuth? m_localConnectionAuth;
     #endregion
 
-    public UbiquityRuntimeService(IHostApplicationLifetime _hostApplicationLifetime, Serilog.ILogger logger)
+    public RuntimeHostService(IHostApplicationLifetime _hostApplicationLifetime, AgentController agentController, Serilog.ILogger logger)
     {
         this._hostApplicationLifetime = _hostApplicationLifetime;
+        this.m_AccessCtx = agentController;
         _logger = logger;
 
         // The Linux shutdown hook and the restart check are both tied to ApplicationStopped, so
@@ -79,7 +74,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
         {
             // Settings are loaded first because the settings file update, the local connection
             // auth and the listener port all read from this instance.
-            this.m_appSettings = AppSettings.CreateInstance();
+            this.m_appSettings = AppConfiguration.GetInstance();
             RemoteDesktopDaemonHelper.GetInstance().Initialize();
             // Runs before the channel starts so the UI and helper never see a stale settings file
             // or an unsupported language.
@@ -88,18 +83,16 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
             this.m_IPCChannel = IPCChannelFactory.Create();
             this.m_IPCChannel.SetPipeName(string.Concat("runtime", BrandingResources.AppResources.RuntimeAppName));
 
-            // Get the AccessServer reference
-            this.m_AccessCtx = RuntimeAccessApplicationContext.GetInstance();
             // Both handlers are attached before Start so no server event or pipe message arriving
             // right after start is dropped.
-            this.m_AccessCtx.AgentMessage += MessageCallback;
+            this.m_AccessCtx.ico += MessageCallback;
             this.m_IPCChannel.SetMessageHandler(sclient_MessageReceived);
             this.m_IPCChannel.Start();
 
             // On Linux the X11 watcher is only kept when service control is available; otherwise
             // it is closed.
             if (OperatingSystem.IsLinux())
-                SetupLinuxX11(RuntimeService.IsControlAvailable(RuntimeAccessApplicationContext.ServiceName));
+                SetupLinuxX11(RuntimeService.IsControlAvailable(AgentController.ServiceName));
 
             this.m_localConnectionAuth = new LocalConnectionAuth(this.m_appSettings);
             this.SetupRuntimeServer(this.m_localConnectionAuth);
@@ -148,7 +141,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
         {
             // A port of 0, or no setting at all, means no command listener is created and
             // serverListener stays null.
-            var port = this.m_appSettings.GetInt("RuntimeListeningPort", 0);
+            var port = this.m_appSettings.GetIntSetting("RuntimeListeningPort", 0);
             if (port == 0)
                 return;
 
@@ -197,7 +190,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     }
 
     /// <summary>
-    /// Set by IRestartRuntime.Restart; exiting with code 1 instead of 0 makes a requested restart
+    /// Set by IRestartRuntime.RestartAsync; exiting with code 1 instead of 0 makes a requested restart
     /// visible as a nonzero exit.
     /// </summary>
     private void RestartIfRequested()
@@ -212,16 +205,16 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     {
         // Reloaded first so the temp file copy and the language check use the values currently on
         // disk.
-        this.m_appSettings.Reload();
-        var runtimeTempSettingsFile = Path.Combine(this.m_appSettings.GetAppDataFolder(), $"{BrandingResources.RuntimeConfig.RuntimeSettingsFileBaseName}.temp");
+        this.m_appSettings.LoadSettings();
+        var runtimeTempSettingsFile = Path.Combine(this.m_appSettings.GetDataDirectory(), $"{Path.GetFileNameWithoutExtension(this.m_appSettings.GetConfigFilePath())}.temp");
         RemoteDesktopDaemonHelper.GetInstance().ReplaceRuntimeSettingsFile(runtimeTempSettingsFile);
-        var language = this.m_appSettings.GetString("Language", RuntimeLanguage.ENGLISH);
+        var language = this.m_appSettings.GetStringSetting("Language", RuntimeLanguage.ENGLISH);
         // An unsupported language is replaced by English and saved, so later reads always get a
         // supported value.
         if (!RuntimeLanguage.IsSupported(language))
         {
-            m_appSettings.SetString("Language", RuntimeLanguage.ENGLISH);
-            m_appSettings.Save();
+            m_appSettings.SetStringSetting("Language", RuntimeLanguage.ENGLISH);
+            m_appSettings.SaveSettings();
         }
     }
 
@@ -252,10 +245,10 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
 
     public void DisableLocalConnection()
     {
-        this.serverListener.Dispose();
+        this.serverListener?.Dispose();
         this.serverListener = null;
         // This setting is changed in memory only; nothing here saves it.
-        this.m_appSettings.SetString("RuntimeListeningPort", RuntimeMode.LOCAL);
+        this.m_appSettings.SetStringSetting("RuntimeListeningPort", RuntimeMode.LOCAL);
         this.m_localConnectionAuth.ClearPassword();
         this.m_AccessCtx.DisableLocalConnection();
     }
@@ -263,7 +256,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     {
         // The setting is written before SetupRuntimeServer, which reads it to decide whether to
         // create the listener.
-        this.m_appSettings.SetString("RuntimeListeningPort", RuntimeMode.SERVICE);
+        this.m_appSettings.SetStringSetting("RuntimeListeningPort", RuntimeMode.SERVICE);
         this.m_localConnectionAuth.UpdatePassword(password);
         SetupRuntimeServer(this.m_localConnectionAuth);
     }
@@ -275,7 +268,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     {
         m_IPCChannel.SendMessage(IPCMessageType.DesktopRefresh, new ScreenRefreshPipeMsg()
         {
-            controlMode = RuntimeAccessApplicationContext.GetInstance().ControlMode,
+            controlMode = m_AccessCtx.ControlMode,
             displayIndex = m_AccessCtx.DisplayIndex,
             refreshType = m_refreshFrequency,
             prevScreenHash = prevScreenHash,
@@ -298,51 +291,51 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     {
         // Returns early while connecting or connected, so repeated calls never start a second
         // connection.
-        if (this.m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.Connecting ||
-            this.m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.Connected ||
-            this.m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.ConnectedAndValidated)
+        if (this.m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.Connecting ||
+            this.m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.Connected ||
+            this.m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.ConnectedAndValidated)
             return;
-        AppSettings.CreateInstance().Refresh();
+        AppConfiguration.GetInstance().LoadSettings();
         // The mode is saved before connecting so the persisted mode already says SERVICE while the
         // connection is being made.
-        AppSettings.CreateInstance().SetString("RuntimeMode", RuntimeMode.SERVICE);
-        AppSettings.CreateInstance().Save();
+        AppConfiguration.GetInstance().SetStringSetting("RuntimeMode", RuntimeMode.SERVICE);
+        AppConfiguration.GetInstance().SaveSettings();
         m_AccessCtx.Connect();
     }
     public void Disconnect()
     {
         // Disconnect only acts while connecting or connected; on an already disconnected context
         // the saved mode is left as it is.
-        if (this.m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.Connecting ||
-            this.m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.Connected ||
-            this.m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.ConnectedAndValidated)
+        if (this.m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.Connecting ||
+            this.m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.Connected ||
+            this.m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.ConnectedAndValidated)
         {
-            AppSettings.CreateInstance().SetString("RuntimeMode", RuntimeMode.LOCAL);
-            AppSettings.CreateInstance().Save();
+            AppConfiguration.GetInstance().SetStringSetting("RuntimeMode", RuntimeMode.LOCAL);
+            AppConfiguration.GetInstance().SaveSettings();
             m_AccessCtx.Disconnect();
         }
     }
     public void OpenAssistanceRequest(string requestName, string requestContactInfo,
         string requestDescription)
     {
-        this.m_AccessCtx.RequestAssistance(requestName, requestContactInfo, requestDescription);
+        this.m_AccessCtx.SendUpdate(requestName, requestContactInfo, requestDescription);
     }
     public void CloseAssistanceRequest()
     {
-        this.m_AccessCtx.StopAssit();
+        this.m_AccessCtx.RequestAssistanceClose();
     }
     public void RequestPasswordChange()
     {
-        this.m_AccessCtx.ChangePassword();
+        this.m_AccessCtx.RequestPasswordChange();
     }
     public void RequestConnectionLogsExport(DateTimeOffset from, DateTimeOffset to)
     {
-        this.m_AccessCtx.RequestConnectionLogsExport(from, to, string.Empty);
+        this.m_AccessCtx.RequestConnectionLogExport(from, to, string.Empty);
     }
 
     public void ResetIdentity()
     {
-        this.m_AccessCtx.ResetIdentity();
+        this.m_AccessCtx.ClearRegistration();
     }
 
     #endregion
@@ -357,14 +350,14 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     /// </summary>
     private bool CanUserRemoteDesktop()
     {
-        if (!RuntimeAccessApplicationContext.GetInstance().CanRemoteDesktop)
+        if (!m_AccessCtx.CanRemoteDesktop)
             return false;
         if (this.m_activeInputMasterCount == 2)
             return true;
         if (this.m_activeSupervisorsCount == 0)
             return false;
-        if (RuntimeAccessApplicationContext.GetInstance().ControlMode != RemoteControlMode.Undefined &&
-            RuntimeAccessApplicationContext.GetInstance().ControlMode != RemoteControlMode.Unattended)
+        if (m_AccessCtx.ControlMode != RemoteControlMode.Undefined &&
+            m_AccessCtx.ControlMode != RemoteControlMode.Unattended)
         {
             if (this.m_activeInputMasterCount <= 0)
                 return false;
@@ -436,14 +429,14 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
                 // A reply has been obtained for a device openRequestAssistance REST
                 // Let's send to the UI
                 case AgentMessageCode.DeviceOpenRequestAssistanceReply:
-                    var oReqReply = (OpenAssistanceReqReply)data;
+                    var oReqReply = (ValueHolder)data;
                     this.m_IPCChannel.PostMessage(IPCMessageType.DeviceOpenRequestAssistanceReply, oReqReply);
                     break;
 
                 // A reply has been obtained for a device closeRequestAssistance REST
                 // Let's send to the UI
                 case AgentMessageCode.DeviceCloseRequestedAssistanceReply:
-                    var cReqReply = (CloseAssistanceReqReply)data;
+                    var cReqReply = (ArtHolder)data;
                     this.m_IPCChannel.PostMessage(IPCMessageType.DeviceCloseRequestAssistanceReply, cReqReply);
                     break;
 
@@ -491,11 +484,11 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
                 // Caller has a chat message to send
                 // Let's forward the notification to the client UI
                 case AgentMessageCode.Chat:
-                    var chat = (DeviceInternalChatMessage)data;
+                    var chat = (LoginPair)data;
                     var chatDt = new ChatPipeMsg();
                     chatDt.sessionId = DesktopSessionManager.GetInstance().GetSessionId();
-                    chatDt.operatorName = chat.fromName;
-                    chatDt.message = chat.message;
+                    chatDt.operatorName = chat.Login;
+                    chatDt.message = chat.Secret;
                     this.m_IPCChannel.SendMessage(IPCMessageType.Chat, chatDt);
                     break;
 
@@ -628,7 +621,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
                     break;
 
                 case AgentMessageCode.RuntimeAccessAuthorizationRequest:
-                    var accessAuthorizationRequest = (RuntimeConnClientInfo)data;
+                    var accessAuthorizationRequest = (SignedMessage)data;
                     this.m_IPCChannel.SendMessage(IPCMessageType.RuntimeAccessAuthorizationRequest, accessAuthorizationRequest);
                     break;
 
@@ -636,7 +629,7 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
                     var connectionLogsExportReply = (ConnectionLogsExportReply)data;
                     this.m_IPCChannel.SendMessage(IPCMessageType.ConnectionLogsExportReply, new IntValuePipeMsg()
                     {
-                        value = (int)connectionLogsExportReply.status
+                        value = (int)connectionLogsExportReply.Status
                     });
                     break;
             }
@@ -653,8 +646,8 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     {
         // The language is saved even when the channel is not running; the UI is only told when a
         // channel exists.
-        m_appSettings.SetString("Language", language);
-        m_appSettings.Save();
+        m_appSettings.SetStringSetting("Language", language);
+        m_appSettings.SaveSettings();
         if (m_IPCChannel is not null)
         {
             m_IPCChannel.SendMessage(IPCMessageType.UpdateLanguage, new UpdateLanguageIpcMessage()
@@ -679,23 +672,23 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
         m_AccessCtx.ProxyControl.Update();
     }
 
-    #region ILocalConnectionControl
-    bool ILocalConnectionControl.IsRegistered()
+    #region IAgentControl (ILocalConnectionControl)
+    bool IAgentControl.IsRunning()
     {
         return serverListener?.IsLocalConnectionRegistered() ?? false;
     }
 
-    void ILocalConnectionControl.Disable()
+    void IAgentControl.Start()
     {
         DisableLocalConnection();
     }
 
-    void ILocalConnectionControl.Enable(string password)
+    void IAgentControl.ChangeLocalConnectionPassword(string password)
     {
         EnableLocalConnection(password);
     }
 
-    void ILocalConnectionControl.UpdatePassword(string password)
+    void IAgentControl.Notify(string password)
     {
         m_localConnectionAuth.UpdatePassword(password);
     }
@@ -740,8 +733,8 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     /// Connected and ConnectedAndValidated both count as connected; Connecting counts as neither
     /// connected nor disconnected.
     /// </summary>
-    bool IAccessServer.IsConnected => m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.Connected || m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.ConnectedAndValidated;
-    bool IAccessServer.IsDisconnected => m_AccessCtx.ServerConn.ConnectionStatus == ServerConn.Status.Disconnected;
+    bool IAccessServer.IsConnected => m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.Connected || m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.ConnectedAndValidated;
+    bool IAccessServer.IsDisconnected => m_AccessCtx.ServerConn.ConnectionStatus == ConnectionState.Disconnected;
     bool IAccessServer.RequiresInfoAssistanceRequest => m_AccessCtx.RequireInfoForAssistanceRequest;
     bool IAccessServer.CanOpenAssistanceRequest => m_AccessCtx.CanRequestAssistance;
     bool IAccessServer.HasOpenAssistanceRequest => m_AccessCtx.AssistanceRequested;
@@ -750,17 +743,18 @@ public partial class UbiquityRuntimeService : IHostedService, IAccessServer, ISu
     /// </summary>
     string IAccessServer.AnonymousId => m_AccessCtx.AnonymousID ?? string.Empty;
     string IAccessServer.AnonymousPassword => m_AccessCtx.AnonymousPassword ?? string.Empty;
-    int IAccessServer.RemoteAccessSessionCount => m_AccessCtx.GetRemoteAccessSessionCount();
+    int IAccessServer.RemoteAccessSessionCount => m_AccessCtx.GetSessionCount();
     int IAccessServer.ConnectionStatus => (int)m_AccessCtx.ServerConn.ConnectionStatus;
 
     // Restart
-    bool IRestartRuntime.CanRestart => RuntimeService.CanRestartService(RuntimeAccessApplicationContext.ServiceName);
-    void IRestartRuntime.Restart()
+    bool IRestartRuntime.CanRestart => RuntimeService.CanRestartService(AgentController.ServiceName);
+    Task IRestartRuntime.RestartAsync()
     {
         // The flag must be set before StopApplication, because RestartIfRequested reads it once
         // the host has stopped.
         m_IsRestartRequested = true;
         _hostApplicationLifetime.StopApplication();
+        return Task.CompletedTask;
     }
     #endregion
 }

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Runtime.Logger.Shared;
 using Serilog;
 
 namespace GaltatiaRuntimeService.NativeInterface;
@@ -37,6 +36,26 @@ internal sealed class TagDeviceSession : IPayloadCodec, IDisposable
 			// A missing DLL leaves isTagApiAvailable false, so Dispose will skip TAG_Close.
 			Log.Logger.Warning(innerException, "Failed to load TAG API DLL: {Dll}", "tagUserAPI_signed_db.dll");
 		}
+	}
+
+	public unsafe byte[] Encode(CodecInput input)
+	{
+		if (!isTagApiAvailable)
+		{
+			return null;
+		}
+
+		uint size = 256;
+		byte[] buffer = new byte[size];
+		fixed (byte* value = buffer)
+		{
+			if (TAG_Get_Data((int)input, ref size, value, out int errorCode) == 0 || errorCode != 0)
+			{
+				return null;
+			}
+		}
+
+		return buffer.AsSpan(0, (int)size).ToArray();
 	}
 
 	public void Dispose()

@@ -1,5 +1,3 @@
-using Runtime.API.Services;
-using static ZENSATIA.Common.EvaluatorFactory;
 
 namespace Runtime.API;
 

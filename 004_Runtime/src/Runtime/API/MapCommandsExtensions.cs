@@ -5,6 +5,7 @@ using Runtime.API.Commands;
 using Runtime.API.Commands.Authentication;
 using Runtime.API.Data;
 using Runtime.API.HttpsResults.OutputTransformers;
+using GaltatiaRuntimeService.Ipc.Handlers;
 
 namespace Runtime.API;
 
@@ -14,8 +15,47 @@ namespace Runtime.API;
 /// CommandRunner.ApplyAsync. Policies come from the Authorize attributes on each method, and a
 /// method without one adds no policy of its own.
 /// </summary>
-public static class MapCommandsExtensions
+internal static class MapCommandsExtensions
 {
+    /// <summary>
+    /// Maps every endpoint below on the given port, each under its method's name. Windows sign-in
+    /// is mapped when the flags include link-local access (its command is registered only then),
+    /// the password sign-in otherwise.
+    /// </summary>
+    public static void MapCommands(this WebApplication app, int port, FeatureFlags2? flags = null)
+    {
+        RouteHandlerBuilder Map(string verb, Delegate endpoint) =>
+            app.MapMethods("/" + endpoint.Method.Name, [verb], endpoint).RequireHost($"*:{port}");
+
+        if ((flags ?? app.Services.GetRequiredService<FeatureFlags2>()).IncludeLinkLocal)
+            Map("POST", AuthenticateByWindowsIdentity).ApplyProducerMetadata<AuthenticateTransformer.Metadata>();
+        else
+            Map("POST", AuthenticateByPassword).ApplyProducerMetadata<AuthenticateTransformer.Metadata>();
+        Map("POST", ConnectToDomain).ApplyProducerMetadata<ConnectToDomainTransformer.Metadata>();
+        Map("POST", DisconnectFromDomain).ApplyProducerMetadata<DisconnectFromDomainTransformer.Metadata>();
+        Map("POST", ResetIdentity).ApplyProducerMetadata<ResetIdentityTransformer.Metadata>();
+        Map("POST", RenewAnonymousPassword).ApplyProducerMetadata<RenewAnonymousPasswordTransformer.Metadata>();
+        Map("POST", OpenAssistanceRequest).ApplyProducerMetadata<OpenAssistanceRequestTransformer.Metadata>();
+        Map("POST", CloseAssistanceRequest).ApplyProducerMetadata<CloseAssistanceRequestTransformer.Metadata>();
+        Map("POST", ImportCertificateAuthority).ApplyProducerMetadata<ImportCertificateAuthorityTransformer.Metadata>();
+        Map("POST", RestartRuntimeService).ApplyProducerMetadata<RestartRuntimeServiceTransformer.Metadata>();
+        Map("GET", ConnectionConfiguration).ApplyProducerMetadata<ConnectionConfigurationTransformer.Metadata>();
+        Map("PATCH", EditConnectionConfiguration).ApplyProducerMetadata<EditConnectionConfigurationTransformer.Metadata>();
+        Map("GET", ConnectionLogsQuery).ApplyProducerMetadata<ConnectionLogsQueryTransformer.Metadata>();
+        Map("GET", RuntimeLogsQuery).ApplyProducerMetadata<RuntimeLogsQueryTransformer.Metadata>();
+        Map("GET", VpnConfiguration).ApplyProducerMetadata<VpnConfigurationTransformer.Metadata>();
+        Map("PATCH", EditVpnConfiguration).ApplyProducerMetadata<EditVpnConfigurationTransformer.Metadata>();
+        Map("GET", LocalConnectionConfiguration).ApplyProducerMetadata<LocalConnectionConfigurationTransformer.Metadata>();
+        Map("PATCH", EditLocalConnectionConfiguration).ApplyProducerMetadata<EditLocalConnectionConfigurationTransformer.Metadata>();
+        Map("GET", InternetSharingConfiguration).ApplyProducerMetadata<InternetSharingConfigurationTransformer.Metadata>();
+        Map("PATCH", EditInternetSharingConfiguration).ApplyProducerMetadata<EditInternetSharingConfigurationTransformer.Metadata>();
+        Map("GET", RuntimeInfo).ApplyProducerMetadata<RuntimeInfoTransformer.Metadata>();
+        Map("GET", RuntimeLanguage).ApplyProducerMetadata<RuntimeLanguageTransformer.Metadata>();
+        Map("PATCH", EditRuntimeLanguage).ApplyProducerMetadata<EditRuntimeLanguageTransformer.Metadata>();
+        Map("GET", SecurityConfiguration).ApplyProducerMetadata<SecurityConfigurationTransformer.Metadata>();
+        Map("PATCH", EditSecurityConfiguration).ApplyProducerMetadata<EditSecurityConfigurationTransformer.Metadata>();
+    }
+
     // Authentification
     [Authorize("WindowsUsers")]
     public static Task<IResult> AuthenticateByWindowsIdentity(

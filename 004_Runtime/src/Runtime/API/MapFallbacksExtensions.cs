@@ -5,16 +5,15 @@ namespace Runtime.API;
 public static class MapFallbacksExtensions
 {
     /// <summary>
-    /// Despite the name, no index file is served; every unmatched route ends with a bare 404 and an
-    /// empty body.
+    /// Every unmatched route gets the SPA's index.html from the web root, so the UI's own routes load
+    /// the app.
     /// </summary>
     public static IEndpointConventionBuilder MapFallbackToSpaIndexHtml(
     this IEndpointRouteBuilder endpoints)
     {
-        return endpoints.MapFallback(e =>
-        {
-            e.Response.StatusCode = 404;
-            return Task.CompletedTask;
-        });
+        return endpoints.MapFallbackToFile("index.html");
     }
+
+    public static IEndpointConventionBuilder MapFallbacks(this WebApplication app, int port) =>
+        app.MapFallbackToSpaIndexHtml().RequireHost($"*:{port}");
 }

@@ -39,6 +39,18 @@ public static class MapServerSentEventsExtensions
     }
     
     /// <summary>
+    /// The log stream on the web UI's port; it ends when the client leaves or the host stops.
+    /// </summary>
+    public static IEndpointConventionBuilder MapLogEvents(this WebApplication app, int port, CancellationToken cancellationToken) =>
+        app.MapLogSse(app.Logger).RequireHost($"*:{port}");
+
+    /// <summary>
+    /// The device-status stream on the web UI's port; it ends when the client leaves or the host stops.
+    /// </summary>
+    public static IEndpointConventionBuilder MapDeviceStatusEvents(this WebApplication app, int port, CancellationToken cancellationToken) =>
+        app.MapDevicesSse().RequireHost($"*:{port}");
+
+    /// <summary>
     /// Writes each notification as a server-sent event until the generator ends or the token is
     /// cancelled; cancellation ends the response quietly.
     /// </summary>
@@ -49,6 +61,7 @@ public static class MapServerSentEventsExtensions
             // Must be set before the first write, because headers are sent with the first flushed
             // body bytes.
             context.Response.Headers.Append("Cache-Control", "no-store");
+            context.Response.ContentType = "text/event-stream";
 
             await foreach (var notification in notificationGenerator.GetNotificationsAsync(cancellationToken))
             {
@@ -57,7 +70,7 @@ public static class MapServerSentEventsExtensions
                 // on a single "data:" line as the event-stream format requires.
                 await JsonSerializer.SerializeAsync(
                     context.Response.Body,
-                    notification);
+                    notification, JsonSerializerOptions.Web);
                 // A blank line closes the event; the flush pushes it to the client at once instead
                 // of waiting in the buffer.
                 await context.Response.WriteAsync("\n\n");

@@ -11,7 +11,7 @@ public static class MiddlewareExtensions
         // point in the pipeline.
         return builder
             .AddSecurityHeader("Content-Security-Policy")
-            .AddXContentTypeOptions("Content-Type-Options")
+            .AddXContentTypeOptions("nosniff")
             .AddContentSecurityPolicy($$"""
                                         default-src 'self'; 
                                         script-src 'self'; 
@@ -31,7 +31,7 @@ public static class MiddlewareExtensions
     {
         return builder
             .AddSecurityHeader("Content-Security-Policy")
-            .AddXContentTypeOptions("Content-Type-Options")
+            .AddXContentTypeOptions("nosniff")
             .AddContentSecurityPolicy("""
                                       default-src 'self'; 
                                       script-src 'self'; 
@@ -58,7 +58,8 @@ public static class MiddlewareExtensions
 
     private static IApplicationBuilder AddContentSecurityPolicy(this IApplicationBuilder builder, string value)
     {
-        return builder.UseMiddleware<ContentSecurityPolicyMiddleware>(value);
+        // A header value holds no line breaks, so the multi-line policy is sent on one line.
+        return builder.UseMiddleware<ContentSecurityPolicyMiddleware>(value.ReplaceLineEndings(" "));
     }
 
     private static IApplicationBuilder AddXContentTypeOptions(this IApplicationBuilder builder, string value)

@@ -4,17 +4,17 @@ namespace Runtime.API;
 
 /// <summary>
 /// Coalesces refresh requests: each kind has a one-slot channel and a single background loop that
-/// runs the matching UbiquityRuntimeService call.
+/// runs the matching RuntimeHostService call.
 /// </summary>
-public class NetworkManager : INetworkManager
+internal class NetworkManager : INetworkManager
 {
-    private readonly UbiquityRuntimeService _ubiquityRuntimeService;
+    private readonly RuntimeHostService _ubiquityRuntimeService;
 
     private readonly Channel<byte> lanChannel;
     private readonly Channel<byte> internetSharingChannel;
     private readonly Channel<byte> vpnChannel;
 
-    public NetworkManager(UbiquityRuntimeService ubiquityRuntimeService)
+    public NetworkManager(RuntimeHostService ubiquityRuntimeService)
     {
         lanChannel = CreateChannel();
         internetSharingChannel = CreateChannel();

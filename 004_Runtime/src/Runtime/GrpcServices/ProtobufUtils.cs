@@ -2,14 +2,14 @@ using Google.Protobuf;
 
 namespace Runtime.GrpcServices;
 
-public class ProtobufUtils
+public static class ProtobufUtils
 {
   /// <summary>
   /// Convert byte array to protobuf string
   /// </summary>
   /// <param name="data"></param>
   /// <returns></returns>
-  public static ByteString ConvertToByteString(byte[]? data)
+  public static ByteString ConvertToByteString(this byte[]? data)
   {
     if (data != null)
     {

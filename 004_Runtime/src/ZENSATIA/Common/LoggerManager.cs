@@ -12,6 +12,8 @@ namespace ZENSATIA.Common
     {
         private readonly List<ILogEventSink> sinks = new List<ILogEventSink>();
         private readonly object lockObject = new object();
+        // The logger in force before any sink was registered; each rebuild forwards to it.
+        private readonly Serilog.ILogger baseLogger = Log.Logger;
 
         public LoggerManager()
         {
@@ -54,10 +56,9 @@ namespace ZENSATIA.Common
             lock (this.lockObject)
             {
                 this.sinks.Add(sink);
-                // The new configuration forwards to the current global logger and adds every
-                // registered sink again, so sinks already inside that logger receive each event
-                // once more per rebuild.
-                ConfigureLogger(new LoggerConfiguration().MinimumLevel.ControlledBy(LoggerUtils.LoggingLevelSwitch).WriteTo.Logger(Log.Logger));
+                // The new configuration forwards to the base logger and adds every registered sink,
+                // so each sink receives each event once.
+                ConfigureLogger(new LoggerConfiguration().MinimumLevel.ControlledBy(LoggerUtils.LoggingLevelSwitch).WriteTo.Logger(baseLogger));
             }
         }
 
@@ -68,11 +69,11 @@ namespace ZENSATIA.Common
         {
             lock (this.lockObject)
             {
-                // Rebuilds only when the sink was registered; the new logger still forwards to the
-                // old one, which keeps writing to the removed sink.
+                // Rebuilds only when the sink was registered; the new logger forwards to the base
+                // logger and no longer writes to the removed sink.
                 if (this.sinks.Remove(sink))
                 {
-                    ConfigureLogger(new LoggerConfiguration().MinimumLevel.ControlledBy(LoggerUtils.LoggingLevelSwitch).WriteTo.Logger(Log.Logger));
+                    ConfigureLogger(new LoggerConfiguration().MinimumLevel.ControlledBy(LoggerUtils.LoggingLevelSwitch).WriteTo.Logger(baseLogger));
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace ZENSATIA.Common
         public static readonly int LOG_FILE_COUNT_LIMIT = 3;
         public static readonly string LOG_FILE_NAME_TEMPLATE = "zensatia.{0}.log.txt";
         /// <summary>
-        /// The path is inserted twice into both crash dump names.
+        /// The file name is inserted twice into both crash dump names.
         /// </summary>
         public static readonly string LOG_FILE_CRASHDUMP_NAME_TEMPLATE = "crashdump.{0}.zensatia.{0}.log.txt";
         public static readonly string LOG_FILE_OUTGOING_CRASHDUMP_NAME_TEMPLATE = "crashdump.{0}.odswasem.{0}.log.txt";
@@ -66,6 +66,9 @@ namespace ZENSATIA.Common
 
         public static LoggerConfiguration CreateLoggerConfiguration(string logFilePath)
         {
+            // The templates take the file's name; the files go to the folder of the given path.
+            string logDirectory = Path.GetDirectoryName(logFilePath) ?? string.Empty;
+            string logFileName = Path.GetFileName(logFilePath);
             // Fatal events go only to the two crash dump files and all other levels only to the
             // main file; the main file alone is opened shared so several processes can write to
             // it.
@@ -75,15 +78,15 @@ namespace ZENSATIA.Common
                 .WriteTo.Logger(loggerConfiguration =>
                     loggerConfiguration
                         .Filter.ByIncludingOnly(e => e.Level == LogEventLevel.Fatal)
-                        .WriteTo.File(textFormatter, string.Format(LOG_FILE_OUTGOING_CRASHDUMP_NAME_TEMPLATE, logFilePath), fileSizeLimitBytes: LOG_FILE_OUTGOING_SIZE_LIMIT, rollOnFileSizeLimit: true, retainedFileCountLimit: LOG_FILE_COUNT_LIMIT))
+                        .WriteTo.File(textFormatter, Path.Combine(logDirectory, string.Format(LOG_FILE_OUTGOING_CRASHDUMP_NAME_TEMPLATE, logFileName)), fileSizeLimitBytes: LOG_FILE_OUTGOING_SIZE_LIMIT, rollOnFileSizeLimit: true, retainedFileCountLimit: LOG_FILE_COUNT_LIMIT))
                 .WriteTo.Logger(loggerConfiguration =>
                     loggerConfiguration
                         .Filter.ByIncludingOnly(e => e.Level == LogEventLevel.Fatal)
-                        .WriteTo.File(textFormatter, string.Format(LOG_FILE_CRASHDUMP_NAME_TEMPLATE, logFilePath), fileSizeLimitBytes: LOG_FILE_SIZE_LIMIT, rollOnFileSizeLimit: true, retainedFileCountLimit: LOG_FILE_COUNT_LIMIT))
+                        .WriteTo.File(textFormatter, Path.Combine(logDirectory, string.Format(LOG_FILE_CRASHDUMP_NAME_TEMPLATE, logFileName)), fileSizeLimitBytes: LOG_FILE_SIZE_LIMIT, rollOnFileSizeLimit: true, retainedFileCountLimit: LOG_FILE_COUNT_LIMIT))
                 .WriteTo.Logger(loggerConfiguration =>
                     loggerConfiguration
                         .Filter.ByExcluding(e => e.Level == LogEventLevel.Fatal)
-                        .WriteTo.File(textFormatter, string.Format(LOG_FILE_NAME_TEMPLATE, logFilePath), fileSizeLimitBytes: LOG_FILE_SIZE_LIMIT, rollOnFileSizeLimit: true, shared: true, retainedFileCountLimit: LOG_FILE_COUNT_LIMIT));
+                        .WriteTo.File(textFormatter, Path.Combine(logDirectory, string.Format(LOG_FILE_NAME_TEMPLATE, logFileName)), fileSizeLimitBytes: LOG_FILE_SIZE_LIMIT, rollOnFileSizeLimit: true, shared: true, retainedFileCountLimit: LOG_FILE_COUNT_LIMIT));
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace Runtime.API.Commands;
 /// Turns the password check into a result value, so callers get Succeeded, Failed or
 /// UnexpectedError and no exception escapes.
 /// </summary>
-public class AuthenticateCommand : ICommandHandler<AuthenticationRequest, AuthenticationResult>
+internal class AuthenticateCommand : ICommandHandler<AuthenticationRequest, AuthenticationResult>
 {
     private readonly WebUI.RuntimeWebUICredentialManager _credentialManager;
     private readonly ILogger<AuthenticateCommand> _logger;

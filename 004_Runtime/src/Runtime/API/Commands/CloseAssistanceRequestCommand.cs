@@ -1,5 +1,4 @@
 using Runtime.API.Data;
-using Runtime.API.Events;
 using Microsoft.Extensions.Logging;
 
 namespace Runtime.API.Commands
@@ -28,14 +27,14 @@ namespace Runtime.API.Commands
         public OpenAssistanceRequestResult Result => _result;
     }
 
-    public class CloseAssistanceRequestCommand : ICommandHandler<CloseAssistanceRequestRequest, CloseAssistanceRequestResult>
+    internal class CloseAssistanceRequestHandler : ICommandHandler<CloseAssistanceRequestRequest, CloseAssistanceRequestResult>
     {
         private IAccessServer _service;
         private CloseAssistanceRequestReplyHandler _closeAssistanceRequestReplyHandler;
-        private readonly ILogger<CloseAssistanceRequestCommand> _logger;
+        private readonly ILogger<CloseAssistanceRequestHandler> _logger;
         private readonly TaskCompletionSource<CloseAssistanceRequestResult> _completionSource = new();
 
-        public CloseAssistanceRequestCommand(IAccessServer service, CloseAssistanceRequestReplyHandler closeAssistanceRequestReplyHandler, ILogger<CloseAssistanceRequestCommand> logger)
+        public CloseAssistanceRequestHandler(IAccessServer service, CloseAssistanceRequestReplyHandler closeAssistanceRequestReplyHandler, ILogger<CloseAssistanceRequestHandler> logger)
         {
             _service = service;
             _closeAssistanceRequestReplyHandler = closeAssistanceRequestReplyHandler;

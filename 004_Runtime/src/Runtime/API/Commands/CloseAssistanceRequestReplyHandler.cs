@@ -1,6 +1,4 @@
 using Runtime.API.Data;
-using Runtime.API.Events;
-using Runtime.API.Messages;
 using Microsoft.Extensions.Logging;
 
 namespace Runtime.API.Commands
@@ -9,18 +7,18 @@ namespace Runtime.API.Commands
     /// Turns device close-assistance replies from the shared event distributor into typed results.
     /// The subscription made in the constructor is never removed.
     /// </summary>
-    public class CloseAssistanceRequestReplyHandler 
+    internal class CloseAssistanceRequestReplyHandler 
     {
-        private readonly EventDistributor _eventDistributor;
-        private readonly AgentMessageReceivedEventHandler _onAgentMessageReceivedEventHandler;
+        private readonly AgentController _eventDistributor;
+        private readonly AgentMessageHandler _onAgentMessageReceivedEventHandler;
         private readonly ILogger<CloseAssistanceRequestReplyHandler> _logger;
         private CloseRequestAssistanceReplyReceivedEventHandler? AssistanceRequestClosedInternal;
         
-        public CloseAssistanceRequestReplyHandler(UbiquityRuntimeService ubiquityRuntimeService, 
+        public CloseAssistanceRequestReplyHandler(RuntimeHostService ubiquityRuntimeService, 
             ILogger<CloseAssistanceRequestReplyHandler> logger)
         {
             _eventDistributor = ubiquityRuntimeService.EventDistributor;
-            _onAgentMessageReceivedEventHandler = new AgentMessageReceivedEventHandler(OnAgentMessageReceived);
+            _onAgentMessageReceivedEventHandler = new AgentMessageHandler(OnAgentMessageReceived);
             _eventDistributor.AgentMessageReceived += _onAgentMessageReceivedEventHandler;
             _logger = logger;
         }
@@ -59,7 +57,7 @@ namespace Runtime.API.Commands
             {
                 if (agentMessageCode == AgentMessageCode.DeviceCloseRequestedAssistanceReply)
                 {
-                    var response = (DeviceCloseRequestedAssistanceRequestReply)messageContent;
+                    var response = (ArtHolder)messageContent;
 
                     // Takes a local copy so that an unsubscribe racing between the null check and
                     // the call cannot cause a null invocation.
@@ -69,11 +67,11 @@ namespace Runtime.API.Commands
                         // Any decision other than Succeed or Failed throws, is logged below, and
                         // no subscriber is notified, so the waiting command ends up with a
                         // timeout.
-                        CloseAssistanceRequestResult result = response.WaitReplyResult switch
+                        CloseAssistanceRequestResult result = (AssistanceDecision)response.Status switch
                         {
                             AssistanceDecision.Succeed => new CloseAssistanceRequestResult.Succeeded(),
                             AssistanceDecision.Failed => new CloseAssistanceRequestResult.GenericError(),
-                            _ => throw new ArgumentOutOfRangeException(nameof(response.WaitReplyResult))
+                            _ => throw new ArgumentOutOfRangeException(nameof(response.Status))
                         };
                         invokationList(this, new AssistanceRequestClosedEventArgs(result));
                     }

@@ -3,12 +3,12 @@ using Microsoft.Extensions.Logging;
 
 namespace Runtime.API.Commands
 {
-    public class ConnectToDomainCommand : ICommandHandler<ConnectToDomainRequest, ConnectToDomainResult>
+    public class DomainConnectHandler : ICommandHandler<ConnectToDomainRequest, ConnectToDomainResult>
     {
         private IAccessServer _service;
-        private readonly ILogger<ConnectToDomainCommand> _logger;
+        private readonly ILogger<DomainConnectHandler> _logger;
 
-        public ConnectToDomainCommand(IAccessServer service, ILogger<ConnectToDomainCommand> logger)
+        public DomainConnectHandler(IAccessServer service, ILogger<DomainConnectHandler> logger)
         {
             _service = service;
             _logger = logger;

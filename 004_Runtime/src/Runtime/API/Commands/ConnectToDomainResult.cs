@@ -7,7 +7,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// Outcome of a domain join; the error case keeps only a message.
 /// </summary>
-public abstract class ConnectToDomainResult
+public abstract partial class ConnectToDomainResult
 {
     public class UnexpectedError : ConnectToDomainResult
     {

@@ -1,19 +1,18 @@
 using FluentValidation;
 using Grpc.Core;
-using Refresh.Interfaces.APIService.Data;
 using Microsoft.Extensions.Logging;
 using Runtime.API.Data;
 using Task = System.Threading.Tasks.Task;
 
 namespace Runtime.API.Commands;
 
-// ConnectionLogsQuery is a handler that is configured by and handles everything
+// ConnectionLogsQueryHandler is a handler that is configured by and handles everything
 // needed to respond to ConnectionLogsQueryRequest, a query that requests zero or
 // more connection logs from the access server.
-public class ConnectionLogsQuery : ICommandHandler<ConnectionLogsQueryRequest,
+internal class ConnectionLogsQueryHandler : ICommandHandler<ConnectionLogsQueryRequest,
     ConnectionLogsQueryResult>
 {
-    public ConnectionLogsQuery(IAccessServer service,
+    public ConnectionLogsQueryHandler(IAccessServer service,
         ExportConnectionLogsReplyHandler exportConnectionLogsReplyHandler,
         IValidator<ConnectionLogsQueryRequest> validator,
         ILogger<ConnectionLogsQueryRequest> logger)
@@ -37,7 +36,7 @@ public class ConnectionLogsQuery : ICommandHandler<ConnectionLogsQueryRequest,
             ConnectionLogsQueryResult result;
 
             // If we're already executing we can't handle a request now.
-            if (_exportCompletionSource.Task.IsCompleted == false)
+            if (_exportCompletionSource.Task.IsCompleted)
                 return await HandleFailure(new ConnectionLogsQueryResult
                     .AlreadyExecuting());
 

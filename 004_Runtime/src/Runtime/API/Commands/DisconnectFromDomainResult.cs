@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// Outcome of leaving a domain; the error case keeps only a message.
 /// </summary>
-public abstract class DisconnectFromDomainResult
+public abstract partial class DisconnectFromDomainResult
 {
     public class UnexpectedError : DisconnectFromDomainResult
     {

@@ -9,13 +9,13 @@ namespace Runtime.API.Commands;
 /// configuration. Every outcome comes back as a result value; exceptions are never thrown to the
 /// caller.
 /// </summary>
-public class EditConnectionConfigurationCommand : ICommandHandler<ConnectionConfiguration, EditConnectionConfigurationResult>
+public class EditConnectionConfigurationHandler : ICommandHandler<ConnectionConfiguration, EditConnectionConfigurationResult>
 {
     private ConnectionConfigurationRepository configurationRepository;
     private IValidator<ConnectionConfiguration> validator;
-    private ILogger<EditConnectionConfigurationCommand> logger;
+    private ILogger<EditConnectionConfigurationHandler> logger;
 
-    public EditConnectionConfigurationCommand(ConnectionConfigurationRepository configurationRepository, IValidator<ConnectionConfiguration> validator, ILogger<EditConnectionConfigurationCommand> logger)
+    public EditConnectionConfigurationHandler(ConnectionConfigurationRepository configurationRepository, IValidator<ConnectionConfiguration> validator, ILogger<EditConnectionConfigurationHandler> logger)
     {
         this.configurationRepository = configurationRepository;
         this.validator = validator;

@@ -3,11 +3,10 @@ using System.Text.Json;
 using FluentValidation;
 using Microsoft.Extensions.Logging;
 using Runtime.API.Data;
-using Runtime.Service;
 
 namespace Runtime.API.Commands;
 
-public abstract class EditConnectionConfigurationResult
+public abstract partial class EditConnectionConfigurationResult
 {
     /// <summary>
     /// Carries validation failures keyed by property name, each with one or more messages.

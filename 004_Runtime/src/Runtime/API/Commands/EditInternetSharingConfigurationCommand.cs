@@ -1,5 +1,4 @@
 using Runtime.API.Data;
-using Runtime.NetworkInformation;
 
 namespace Runtime.API.Commands;
 

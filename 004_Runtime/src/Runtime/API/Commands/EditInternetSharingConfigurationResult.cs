@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// Results are told apart by subtype; Succeeded is used by the handler.
 /// </summary>
-public abstract class EditInternetSharingConfigurationResult
+public abstract partial class EditInternetSharingConfigurationResult
 {
     public class InvalidArguments(IDictionary<string, string[]> dictionary)
         : EditInternetSharingConfigurationResult

@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// Results are told apart by subtype. Invalid arguments are keyed by property name.
 /// </summary>
-public class EditLocalConnectionConfigurationResult
+public partial class EditLocalConnectionConfigurationResult
 {
     public class InvalidArguments(IDictionary<string, string[]> dictionary)
         : EditLocalConnectionConfigurationResult

@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// Succeeded is referenced by the handler, and the other subtypes carry error details.
 /// </summary>
-public class EditRuntimeLanguageResult
+public partial class EditRuntimeLanguageResult
 {
     public class InvalidArguments(IDictionary<string, string[]> dictionary)
         : EditRuntimeLanguageResult

@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// The only result defined here carries an exception message.
 /// </summary>
-public abstract class EditSecurityConfigurationResult
+public abstract partial class EditSecurityConfigurationResult
 {
     public class UnexpectedError(string message) : EditSecurityConfigurationResult
     {

@@ -83,7 +83,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
         {
             if (enabledAdapters != null)
             {
-                validationErrors[nameof(VpnConfigurationRequestDto.EnabledAdapters)] = new[]
+                validationErrors[nameof(VpnConfigurationPatch.EnabledAdapters)] = new[]
                 {
                     "Modification of enabled VPN adapters is not supported"
                 };
@@ -97,7 +97,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
         // adapters.
         if (enabledAdapters == null)
         {
-            validationErrors[nameof(VpnConfigurationRequestDto.EnabledAdapters)] = new[]
+            validationErrors[nameof(VpnConfigurationPatch.EnabledAdapters)] = new[]
             {
                 "The VPN adapters field is not specified. It should contain the list of enabled VPN adapter IDs"
             };
@@ -108,7 +108,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
         // one matches.
         if (enabledAdapters.Any(x => !availableAdapters.Select(adapter => adapter.Id).Contains(x)))
         {
-            validationErrors[nameof(VpnConfigurationRequestDto.EnabledAdapters)] = new[]
+            validationErrors[nameof(VpnConfigurationPatch.EnabledAdapters)] = new[]
             {
                 "The VPN adapters field contains unknown ID"
             };
@@ -128,7 +128,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
         {
             if (vpnConfigurationPatch.VpnStaticIpPools.Count == 0)
             {
-                validationErrors[nameof(VpnConfigurationRequestDto.IsStaticIpPoolEnabled)] = new[]
+                validationErrors[nameof(VpnConfigurationPatch.IsStaticIpPoolEnabled)] = new[]
                 {
                     "The static IP pool field should contain at least one IPv4 address pair"
                 };
@@ -146,7 +146,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
             if (!IPAddress.TryParse(staticIpPool.From, out _))
             {
                 formatErrors.Add(
-                    $"Invalid {nameof(VpnStaticIpPoolRequestDto.From)} address: {staticIpPool.From}"
+                    $"Invalid {nameof(VpnStaticIpPool.From)} address: {staticIpPool.From}"
                 );
                 formatErrorFound = true;
             }
@@ -154,7 +154,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
             if (!IPAddress.TryParse(staticIpPool.To, out _))
             {
                 formatErrors.Add(
-                    $"Invalid {nameof(VpnStaticIpPoolRequestDto.To)} address: {staticIpPool.To}"
+                    $"Invalid {nameof(VpnStaticIpPool.To)} address: {staticIpPool.To}"
                 );
                 formatErrorFound = true;
             }
@@ -162,32 +162,32 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
             if (!IsValidMask(staticIpPool.Mask))
             {
                 formatErrors.Add(
-                    $"Invalid {nameof(VpnStaticIpPoolRequestDto.Mask)} address: {staticIpPool.Mask}"
+                    $"Invalid {nameof(VpnStaticIpPool.Mask)} address: {staticIpPool.Mask}"
                 );
                 formatErrorFound = true;
             }
 
             // Compare as integers
-            if (staticIpPool.From.ToLong() > staticIpPool.To.ToLong())
+            if (IpAddressUtils.ToIPv4Value(staticIpPool.From) > IpAddressUtils.ToIPv4Value(staticIpPool.To))
             {
                 formatErrors.Add(
-                    $"Invalid pool addresses: {nameof(VpnStaticIpPoolRequestDto.From)}={staticIpPool.From},"
-                    + $" {nameof(VpnStaticIpPoolRequestDto.To)}={staticIpPool.To}."
+                    $"Invalid pool addresses: {nameof(VpnStaticIpPool.From)}={staticIpPool.From},"
+                    + $" {nameof(VpnStaticIpPool.To)}={staticIpPool.To}."
                 );
                 formatErrorFound = true;
             }
 
             // The same mask is used on both ends, so From and To must fall in one subnet.
-            var isValid = IPOperations.ValidateRange(
+            var isValid = IpAddressUtils.IsSameNetwork(
                 staticIpPool.From, staticIpPool.Mask,
                 staticIpPool.To, staticIpPool.Mask);
 
             if (!isValid)
             {
                 formatErrors.Add(
-                    $"Addresses have mismatched subnet: {nameof(VpnStaticIpPoolRequestDto.From)}={staticIpPool.From},"
-                    + $" {nameof(VpnStaticIpPoolRequestDto.To)}={staticIpPool.To}"
-                    + $" ({nameof(VpnStaticIpPoolRequestDto.Mask)}={staticIpPool.Mask})."
+                    $"Addresses have mismatched subnet: {nameof(VpnStaticIpPool.From)}={staticIpPool.From},"
+                    + $" {nameof(VpnStaticIpPool.To)}={staticIpPool.To}"
+                    + $" ({nameof(VpnStaticIpPool.Mask)}={staticIpPool.Mask})."
                 );
                 formatErrorFound = true;
             }
@@ -196,7 +196,7 @@ public class EditVpnConfigurationCommand : ICommandHandler<EditVpnConfigurationR
         if (formatErrorFound)
         {
             // All pool format errors go under a single key, one message per problem found.
-            validationErrors[nameof(VpnConfigurationRequestDto.VpnStaticIpPools)] = formatErrors.ToArray();
+            validationErrors[nameof(VpnConfigurationPatch.VpnStaticIpPools)] = formatErrors.ToArray();
             validationPassed = false;
         }
 

@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// InvalidArguments maps each property name to its error messages.
 /// </summary>
-public abstract class EditVpnConfigurationResult
+public abstract partial class EditVpnConfigurationResult
 {
     public class InvalidArguments(IDictionary<string, string[]> dictionary)
         : EditVpnConfigurationResult

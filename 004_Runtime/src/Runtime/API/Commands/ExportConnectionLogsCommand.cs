@@ -9,7 +9,7 @@ namespace Runtime.API.Commands
     /// Handles one export at a time per instance: the shared result source both blocks a second
     /// concurrent call and carries the reply from the event back to the waiting call.
     /// </summary>
-    public class ExportConnectionLogsCommand :
+    internal class ExportConnectionLogsCommand :
         ICommandHandler<ExportConnectionLogsRequest, ExportConnectionLogsResult>
     {
         private IAccessServer _service;

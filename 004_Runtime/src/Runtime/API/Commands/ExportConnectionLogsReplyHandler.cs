@@ -5,10 +5,10 @@ using Runtime.API.Data;
 
 namespace Runtime.API.Commands;
 
-public class ExportConnectionLogsReplyHandler
+internal class ExportConnectionLogsReplyHandler
 {
-	private readonly AgentMessageBroker agentMessageBroker;
-	private readonly ProcessMessage _processConnectionLogsQueryReplyDelegate;
+	private readonly AgentController agentMessageBroker;
+	private readonly AgentMessageHandler _processConnectionLogsQueryReplyDelegate;
 	private readonly ILogger<ExportConnectionLogsReplyReceivedEventHandler> logger;
 
 	/// <summary>
@@ -46,7 +46,7 @@ public class ExportConnectionLogsReplyHandler
 		}
 	}
 
-	public ExportConnectionLogsReplyHandler(UbiquityRuntimeService ubiquityRuntimeService, ILogger<ExportConnectionLogsReplyReceivedEventHandler> logger)
+	public ExportConnectionLogsReplyHandler(RuntimeHostService ubiquityRuntimeService, ILogger<ExportConnectionLogsReplyReceivedEventHandler> logger)
 	{
 		this.agentMessageBroker = ubiquityRuntimeService.MessageBroker;
 			 // Kept in a field so the exact same delegate instance can later be detached from the

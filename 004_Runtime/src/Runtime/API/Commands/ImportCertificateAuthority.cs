@@ -15,7 +15,7 @@ public class ImportCertificateAuthorityRequestValidator : AbstractValidator<Impo
     }
 }
 
-public abstract class ImportCertificateAuthorityResult {
+public abstract partial class ImportCertificateAuthorityResult {
     public class InvalidArguments(IDictionary<string, string[]> dictionary)
         : ImportCertificateAuthorityResult {
         public IDictionary<string, string[]> Dictionary { get; } = dictionary;

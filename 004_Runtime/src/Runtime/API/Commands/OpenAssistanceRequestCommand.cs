@@ -10,7 +10,7 @@ namespace Runtime.API.Commands
     /// Handles one ticket-open request per instance: the completion source is created once and
     /// every exit path sets it, so a second call on the same instance returns AlreadyExecuting.
     /// </summary>
-    public class OpenAssistanceRequestCommand : ICommandHandler<OpenAssistanceRequestRequest, OpenAssistanceRequestResult>
+    internal class OpenAssistanceRequestHandler : ICommandHandler<OpenAssistanceRequestRequest, OpenAssistanceRequestResult>
     {
         private IAccessServer _accessServer;
 
@@ -18,11 +18,11 @@ namespace Runtime.API.Commands
 
         private IValidator<OpenAssistanceRequestRequest> _validator;
 
-        private ILogger<OpenAssistanceRequestCommand> _logger;
+        private ILogger<OpenAssistanceRequestHandler> _logger;
 
         private readonly ResultCompletionSource<OpenAssistanceRequestResult> _completionSource;
 
-        public OpenAssistanceRequestCommand(IAccessServer service, OpenAssistanceRequestReplyHandler openAssistanceRequestReplyHandler, IValidator<OpenAssistanceRequestRequest> validator, ILogger<OpenAssistanceRequestCommand> logger)
+        public OpenAssistanceRequestHandler(IAccessServer service, OpenAssistanceRequestReplyHandler openAssistanceRequestReplyHandler, IValidator<OpenAssistanceRequestRequest> validator, ILogger<OpenAssistanceRequestHandler> logger)
         {
             _accessServer = service;
             _replyHandler = openAssistanceRequestReplyHandler;

@@ -8,17 +8,17 @@ namespace Runtime.API.Commands
     /// Converts agent replies to open-request messages into AssistanceRequestOpened events carrying
     /// a typed result.
     /// </summary>
-    public class OpenAssistanceRequestReplyHandler
+    internal class OpenAssistanceRequestReplyHandler
     {
-        private readonly AgentClient _agentClient;
+        private readonly AgentController _agentClient;
 
-        private readonly AgentMessageReceivedHandler _messageHandler;
+        private readonly AgentMessageHandler _messageHandler;
 
         private readonly ILogger<OpenAssistanceRequestReplyHandler> _logger;
 
         public event OpenRequestAssistanceReplyReceivedEventHandler AssistanceRequestOpened;
 
-        public OpenAssistanceRequestReplyHandler(UbiquityRuntimeService ubiquityRuntimeService, ILogger<OpenAssistanceRequestReplyHandler> logger)
+        public OpenAssistanceRequestReplyHandler(RuntimeHostService ubiquityRuntimeService, ILogger<OpenAssistanceRequestReplyHandler> logger)
         {
             _agentClient = ubiquityRuntimeService.AgentClient;
             _messageHandler = OnAgentMessageReceived;
@@ -34,7 +34,7 @@ namespace Runtime.API.Commands
             {
                 if (code == AgentMessageCode.DeviceOpenRequestAssistanceReply)
                 {
-                    OpenRequestAssistanceReplyStatus status = ((OpenRequestAssistanceReply)message).Status;
+                    OpenRequestAssistanceReplyStatus status = (OpenRequestAssistanceReplyStatus)((ValueHolder)message).Source;
                     // The delegate is copied to a local so that an unsubscribe between the null
                     // check and the call cannot leave it null.
                     OpenRequestAssistanceReplyReceivedEventHandler openRequestAssistanceReplyReceivedEventHandler = AssistanceRequestOpened;

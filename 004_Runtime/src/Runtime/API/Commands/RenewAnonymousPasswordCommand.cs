@@ -7,16 +7,16 @@ namespace Runtime.API.Commands;
 /// Each instance completes its TaskCompletionSource once, so it serves one HandleAsync call; a
 /// reused instance returns the first result's state as AlreadyExecuting.
 /// </summary>
-public class RenewAnonymousPasswordCommand : ICommandHandler<RenewAnonymousPasswordRequest, RenewAnonymousPasswordResult>
+public class AnonymousPasswordRenewHandler : ICommandHandler<RenewAnonymousPasswordRequest, RenewAnonymousPasswordResult>
 {
     private IAccessServer service;
     private IRuntimeEvent runtimeEvent;
-    private ILogger<RenewAnonymousPasswordCommand> logger;
+    private ILogger<AnonymousPasswordRenewHandler> logger;
     private readonly TaskCompletionSource<RenewAnonymousPasswordResult> taskCompletionSource;
 
-    public RenewAnonymousPasswordCommand(IAccessServer service,
+    public AnonymousPasswordRenewHandler(IAccessServer service,
                                          IRuntimeEvent runtimeEvent,
-                                         ILogger<RenewAnonymousPasswordCommand> logger)
+                                         ILogger<AnonymousPasswordRenewHandler> logger)
     {
         this.service = service;
         this.runtimeEvent = runtimeEvent;
@@ -38,10 +38,9 @@ public class RenewAnonymousPasswordCommand : ICommandHandler<RenewAnonymousPassw
             {
                 return await this.Respond(new RenewAnonymousPasswordResult.NotConnected());
             }
-            else if (!this.service.IsRegistered)
+            else if (this.service.IsRegistered)
             {
-                // This branch runs when the service is not registered, yet returns the Registered
-                // result.
+                // A registered device has no anonymous password to renew.
                 return await this.Respond(new RenewAnonymousPasswordResult.Registered());
             }
 

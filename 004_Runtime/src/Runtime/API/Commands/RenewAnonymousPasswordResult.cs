@@ -3,7 +3,7 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// On success, carries the newly issued anonymous password as a plain string.
 /// </summary>
-public abstract class RenewAnonymousPasswordResult {
+public abstract partial class RenewAnonymousPasswordResult {
     public class Succeeded(string anonymousPassword) : RenewAnonymousPasswordResult {
         public string AnonymousPassword { get; } = anonymousPassword;
     }

@@ -5,12 +5,12 @@ namespace Runtime.API.Commands;
 /// <summary>
 /// Stateless apart from injected services, so calls do not affect one another.
 /// </summary>
-public class ResetIdentityCommand: ICommandHandler<ResetIdentityRequest, ResetIdentityResult>
+public class ResetIdentityHandler: ICommandHandler<ResetIdentityRequest, ResetIdentityResult>
 {
     private IAccessServer accessServer;
-    private ILogger<ResetIdentityCommand> logger;
+    private ILogger<ResetIdentityHandler> logger;
 
-    public ResetIdentityCommand(IAccessServer accessServer, ILogger<ResetIdentityCommand> logger)
+    public ResetIdentityHandler(IAccessServer accessServer, ILogger<ResetIdentityHandler> logger)
     {
         this.accessServer = accessServer;
         this.logger = logger;

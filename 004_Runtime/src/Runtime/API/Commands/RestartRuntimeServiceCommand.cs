@@ -1,7 +1,4 @@
 using Runtime.API.Data;
-using RuntimeService.API;
-using Vapour.Shared.Cqrs;
-using Vapour.Shared.Extensions;
 
 namespace Runtime.API.Commands;
 

@@ -1,5 +1,4 @@
 using Runtime.API.Data;
-using Vapour.Shared.Cqrs;
 
 namespace Runtime.API.Commands;
 

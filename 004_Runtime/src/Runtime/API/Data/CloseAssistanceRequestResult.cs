@@ -4,7 +4,7 @@ namespace Runtime.API.Data
     /// Only an error outcome exists here; the class is not abstract, so the base type itself can
     /// also be created.
     /// </summary>
-    public class CloseAssistanceRequestResult
+    public partial class CloseAssistanceRequestResult
     {
         public class UnexpectedError : CloseAssistanceRequestResult
         {

@@ -4,7 +4,7 @@ namespace Runtime.API.Data;
 /// Base of a closed set of query outcomes; callers tell the cases apart by checking the nested
 /// subtype.
 /// </summary>
-public class ConnectionLogsQueryResult
+public partial class ConnectionLogsQueryResult
 {
    /// <summary>
    /// Per-argument validation messages, keyed by argument name, each key mapping to one or more

@@ -3,7 +3,7 @@ namespace Runtime.API.Data;
 /// <summary>
 /// Closed set of failure outcomes; callers check the subtype to choose a response.
 /// </summary>
-public class OpenAssistanceRequestResult
+public partial class OpenAssistanceRequestResult
 {
    /// <summary>
    /// Argument name mapped to its validation messages.

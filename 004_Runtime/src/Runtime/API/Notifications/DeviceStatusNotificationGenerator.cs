@@ -80,11 +80,11 @@ public class DeviceStatusNotificationGenerator : INotificationGenerator<DeviceSt
 
     private async void OnConnectionStatusChanged(object? sender,
         ConnectionStatusChangedEventArgs e)
-        => await Enqueue(new ConnectionStatusNotification(e.Value.ToAPIEnum()));
+        => await Enqueue(new ConnectionStatusNotification(((ConnectionState)e.Value).ToConnectionStatus()));
 
     private async void OnLicenseStatusChanged(object? sender,
         LicenseStatusChangedEventArgs e)
-        => await Enqueue(new LicenseStatusNotification(e.LicenseSerialNumber, e.LicenseType.ToAPIEnum()));
+        => await Enqueue(new LicenseStatusNotification(e.LicenseSerialNumber, e.LicenseType.ToLicenseType()));
 
     private async void OnAssistanceRequestStatusChanged(object? sender,
         BoolPropertyChangedEventArgs e)
@@ -114,11 +114,11 @@ public class DeviceStatusNotificationGenerator : INotificationGenerator<DeviceSt
 
     private async void OnSslErrorStatusChanged(object? sender,
         SslErrorStatusEventArgs e)
-        => await Enqueue(new SslErrorNotification(e.ErrorCode.ToAPIEnum()));
+        => await Enqueue(new SslErrorNotification(e.ErrorCode.ToSslError()));
 
     private async void OnRegistrationErrorStatusChanged(object? sender,
         RegistrationErrorStatusEventArgs e)
-        => await Enqueue(new RegistrationErrorNotification(e.ErrorCode.ToAPIEnum()));
+        => await Enqueue(new RegistrationErrorNotification(e.ErrorCode.ToRegistrationErrorCode()));
 
     private async void OnUecStatusChanged(object? sender,
         UecStatusChangedEventArgs e)

@@ -1,4 +1,3 @@
-using ConstValue;
 
 namespace Runtime.API.Notifications;
 
@@ -73,17 +72,17 @@ public static class NotificationEnum
         // 1500; unknown kinds become Undefined (0).
         return (LicenseKind)licenseValidationType switch
         {
-            LicenseKind.Free => LicenseType.Free,
-            LicenseKind.Pro => LicenseType.Pro,
-            LicenseKind.Basic => LicenseType.Basic,
-            LicenseKind.ProDemo => LicenseType.ProDemo,
-            LicenseKind.BasicDemo => LicenseType.BasicDemo,
-            LicenseKind.Pro20 => LicenseType.Pro20,
-            LicenseKind.ProR => LicenseType.ProR,
-            LicenseKind.Expired => LicenseType.Expired,
-            LicenseKind.WrongOEM => LicenseType.WrongOEM,
-            LicenseKind.UniQloudRuntime => LicenseType.UniQloudRuntime,
-            LicenseKind.UniQloudRuntimeDemo => LicenseType.UniQloudRuntimeDemo,
+            LicenseKind.Legacy1 => LicenseType.Free,
+            LicenseKind.Legacy2 => LicenseType.Pro,
+            LicenseKind.Legacy3 => LicenseType.Basic,
+            LicenseKind.Legacy4 => LicenseType.ProDemo,
+            LicenseKind.Legacy5 => LicenseType.BasicDemo,
+            LicenseKind.Legacy6 => LicenseType.Pro20,
+            LicenseKind.Legacy7 => LicenseType.ProR,
+            LicenseKind.Legacy100 => LicenseType.Expired,
+            LicenseKind.Legacy101 => LicenseType.WrongOEM,
+            LicenseKind.ITTeam => LicenseType.UniQloudRuntime,
+            LicenseKind.Mentor => LicenseType.UniQloudRuntimeDemo,
             _ => LicenseType.Undefined
         };
     }

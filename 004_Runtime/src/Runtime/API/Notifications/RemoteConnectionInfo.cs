@@ -1,4 +1,3 @@
-using IpcClient.Contracts;
 
 namespace Runtime.API.Notifications;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 
-using Runtime.API.Notifications.EventArgs;
 
 using static Runtime.API.Notifications.IRuntimeEvent;
-using static Notification;
 
 namespace Runtime.API.Notifications
 {
@@ -13,7 +11,7 @@ namespace Runtime.API.Notifications
     /// connection into typed events. Handlers run synchronously on whichever thread raised the
     /// source change.
     /// </summary>
-    public class RuntimeEvent : IRuntimeEvent, IDisposable
+    internal class RuntimeEvent : IRuntimeEvent, IDisposable
     {
         private StringPropertyChangedHandler deviceNameChanged;
         private AnonymousCredentialChangedHandler anonymousCredentialChanged;
@@ -32,19 +30,19 @@ namespace Runtime.API.Notifications
         private ChatMessageReceivedEventHandler chatMessageReceived;
         private WebUIPasswordProtectionChangedEventHandler webUIPasswordProtectionChanged;
 
-        private readonly FleckLog fleckLog;
-        private readonly ServerConnection serverConnection;
+        private readonly AgentController fleckLog;
+        private readonly FailoverConnection serverConnection;
         private readonly UecRegistryWatcher uecRegistryWatcher;
         private bool disposed;
 
-        public RuntimeEvent(UbiquityRuntimeService ubiquityRuntimeService)
+        public RuntimeEvent(RuntimeHostService ubiquityRuntimeService)
         {
             fleckLog = ubiquityRuntimeService.FleckLog;
             fleckLog.PropertyChanged += FleckLog_PropertyChanged;
             fleckLog.NotificationReceived += FleckLog_NotificationReceived;
             // Registers a callback that receives password-protection updates; it must be removed
-            // in Dispose through RemoveListener.
-            fleckLog.GetPasswordProtection(WebUIPasswordProtectionUpdated);
+            // in Dispose through RemovePasswordProtectionStatusChanged.
+            fleckLog.AddPasswordProtectionStatusChanged(WebUIPasswordProtectionUpdated);
 
             // The server connection is taken once here, so a ServerConn replaced later on fleckLog
             // would not be observed.
@@ -231,17 +229,17 @@ namespace Runtime.API.Notifications
             switch (eventId)
             {
                 case AgentMessageCode.Chat:
-                    var chat = (Chat)data;
+                    var chat = (LoginPair)data;
                     // The cast assumes the payload for a Chat code is always a Chat; any other
                     // payload type throws InvalidCastException on the agent's notification thread
                     // instead of being skipped.
-                    chatMessageReceived?.Invoke(this, new ChatMessageReceivedEventArgs(chat.MessageText, chat.SenderFullName));
+                    chatMessageReceived?.Invoke(this, new ChatMessageReceivedEventArgs(chat.Secret, chat.Login));
                     break;
                 case AgentMessageCode.RuntimeAccessAuthorizationRequest:
-                    var authrequest = (RuntimeAuthorizationRequest)data;
+                    var authrequest = (SignedMessage)data;
                     // The Guid constructor throws if ConnectionID is not a parseable GUID string,
                     // so a malformed request raises no event at all.
-                    runtimeAuthorizationRequested?.Invoke(this, new RuntimeAuthorizationRequestedEventArgs(new Guid(authrequest.ConnectionID), authrequest.ConnectionOrigIpAddress, authrequest.ProtocolType));
+                    runtimeAuthorizationRequested?.Invoke(this, new RuntimeAuthorizationRequestedEventArgs(new Guid(authrequest.Body), authrequest.Sender, authrequest.Recipient));
                     break;
             }
         }
@@ -348,9 +346,9 @@ namespace Runtime.API.Notifications
             {
                 fleckLog.PropertyChanged -= FleckLog_PropertyChanged;
                 fleckLog.NotificationReceived -= FleckLog_NotificationReceived;
-                // The password-protection callback is registered through GetPasswordProtection
+                // The password-protection callback is registered through AddPasswordProtectionStatusChanged
                 // rather than an event, so it has its own removal call.
-                fleckLog.RemoveListener(WebUIPasswordProtectionUpdated);
+                fleckLog.RemovePasswordProtectionStatusChanged(WebUIPasswordProtectionUpdated);
                 serverConnection.PropertyChanged -= ServerConnection_PropertyChanged;
                 // Same guard as construction, since the watcher field stays null when the feature
                 // is unavailable.

@@ -1,4 +1,3 @@
-using Container;
 
 namespace Runtime.API.Notifications
 {

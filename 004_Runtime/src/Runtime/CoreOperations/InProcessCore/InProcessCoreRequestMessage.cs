@@ -9,9 +9,9 @@ public abstract class InProcessCoreRequestMessage<TMessageResponse> : IInProcess
     {
         Type = type;
         Request = request;
-        // Created without options, so the awaiting caller's continuation may run inline on the
-        // thread that completes the response.
-        ResponseSource = new TaskCompletionSource<TMessageResponse>();
+        // Continuations run asynchronously: run inline, a caller's code would run on the server's
+        // receive loop, and a later blocking call into the core from it would never be read.
+        ResponseSource = new TaskCompletionSource<TMessageResponse>(TaskCreationOptions.RunContinuationsAsynchronously);
     }
 
     public RequestMessageType Type { get; init; }

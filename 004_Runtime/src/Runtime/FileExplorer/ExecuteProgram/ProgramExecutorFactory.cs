@@ -5,6 +5,7 @@ public class ProgramExecutorFactory : IProgramExecutorFactory
     public IProgramExecutor MakeProgramExecutor()
     {
         if (OperatingSystem.IsWindows()) return new WindowsProgramExecutor();
+        if (OperatingSystem.IsLinux()) return new LinuxProgramExecutor();
 
         throw new NotImplementedException();
     }

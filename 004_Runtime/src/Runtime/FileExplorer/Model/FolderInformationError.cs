@@ -14,8 +14,8 @@ public class FolderInformationError : FolderInformationResult
     }
 
     /// <summary>
-    /// Only GenericError, FolderNotFound and UnauthorizedAccess are accepted; Success or any other
-    /// value throws ArgumentOutOfRangeException.
+    /// Success or any unlisted value throws ArgumentOutOfRangeException, so call this only for
+    /// failures.
     /// </summary>
     public FolderInformationError(FolderInformationResponse.Types.Result grpcErrorCode)
     {
@@ -25,6 +25,9 @@ public class FolderInformationError : FolderInformationResult
             FolderInformationResponse.Types.Result.FolderNotFound => FolderInformationErrorCode.NotFound,
             FolderInformationResponse.Types.Result.UnauthorizedAccess => FolderInformationErrorCode
                 .UnauthorizedAccess,
+            FolderInformationResponse.Types.Result.NotAccessibleByFileTransfer => FolderInformationErrorCode
+                .NotAccessibleByFileTransfer,
+            FolderInformationResponse.Types.Result.SpecialEntry => FolderInformationErrorCode.SpecialEntry,
             _ => throw new ArgumentOutOfRangeException(nameof(grpcErrorCode), grpcErrorCode, null)
         };
 

@@ -42,6 +42,9 @@ public static class FolderInformationExtensions
                 FolderInformationErrorCode.NotFound => FolderInformationResponse.Types.Result.FolderNotFound,
                 FolderInformationErrorCode.UnauthorizedAccess => FolderInformationResponse.Types.Result
                     .UnauthorizedAccess,
+                FolderInformationErrorCode.NotAccessibleByFileTransfer => FolderInformationResponse.Types.Result
+                    .NotAccessibleByFileTransfer,
+                FolderInformationErrorCode.SpecialEntry => FolderInformationResponse.Types.Result.SpecialEntry,
                 _ => throw new ArgumentOutOfRangeException(nameof(errorGrpcResponse.ErrorCode),
                                                            errorGrpcResponse.ErrorCode, null)
             };

@@ -170,11 +170,11 @@ public class SendFilesInformationProvider(
 
         var folderInformation = new FolderInformation(
           folderPath,
-          lastAccessTimeUtc: directoryInfo.LastAccessTime,
-          lastWriteTimeUtc: directoryInfo.LastWriteTime,
-          creationTimeUtc: directoryInfo.CreationTime,
-          files: folders,
-          subFolders: subFolders);
+          lastAccessTime: directoryInfo.LastAccessTime,
+          lastWriteTime: directoryInfo.LastWriteTime,
+          creationTime: directoryInfo.CreationTime,
+          subFileNames: folders,
+          subFolderNames: subFolders);
 
         result = new FolderInformationSuccess(folderInformation);
       }

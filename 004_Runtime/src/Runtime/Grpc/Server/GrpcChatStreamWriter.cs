@@ -9,15 +9,15 @@ namespace Runtime.Grpc.Server
 	/// Forwards supervisor chat events to one client stream, from InitializeStream until
 	/// ResetStream.
 	/// </summary>
-	public class GrpcChatStreamWriter : IGrpcStreamWriter<RuntimeConnector.ChatMessage>
+	internal class GrpcChatStreamWriter : Runtime.GrpcServices.IGrpcStreamWriter<RuntimeConnector.ChatMessage>
 	{
 		private IServerStreamWriter<RuntimeConnector.ChatMessage>? chatStream;
 
 		private readonly object syncRoot = new object();
 
-		private readonly IRuntimeEvent runtimeEvent;
+		private readonly ISessionEvents runtimeEvent;
 
-		public GrpcChatStreamWriter(IRuntimeEvent runtimeEvent)
+		public GrpcChatStreamWriter(ISessionEvents runtimeEvent)
 		{
 			this.runtimeEvent = runtimeEvent;
 		}
@@ -27,14 +27,14 @@ namespace Runtime.Grpc.Server
 			chatStream = stream;
 			// Subscribing after the stream is assigned means an event raised right away finds a
 			// stream to write to.
-			runtimeEvent.ChatMessageReceived += Instance_OnChatMessageReceived;
+			runtimeEvent.SubscribeChatMessageReceived(Instance_OnChatMessageReceived);
 		}
 
 		public void ResetStream()
 		{
 			// Unsubscribing before clearing the field stops new events; one already running still
 			// sees null under the lock and returns.
-			runtimeEvent.ChatMessageReceived -= Instance_OnChatMessageReceived;
+			runtimeEvent.UnsubscribeChatMessageReceived(Instance_OnChatMessageReceived);
 			chatStream = null;
 		}
 

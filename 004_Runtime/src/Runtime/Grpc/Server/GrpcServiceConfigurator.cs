@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Runtime.API.Notifications;
-using Runtime.Configuration;
 using System.Threading;
 
 namespace Runtime.Grpc.Server
@@ -15,10 +14,10 @@ namespace Runtime.Grpc.Server
 		{
 			// Scoped registrations give each gRPC call its own writers, so each client stream has
 			// its own subscription.
-			builder.Services.AddScoped<IGrpcCommandExecutor, GrpcCommandExecutor>();
-			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.Notification>, GrpcNotificationStreamWriter>();
+			builder.Services.AddScoped<GrpcServices.Connector.IGrpcCommandExecutor, GrpcCommandExecutor>();
+			builder.Services.AddScoped<GrpcServices.IGrpcStreamWriter<RuntimeConnector.Notification>, NotificationForwarder>();
 			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.ApplicationLog>, GrpcLogStreamWriter>();
-			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.ChatMessage>, GrpcChatStreamWriter>();
+			builder.Services.AddScoped<GrpcServices.IGrpcStreamWriter<RuntimeConnector.ChatMessage>, GrpcChatStreamWriter>();
 			builder.Services.AddGrpc();
 		}
 
@@ -28,7 +27,7 @@ namespace Runtime.Grpc.Server
 			// the endpoint is reachable only from this machine.
 			serverOptions.ListenLocalhost(5931, (listenOptions) =>
 				{
-					listenOptions.UseHttps(X509Certificates.Server);
+					listenOptions.UseHttps(Security.CertificateProvider.LoadOrCreateCertificate());
 				});
 		}
 
@@ -38,7 +37,7 @@ namespace Runtime.Grpc.Server
 
 		public void MapEndpoints(WebApplication app, CancellationToken e)
 		{
-			app.MapGrpcService<GrpcDispatcherService>().RequireHost("127.0.0.1:" + 5931);
+			app.MapGrpcService<RuntimeConnectorService>().RequireHost("127.0.0.1:" + 5931);
 		}
 	}
 }

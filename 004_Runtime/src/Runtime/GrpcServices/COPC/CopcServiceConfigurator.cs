@@ -15,7 +15,7 @@ public class CopcServiceConfigurator : IHostStartup
     builder.Services.AddScoped<CopcClient, CopcDeviceService>();
     builder.Services.AddScoped<IGrpcStreamWriter<NotificationSubscribeResponse>, SubscriptionNotifier>();
 
-    builder.Services.AddKeyedSingleton<RateLimiter>("GenericCOPCRateLimiterName", new FixedWindowRateLimiter(new FixedWindowRateLimiterOptions
+    builder.Services.AddKeyedSingleton<RateLimiter>(GetCOPCDeviceTokenRateLimiterName, new FixedWindowRateLimiter(new FixedWindowRateLimiterOptions
     {
       PermitLimit = 1,
       Window = TimeSpan.FromSeconds(1),
@@ -25,7 +25,7 @@ public class CopcServiceConfigurator : IHostStartup
 
     builder.Services.AddRateLimiter(e =>
     {
-      e.AddFixedWindowLimiter("generic_rate_limiter", options =>
+      e.AddFixedWindowLimiter(GenericCOPCRateLimiterName, options =>
       {
         options.PermitLimit = 100;
         options.Window = TimeSpan.FromSeconds(5);

@@ -49,6 +49,7 @@ public class GrpcLogStreamWriter(
     }
     catch (Exception e)
     {
+      stream = null; // the log line below comes back through this sink; it must not write again
       Log.Logger.Error(e, "Unable to send application log over grpc stream");
     }
   }

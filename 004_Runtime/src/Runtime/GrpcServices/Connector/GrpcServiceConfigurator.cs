@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.Extensions.Hosting;
 using RuntimeConnector;
+using Runtime.Security;
 using Serilog;
 
 namespace Runtime.GrpcServices.Connector;
@@ -14,7 +15,8 @@ public class GrpcServiceConfigurator : IHostStartup
     builder.Services.AddScoped<IGrpcCommandExecutor, GrpcCommandExecutor>();
     builder.Services.AddScoped<IGrpcStreamWriter<Notification>, NotificationForwarder>();
     builder.Services.AddScoped<IGrpcStreamWriter<ApplicationLog>, GrpcLogStreamWriter>();
-    builder.Services.AddScoped<IGrpcStreamWriter<ChatMessage>, ChatStreamWriter>();
+    builder.Services.AddScoped<IGrpcStreamWriter<ChatMessage>, Runtime.Grpc.Server.GrpcChatStreamWriter>();
+    builder.Services.AddGrpc();
   }
 
   public void ConfigureKestrelEndpoint(KestrelServerOptions serverOptions, IHostEnvironment e)
@@ -34,5 +36,10 @@ public class GrpcServiceConfigurator : IHostStartup
 
   public void ConfigureMiddlewares(WebApplication app)
   {
+  }
+
+  public void MapEndpoints(WebApplication app, CancellationToken e)
+  {
+    app.MapGrpcService<RuntimeConnectorService>().RequireHost("127.0.0.1:5931", "localhost:5931");
   }
 }

@@ -9,7 +9,7 @@ namespace Runtime.API.Commands.Authentication;
 /// Turns a password check into one of three outcomes: success, failure or an unexpected error
 /// carrying the exception message.
 /// </summary>
-public class AuthenticateByPasswordCommand : ICommandHandler<AuthenticateByPasswordRequest, AuthenticationResult>
+internal class AuthenticateByPasswordCommand : ICommandHandler<AuthenticateByPasswordRequest, AuthenticationResult>
 {
     readonly RuntimeWebUICredentialManager m_CredentialManager;
     readonly ILogger<AuthenticateByPasswordCommand> m_Logger;

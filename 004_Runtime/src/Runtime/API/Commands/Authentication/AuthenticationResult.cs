@@ -3,7 +3,7 @@ namespace Runtime.API.Commands.Authentication;
 /// <summary>
 /// Outcome base; callers tell cases apart by subclass type.
 /// </summary>
-public abstract class AuthenticationResult
+public abstract partial class AuthenticationResult
 {
     public class UnexpectedError : AuthenticationResult
     {

@@ -37,7 +37,7 @@ public class CloseAssistanceRequestTransformer : IOutputTransformer<CloseAssista
                     statusCode: StatusCodes.Status417ExpectationFailed,
                     detail: "The user already closed this assistance session",
                     title: "The user already closed this assistance session",
-                    errorCode: CloseAssistanceRequestErrorCodes.RequestAlreadyClosed
+                    errorEnum: CloseAssistanceRequestErrorCodes.RequestAlreadyClosed, request: request
                 );
             default:
                 // A result subtype without a case above ends up here and throws, so new outcomes

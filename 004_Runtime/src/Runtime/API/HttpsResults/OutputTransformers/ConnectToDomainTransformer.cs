@@ -24,7 +24,7 @@ public class ConnectToDomainTransformer : IOutputTransformer<ConnectToDomainResu
                     statusCode: StatusCodes.Status417ExpectationFailed,
                     detail: "The user is already connected to a domain",
                     title: "The user is already connected to a domain",
-                    errorCode: ConnectToDomainErrorCode.AlreadyConnected
+                    errorEnum: ConnectToDomainErrorCode.AlreadyConnected, request: request
                 );
             case ConnectToDomainResult.UnexpectedError unexpectedError:
                 return Results.Extensions.UnexpectedError(request, unexpectedError.Message);

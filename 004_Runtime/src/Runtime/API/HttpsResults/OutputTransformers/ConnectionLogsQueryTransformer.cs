@@ -44,7 +44,7 @@ public class ConnectionLogsQueryTransformer : IOutputTransformer<ConnectionLogsQ
                     statusCode: StatusCodes.Status400BadRequest,
                     detail: "The amount of requested data is too big, try to reduce the time frame",
                     title: "The amount of requested data is too big, try to reduce the time frame",
-                    errorCode: ExportConnectionLogsErrorCodes.CantProcessTheAmountOfDataRequested
+                    errorEnum: ExportConnectionLogsErrorCodes.CantProcessTheAmountOfDataRequested, request: request
                 );
             case ConnectionLogsQueryResult.AlreadyExecuting:
                 return Results.Extensions.AlreadyExecuting(request);

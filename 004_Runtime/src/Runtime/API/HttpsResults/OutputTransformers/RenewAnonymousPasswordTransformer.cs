@@ -28,10 +28,10 @@ namespace Runtime.API.HttpsResults.OutputTransformers
 
 				RenewAnonymousPasswordResult.Registered =>
 					Results.Extensions.Problem(
-						type: "https://problems.example/problems/already-registered",
+						detail: "AnonymousPasswordAlreadyRegistered",
 						title: "AnonymousPasswordAlreadyRegistered",
 						statusCode: StatusCodes.Status417ExpectationFailed,
-						errorCode: RenewAnonymousPasswordErrorCodes.AlreadyRegistered,
+						errorEnum: RenewAnonymousPasswordErrorCodes.AlreadyRegistered,
 						request: request
 					),
 

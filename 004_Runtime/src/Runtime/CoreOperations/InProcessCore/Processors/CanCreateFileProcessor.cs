@@ -12,7 +12,7 @@ namespace Runtime.CoreOperations.InProcessCore.Processors;
 public class CanCreateFileProcessor(IReceiveFilesPerformer receiveFilesPerformer, ILogger<CanCreateFileProcessor> logger)
     : InProcessCoreRequestProcessor<CanCreateFileMessageRequest,
         CanCreateFileRequestMessage,
-        CanCreateFileMessageResponse>
+        CanCreateFileMessageResponse>(logger)
 {
     /// <summary>
     /// The check runs synchronously, so the result is wrapped in a completed task.

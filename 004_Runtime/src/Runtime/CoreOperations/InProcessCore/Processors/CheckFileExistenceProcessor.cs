@@ -12,7 +12,7 @@ namespace Runtime.CoreOperations.InProcessCore.Processors;
 public class CheckFileExistenceProcessor(IReceiveFilesPerformer receiveFilesPerformer, ILogger<CheckFileExistenceProcessor> logger)
     : InProcessCoreRequestProcessor<CheckFileExistenceMessageRequest,
         CheckFileExistenceRequestMessage,
-        CheckFileExistenceMessageResponse>
+        CheckFileExistenceMessageResponse>(logger)
 {
     /// <summary>
     /// The check runs synchronously, so the result is wrapped in a completed task.

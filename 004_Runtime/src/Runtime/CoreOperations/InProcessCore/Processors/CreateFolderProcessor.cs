@@ -15,6 +15,12 @@ public class CreateFolderProcessor : InProcessCoreRequestProcessor<CreateFolderM
 {
     private readonly IReceiveFilesPerformer _receiveFilesPerformer;
     private readonly ILogger<CreateFolderProcessor>_logger;
+
+    public CreateFolderProcessor(IReceiveFilesPerformer receiveFilesPerformer, ILogger<CreateFolderProcessor> logger) : base(logger)
+    {
+        _receiveFilesPerformer = receiveFilesPerformer;
+        _logger = logger;
+    }
     
     protected override Task<CreateFolderMessageResponse> ProcessMessageAsync(CreateFolderMessageRequest request)
     {

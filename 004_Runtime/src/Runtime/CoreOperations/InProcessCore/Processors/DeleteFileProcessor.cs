@@ -14,6 +14,12 @@ public class DeleteFileProcessor : InProcessCoreRequestProcessor<DeleteFileMessa
 {
     private readonly IDeleteFilePerformer _deleteFilePerformer;
     private readonly ILogger<DeleteFileProcessor> _logger;
+
+    public DeleteFileProcessor(IDeleteFilePerformer deleteFilePerformer, ILogger<DeleteFileProcessor> logger) : base(logger)
+    {
+        _deleteFilePerformer = deleteFilePerformer;
+        _logger = logger;
+    }
     
     protected override Task<DeleteFileMessageResponse> ProcessMessageAsync(DeleteFileMessageRequest request)
     {

@@ -13,6 +13,11 @@ namespace Runtime.CoreOperations.InProcessCore.Processors;
 public class ExecuteCADProcessor : InProcessCoreRequestProcessor<EmptyMessageRequest, ExecuteCADRequestMessage, EmptyMessageResponse>
 {
     private readonly ILogger<ExecuteCADProcessor> _logger;
+
+    public ExecuteCADProcessor(ILogger<ExecuteCADProcessor> logger) : base(logger)
+    {
+        _logger = logger;
+    }
     
     protected override Task<EmptyMessageResponse> ProcessMessageAsync(EmptyMessageRequest payload)
     {

@@ -14,6 +14,12 @@ public class ExecuteProgramProcessor : InProcessCoreRequestProcessor<ExecuteProg
 {
     private readonly ILogger<ExecuteProgramProcessor> _logger;
     private readonly IProgramExecutorFactory _programExecutorFactory;
+
+    public ExecuteProgramProcessor(ILogger<ExecuteProgramProcessor> logger, IProgramExecutorFactory programExecutorFactory) : base(logger)
+    {
+        _logger = logger;
+        _programExecutorFactory = programExecutorFactory;
+    }
     
     protected override Task<ExecuteProgramMessageResponse> ProcessMessageAsync(ExecuteProgramMessageRequest request)
     {

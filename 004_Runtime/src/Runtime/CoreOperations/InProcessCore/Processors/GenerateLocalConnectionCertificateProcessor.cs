@@ -14,6 +14,12 @@ public class GenerateLocalConnectionCertificateProcessor : InProcessCoreRequestP
 {
     private readonly ICertificateGenerator _certificateGenerator;
     private readonly ILogger<GenerateLocalConnectionCertificateProcessor> _logger;
+
+    public GenerateLocalConnectionCertificateProcessor(ICertificateGenerator certificateGenerator, ILogger<GenerateLocalConnectionCertificateProcessor> logger) : base(logger)
+    {
+        _certificateGenerator = certificateGenerator;
+        _logger = logger;
+    }
     
     protected override Task<GenerateCertificateResponse> ProcessMessageAsync(EmptyMessageRequest payload)
     {

@@ -13,6 +13,12 @@ public class GenerateLocalhostCertificateProcessor : InProcessCoreRequestProcess
 {
     private readonly ICertificateGenerator _certificateGenerator;
     private readonly ILogger<GenerateLocalhostCertificateProcessor> _logger;
+
+    public GenerateLocalhostCertificateProcessor(ICertificateGenerator certificateGenerator, ILogger<GenerateLocalhostCertificateProcessor> logger) : base(logger)
+    {
+        _certificateGenerator = certificateGenerator;
+        _logger = logger;
+    }
     
     protected override Task<GenerateCertificateResponse> ProcessMessageAsync(EmptyMessageRequest payload)
     {

@@ -14,6 +14,12 @@ public class GetFileInformationProcessor : InProcessCoreRequestProcessor<GetFile
 {
     private readonly ISendFilesInformationProvider _sendFilesInformationProvider;
     private readonly ILogger<GetFileInformationProcessor> _logger;
+
+    public GetFileInformationProcessor(ISendFilesInformationProvider sendFilesInformationProvider, ILogger<GetFileInformationProcessor> logger) : base(logger)
+    {
+        _sendFilesInformationProvider = sendFilesInformationProvider;
+        _logger = logger;
+    }
     
     protected override Task<GetFileInformationMessageResponse> ProcessMessageAsync(GetFileInformationMessageRequest request)
     {

@@ -14,6 +14,12 @@ public class GetFolderInformationProcessor : InProcessCoreRequestProcessor<GetFo
 {
     private readonly ISendFilesInformationProvider _sendFilesInformationProvider;
     private readonly ILogger<GetFolderInformationProcessor> _logger;
+
+    public GetFolderInformationProcessor(ISendFilesInformationProvider sendFilesInformationProvider, ILogger<GetFolderInformationProcessor> logger) : base(logger)
+    {
+        _sendFilesInformationProvider = sendFilesInformationProvider;
+        _logger = logger;
+    }
     
     protected override Task<GetFolderInformationMessageResponse> ProcessMessageAsync(GetFolderInformationMessageRequest request)
     {

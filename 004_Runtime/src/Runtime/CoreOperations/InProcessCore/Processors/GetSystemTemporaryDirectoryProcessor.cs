@@ -13,6 +13,12 @@ public class GetSystemTemporaryDirectoryProcessor : InProcessCoreRequestProcesso
 {
     private readonly ILogger<GetSystemTemporaryDirectoryProcessor> _logger;
     private readonly IFileSystemHelperStrategyFactory _systemHelperStrategyFactory;
+
+    public GetSystemTemporaryDirectoryProcessor(ILogger<GetSystemTemporaryDirectoryProcessor> logger, IFileSystemHelperStrategyFactory systemHelperStrategyFactory) : base(logger)
+    {
+        _logger = logger;
+        _systemHelperStrategyFactory = systemHelperStrategyFactory;
+    }
     
     protected override Task<GetSystemTemporaryDirectoryMessageResponse> ProcessMessageAsync(EmptyMessageRequest payload)
     {

@@ -12,6 +12,11 @@ namespace Runtime.CoreOperations.InProcessCore.Processors;
 public class KillProcessProcessor : InProcessCoreRequestProcessor<KillProcessMessageRequest, KillProcessRequestMessage, KillProcessMessageResponse>
 {
     private readonly ILogger<KillProcessProcessor> _logger;
+
+    public KillProcessProcessor(ILogger<KillProcessProcessor> logger) : base(logger)
+    {
+        _logger = logger;
+    }
     
     protected override Task<KillProcessMessageResponse> ProcessMessageAsync(KillProcessMessageRequest request)
     {

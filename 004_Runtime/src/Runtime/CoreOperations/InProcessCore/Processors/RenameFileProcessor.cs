@@ -14,6 +14,12 @@ public class RenameFileProcessor : InProcessCoreRequestProcessor<RenameFileMessa
 {
     private readonly IRenameFilePerformer _renameFilePerformer;
     private readonly ILogger<RenameFileProcessor> _logger;
+
+    public RenameFileProcessor(IRenameFilePerformer renameFilePerformer, ILogger<RenameFileProcessor> logger) : base(logger)
+    {
+        _renameFilePerformer = renameFilePerformer;
+        _logger = logger;
+    }
     
     protected override Task<RenameFileMessageResponse> ProcessMessageAsync(RenameFileMessageRequest request)
     {

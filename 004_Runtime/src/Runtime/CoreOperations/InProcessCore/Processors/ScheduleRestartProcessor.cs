@@ -16,6 +16,11 @@ public class ScheduleRestartProcessor : InProcessCoreRequestProcessor<EmptyMessa
 {
 	private readonly ILogger<ScheduleRestartProcessor> _logger;
 
+	public ScheduleRestartProcessor(ILogger<ScheduleRestartProcessor> logger) : base(logger)
+	{
+		_logger = logger;
+	}
+
 	protected override Task<ScheduleRestartMessageResponse> ProcessMessageAsync(EmptyMessageRequest payload)
 	{
 		try

@@ -11,6 +11,12 @@ public class SetFileInformationProcessor
     private ILogger<SetFileInformationProcessor> m_Logger;
     private IReceiveFilesPerformer m_ReceiveFilesPerformer;
 
+    public SetFileInformationProcessor(ILogger<SetFileInformationProcessor> logger, IReceiveFilesPerformer receiveFilesPerformer) : base(logger)
+    {
+        m_Logger = logger;
+        m_ReceiveFilesPerformer = receiveFilesPerformer;
+    }
+
     protected override Task<EmptyMessageResponse> ProcessMessageAsync(SetFileInformationMessageRequest payload)
     {
         try

@@ -11,6 +11,11 @@ public class StartSECServiceProcessor : InProcessCoreRequestProcessor<EmptyMessa
 {
     private ILogger<StartSECServiceProcessor> m_Logger;
 
+    public StartSECServiceProcessor(ILogger<StartSECServiceProcessor> logger) : base(logger)
+    {
+        m_Logger = logger;
+    }
+
     protected override async Task<StartSECServiceMessageResponse> ProcessMessageAsync(EmptyMessageRequest payload)
     {
         try

@@ -10,6 +10,11 @@ public class StopRemoteDesktopProcessor : InProcessCoreRequestProcessor<EmptyMes
 {
     private ILogger<StopRemoteDesktopProcessor> m_Logger;
 
+    public StopRemoteDesktopProcessor(ILogger<StopRemoteDesktopProcessor> logger) : base(logger)
+    {
+        m_Logger = logger;
+    }
+
     protected override Task<StopRemoteDesktopResponse> ProcessMessageAsync(EmptyMessageRequest payload)
     {
         try

@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using Runtime.API.Notifications;
+using Runtime.Internal;
+using Runtime.Internal.Supervisors;
+using Serilog;
+
+internal delegate void PasswordProtectionStatusHandler(object sender, WebUIPasswordProtectionStatus status);
+
+/// <summary>
+/// The remote-access agent (older name RuntimeAccessApplicationContext): the device's identity on
+/// the access server, its anonymous credentials, the assistance request state, the supervisors
+/// connected to it, and the requests it sends over its connection to the access server. Replies
+/// and notifications reach listeners through <see cref="ico"/>.
+/// </summary>
+internal sealed class AgentController : INotifyPropertyChanged, IDisposable
+{
+    public enum ConnectionMode
+    {
+        Always,
+        DigitalIOOnly,
+        DigitalIOAndSMS,
+        SMSOnly
+    }
+
+    public static readonly string ServiceName = BrandingResources.AppResources.RuntimeAccountServiceName;
+
+    private readonly Serilog.ILogger _logger = Log.ForContext<AgentController>();
+    private readonly IServiceHost _host;
+    private readonly object _passwordProtectionLock = new object();
+    private PasswordProtectionStatusHandler _passwordProtectionChanged;
+    private bool _isAnonymous = true;
+    private string _anonymousId;
+    private string _anonymousPassword;
+    private byte[] _deviceId;
+    private byte[] _domainGuid;
+    private byte[] _tenantGuid;
+    private string _deviceName;
+    private string _domainName;
+    private string _licenseSerialNumber;
+    private LicenseKind _licenseType;
+    private RegistrationStatus _lastRegistrationStatus;
+    private SslErrorCode _sslErrorStatus;
+    private bool _requireInfoForAssistanceRequest;
+    private bool _canRequestAssistance;
+    private bool _assistanceRequested;
+    private WebUIPasswordProtectionStatus _passwordProtectionStatus;
+
+    public AgentController(IServiceHost host)
+    {
+        _host = host;
+        ServerConn = new ConnectionInfoFactory().BuildPacket(AppConfiguration.GetInstance(), host, nameof(ServerConn));
+    }
+
+    /// <summary>Replies from the access server and notifications, with their payload.</summary>
+    public event AgentMessageHandler ico;
+
+    public event AgentMessageHandler OnAgentNotificationEvent
+    {
+        add => ico += value;
+        remove => ico -= value;
+    }
+
+    public event AgentMessageHandler MessageReceived { add => ico += value; remove => ico -= value; }
+    public event AgentMessageHandler AgentMessageReceived { add => ico += value; remove => ico -= value; }
+    public event AgentMessageHandler NotificationReceived { add => ico += value; remove => ico -= value; }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    public FailoverConnection ServerConn { get; }
+
+    /// <summary>Connected supervisors keyed by their id in byte form (compared by content).</summary>
+    public Dictionary<byte[], Supervisor> SupervisorListeners { get; } = new Dictionary<byte[], Supervisor>(new ByteKeyComparer());
+
+    public Dictionary<byte[], Supervisor> Sessions => SupervisorListeners;
+
+    public AgentOperationLog OperationLog { get; } = new AgentOperationLog();
+
+    /// <summary>Network parts of the agent (VPN addresses, LAN discovery, internet sharing).</summary>
+    public AgentNetworkPart NetconControl { get; } = new AgentNetworkPart("VPN");
+    public AgentNetworkPart LanDiscoveryListener { get; } = new AgentNetworkPart("LAN discovery");
+    public AgentNetworkPart ProxyControl { get; } = new AgentNetworkPart("internet sharing");
+    public AgentNetworkPart networkInfo => ProxyControl;
+    public AgentNetworkPart transferService => ProxyControl;
+
+    public ConnectionMode ConnectionPolicy { get; set; } = ConnectionMode.Always;
+
+    public bool DIO_connect_enabled;
+
+    /// <summary>True once a connection was requested and until a disconnect is requested.</summary>
+    public bool WasConnected { get; private set; }
+
+    public RemoteControlMode ControlMode { get; set; } = RemoteControlMode.Undefined;
+
+    public uint DisplayIndex { get; set; }
+
+    public bool CanRemoteDesktop { get; set; }
+
+    public bool IsAnonymous { get => _isAnonymous; set => Set(ref _isAnonymous, value); }
+    public string AnonymousID { get => _anonymousId; set => Set(ref _anonymousId, value); }
+    public string AnonymousPassword { get => _anonymousPassword; set => Set(ref _anonymousPassword, value); }
+    public byte[] DeviceID { get => _deviceId; set => Set(ref _deviceId, value); }
+    public byte[] DomainGuid { get => _domainGuid; set => Set(ref _domainGuid, value); }
+    public byte[] TenantGuid { get => _tenantGuid; set => Set(ref _tenantGuid, value); }
+    public string DeviceName { get => _deviceName; set => Set(ref _deviceName, value); }
+    public string DomainName { get => _domainName; set => Set(ref _domainName, value); }
+    public string LicenseSerialNumber { get => _licenseSerialNumber; set => Set(ref _licenseSerialNumber, value); }
+    public LicenseKind LicenseType { get => _licenseType; set => Set(ref _licenseType, value); }
+    public RegistrationStatus LastRegistrationStatus { get => _lastRegistrationStatus; set => Set(ref _lastRegistrationStatus, value); }
+    public SslErrorCode SSLErrorStatus { get => _sslErrorStatus; set => Set(ref _sslErrorStatus, value); }
+    public bool RequireInfoForAssistanceRequest { get => _requireInfoForAssistanceRequest; set => Set(ref _requireInfoForAssistanceRequest, value); }
+    public bool CanRequestAssistance { get => _canRequestAssistance; set => Set(ref _canRequestAssistance, value); }
+    public bool AssistanceRequested { get => _assistanceRequested; set => Set(ref _assistanceRequested, value); }
+
+    public WebUIPasswordProtectionStatus PasswordProtectionStatus
+    {
+        get => _passwordProtectionStatus;
+        set
+        {
+            _passwordProtectionStatus = value;
+            _passwordProtectionChanged?.Invoke(this, value);
+        }
+    }
+
+    public void AddPasswordProtectionStatusChanged(PasswordProtectionStatusHandler handler)
+    {
+        lock (_passwordProtectionLock)
+            _passwordProtectionChanged += handler;
+    }
+
+    public void RemovePasswordProtectionStatusChanged(PasswordProtectionStatusHandler handler)
+    {
+        lock (_passwordProtectionLock)
+            _passwordProtectionChanged -= handler;
+    }
+
+    public int GetSessionCount()
+    {
+        lock (SupervisorListeners)
+            return SupervisorListeners.Count;
+    }
+
+    /// <summary>
+    /// Asks for the server connection: the requested state becomes Connected and the link is opened
+    /// to the hosts and port read again from the settings. ServerConn stays the same object, since
+    /// listeners keep it.
+    /// </summary>
+    public void Connect()
+    {
+        WasConnected = true;
+        ServerConn.RequestedServerConnectionStatus = ConnectionState.Connected;
+        SetConnectionStatus(ConnectionState.Connecting);
+        var target = new ConnectionInfoFactory().BuildPacket(AppConfiguration.GetInstance(), _host, nameof(ServerConn));
+        if (!OpenLink(target))
+            SetConnectionStatus(ConnectionState.Disconnected);
+    }
+
+    public void Disconnect()
+    {
+        WasConnected = false;
+        ServerConn.RequestedServerConnectionStatus = ConnectionState.Disconnected;
+        SetConnectionStatus(ConnectionState.Disconnected);
+        lock (SupervisorListeners)
+            SupervisorListeners.Clear();
+        Raise(AgentMessageCode.SupervisorsList, new List<Supervisor>());
+    }
+
+    /// <summary>Opens an assistance request with the requester's name, contact and description.</summary>
+    public void SendUpdate(string requestName, string requestContactInfo, string requestDescription)
+    {
+        Send(RemoteControlMessageType.DeviceOpenRequestAssistanceRequest, new[] { requestName, requestContactInfo, requestDescription });
+    }
+
+    public void RequestAssistanceClose()
+    {
+        Send(RemoteControlMessageType.DeviceCloseRequestedAssistanceRequest, null);
+    }
+
+    public void RequestConnectionLogExport(DateTimeOffset from, DateTimeOffset to, string exportFilePath)
+    {
+        Send(RemoteControlMessageType.ConnectionLogsExportRequest, new object[] { from, to, exportFilePath });
+    }
+
+    /// <summary>Asks for a single-use token for the named application.</summary>
+    public void SendCredentialText(string applicationName)
+    {
+        Send(RemoteControlMessageType.COPCDeviceTokenRequest, applicationName);
+    }
+
+    /// <summary>Asks whether a runtime update setup is available for this file hash.</summary>
+    public void SendAnonymousText(string setupHash)
+    {
+        Send(RemoteControlMessageType.CheckRuntimeUpdateSetupRequest, setupHash);
+    }
+
+    public void RequestPasswordChange()
+    {
+        Send(RemoteControlMessageType.AnonymousPasswordChangeRequest, null);
+    }
+
+    /// <summary>Drops the domain registration and asks the server for a new device identity.</summary>
+    public void ClearRegistration()
+    {
+        DeviceID = null;
+        DomainGuid = null;
+        TenantGuid = null;
+        DomainName = null;
+        IsAnonymous = true;
+        Send(RemoteControlMessageType.GenerateRuntimeDomainIdentityRequest, null);
+    }
+
+    /// <summary>Answers a supervisor's access request (approved or denied).</summary>
+    public void SupervisorResponse(byte[] uid, SupervisorResponseMessage response)
+    {
+        Supervisor supervisor;
+        lock (SupervisorListeners)
+            SupervisorListeners.TryGetValue(uid, out supervisor);
+        if (supervisor == null)
+        {
+            _logger.Warning("No supervisor with this id is connected");
+            return;
+        }
+        Send(RemoteControlMessageType.RegisterSupervisorReply, response);
+    }
+
+    public void SendDeviceChatMessage(string operatorName, string message)
+    {
+        Send(RemoteControlMessageType.ChatMessage, new[] { operatorName, message });
+    }
+
+    /// <summary>Local connections end when the local listener is switched off.</summary>
+    public void DisableLocalConnection()
+    {
+        lock (SupervisorListeners)
+        {
+            var local = new List<byte[]>();
+            foreach (var pair in SupervisorListeners)
+                if (string.IsNullOrEmpty(pair.Value.GetAlias()))
+                    local.Add(pair.Key);
+            foreach (var key in local)
+                SupervisorListeners.Remove(key);
+        }
+    }
+
+    /// <summary>Runtime options the local HMI runtime sent (RHC_UPDATE_RUNTIME_OPTIONS).</summary>
+    public uint ProtocolFlags { get; private set; }
+
+    public void HandleProtocolFlags(uint flags)
+    {
+        ProtocolFlags = flags;
+    }
+
+    public void SetExportResult(int result)
+    {
+        Raise(AgentMessageCode.ConnectionLogsExportReply, new ConnectionLogsExportReply
+        {
+            Status = (ConnectionLogsExportReply.Types.ReplyStatus)result
+        });
+    }
+
+    public void Dispose()
+    {
+        if (ServerConn.ConnectionStatus != ConnectionState.Disconnected)
+            Disconnect();
+    }
+
+    /// <summary>Passes a reply or notification to every listener.</summary>
+    internal void Raise(AgentMessageCode code, object message)
+    {
+        ico?.Invoke(code, message);
+    }
+
+    private void SetConnectionStatus(ConnectionState state)
+    {
+        ServerConn.ConnectionStatus = state;
+        Raise(AgentMessageCode.ServerConnection, (int)state);
+    }
+
+    /// <summary>
+    /// Opens the link to the access server. The transport (TLS socket, framing and message
+    /// serializer) is not joined to the agent yet, so no link can be opened and the state goes
+    /// back to Disconnected.
+    /// </summary>
+    private bool OpenLink(FailoverConnection target)
+    {
+        _logger.Error("Cannot connect to {Host}:{Port}: the access-server link is not available", target.PrimaryHost, target.Port);
+        return false;
+    }
+
+    /// <summary>
+    /// Sends one request to the access server. Without a link nothing is sent and the request gets
+    /// no reply, so a caller waiting for one sees its timeout.
+    /// </summary>
+    private bool Send(RemoteControlMessageType type, object body)
+    {
+        if (!ServerConn.IsConnected)
+        {
+            _logger.Warning("{Request} not sent: not connected to the access server", type);
+            return false;
+        }
+        _logger.Error("{Request} not sent: the access-server link is not available", type);
+        return false;
+    }
+
+    private void Set<T>(ref T field, T value, [CallerMemberName] string name = null)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, value))
+            return;
+        field = value;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+    }
+
+    private sealed class ByteKeyComparer : IEqualityComparer<byte[]>
+    {
+        public bool Equals(byte[] x, byte[] y) => x == null ? y == null : y != null && x.AsSpan().SequenceEqual(y);
+
+        public int GetHashCode(byte[] obj)
+        {
+            var hash = new HashCode();
+            hash.AddBytes(obj);
+            return hash.ToHashCode();
+        }
+    }
+}
+
+/// <summary>Writes the start and stop of the servers a supervisor runs on the device to the log.</summary>
+internal sealed class AgentOperationLog
+{
+    public void WriteStartText(object session, string label)
+    {
+        Log.Information("Server {Label} started for {Session}", label, session);
+    }
+
+    public void WriteStopText(object session, string label)
+    {
+        Log.Information("Server {Label} stopped for {Session}", label, session);
+    }
+}
+
+/// <summary>
+/// A network part of the agent. The network code that does the work subscribes to
+/// <see cref="Requested"/>; each call asks it to apply the current configuration again.
+/// </summary>
+internal sealed class AgentNetworkPart
+{
+    private readonly string _name;
+
+    public AgentNetworkPart(string name)
+    {
+        _name = name;
+    }
+
+    public event Action Requested;
+
+    public void ApplyVirtIpFromServer() => Request();
+
+    public void UpdateAndBroadcastIdentity() => Request();
+
+    public void Update() => Request();
+
+    /// <summary>False once the part was asked to stop its server, true after a start.</summary>
+    public bool Enabled { get; private set; } = true;
+
+    public void StartServer()
+    {
+        Enabled = true;
+        Request();
+    }
+
+    public void StopServer()
+    {
+        Enabled = false;
+        Request();
+    }
+
+    private void Request()
+    {
+        Log.Information("Update of {Part} requested", _name);
+        Requested?.Invoke();
+    }
+}

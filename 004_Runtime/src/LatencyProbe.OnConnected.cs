@@ -1,0 +1,9 @@
+using System;
+
+internal sealed partial class LatencyProbe
+{
+    private void OnConnected(object? sender, EventArgs e)
+    {
+        MarkConnected();
+    }
+}

@@ -1,0 +1,22 @@
+/// <summary>
+/// The primary and secondary default server addresses.
+/// </summary>
+internal sealed class StringPair
+{
+    private readonly string _primary;
+    private readonly string _secondary;
+
+    public StringPair(string primary, string secondary)
+    {
+        _primary = primary;
+        _secondary = secondary;
+    }
+
+    public string GetPrimaryAddress() => _primary;
+
+    public string GetSecondaryAddress() => _secondary;
+
+    public string gty() => GetPrimaryAddress();
+
+    public string gua() => GetSecondaryAddress();
+}

@@ -1,0 +1,84 @@
+using System.Diagnostics;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Text;
+using Xunit;
+
+namespace Runtime.Tests;
+
+/// <summary>
+/// The service started as its user starts it: its own process, in a working directory of its own.
+/// </summary>
+internal sealed class ServiceProcess : IDisposable
+{
+    private readonly Process _process;
+    private readonly StringBuilder _output = new();
+
+    public string Directory { get; }
+
+    private ServiceProcess(string directory, Process process)
+    {
+        Directory = directory;
+        _process = process;
+    }
+
+    public static string NewDirectory() => System.IO.Directory.CreateTempSubdirectory("runtime-test-").FullName;
+
+    public static ServiceProcess Start(string directory, params string[] args)
+    {
+        var info = new ProcessStartInfo("dotnet") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Runtime.dll"));
+        foreach (string arg in args) info.ArgumentList.Add(arg);
+        var service = new ServiceProcess(directory, Process.Start(info));
+        service._process.OutputDataReceived += (_, e) => { lock (service._output) service._output.AppendLine(e.Data); };
+        service._process.ErrorDataReceived += (_, e) => { lock (service._output) service._output.AppendLine(e.Data); };
+        service._process.BeginOutputReadLine();
+        service._process.BeginErrorReadLine();
+        return service;
+    }
+
+    public string Output { get { lock (_output) return _output.ToString(); } }
+
+    public bool HasExited => _process.HasExited;
+
+    public int WaitForExit(int milliseconds = 30000)
+    {
+        Assert.True(_process.WaitForExit(milliseconds), "the service did not stop: " + Output);
+        _process.WaitForExit();
+        return _process.ExitCode;
+    }
+
+    /// <summary>
+    /// Waits until the service answers a TLS handshake on the port.
+    /// </summary>
+    public void WaitForTls(int port, int seconds = 60)
+    {
+        var deadline = DateTime.UtcNow.AddSeconds(seconds);
+        while (true)
+        {
+            Assert.False(_process.HasExited, "the service stopped: " + Output);
+            try
+            {
+                using var client = new TcpClient("127.0.0.1", port);
+                using var tls = new SslStream(client.GetStream(), false, (_, _, _, _) => true);
+                tls.AuthenticateAsClient("localhost");
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(250);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Ctrl+C, as a user stops it.
+    /// </summary>
+    public void Interrupt() => Process.Start("kill", ["-INT", _process.Id.ToString()]).WaitForExit();
+
+    public void Dispose()
+    {
+        if (!_process.HasExited) _process.Kill(true);
+        _process.Dispose();
+    }
+}

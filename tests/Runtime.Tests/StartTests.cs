@@ -1,0 +1,78 @@
+using Xunit;
+
+namespace Runtime.Tests;
+
+/// <summary>
+/// The service's start, run and stop, as the OS service manager runs it. The service's ports are
+/// fixed, so these tests run one at a time.
+/// </summary>
+[Collection("service")]
+public class StartTests
+{
+    private static string SettingsFile(string directory) =>
+        Path.Combine(directory, ObfuscatedStrings.GetString(1865678053), ObfuscatedStrings.GetString(1865677846));
+
+    private static string LogText(string directory) =>
+        string.Concat(Directory.GetFiles(directory, "zensatia.tina-service.log.log.txt", SearchOption.AllDirectories)
+            .Select(file => { using var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)); return reader.ReadToEnd(); }));
+
+    [Fact]
+    public void Starts_as_Main_does_serves_tls_and_stops_on_ctrl_c()
+    {
+        string directory = ServiceProcess.NewDirectory();
+        using var service = ServiceProcess.Start(directory);
+
+        service.WaitForTls(5161);
+        service.WaitForTls(5931);
+        Assert.Contains("Starting ALDEREL RuntimeService", LogText(directory));
+        Assert.True(File.Exists(SettingsFile(directory)), "default settings file");
+
+        service.Interrupt();
+        Assert.Equal(0, service.WaitForExit());
+    }
+
+    [Fact]
+    public void A_second_start_hands_its_arguments_over_and_starts_no_service()
+    {
+        string directory = ServiceProcess.NewDirectory();
+        using var service = ServiceProcess.Start(directory);
+        service.WaitForTls(5161);
+
+        using var second = ServiceProcess.Start(directory, "--version");
+        Assert.Equal(1, second.WaitForExit());
+        Assert.Contains(VersionInfo.VersionText, second.Output);
+        Assert.DoesNotContain("Starting ALDEREL RuntimeService", second.Output);
+        Assert.False(service.HasExited);
+    }
+
+    [Fact]
+    public void The_log_level_comes_from_the_settings_file()
+    {
+        string quiet = ServiceProcess.NewDirectory();
+        string verbose = ServiceProcess.NewDirectory();
+        string previous = Directory.GetCurrentDirectory();
+        try
+        {
+            // The settings are written by the service's own settings store, in the folder the
+            // service will run from.
+            Directory.SetCurrentDirectory(verbose);
+            AppConfiguration.GetInstance().SetStringSetting(ObfuscatedStrings.GetString(1865678534), "DEBUG");
+            AppConfiguration.GetInstance().SaveSettings();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(previous);
+        }
+
+        foreach (string directory in new[] { quiet, verbose })
+        {
+            using var service = ServiceProcess.Start(directory);
+            service.WaitForTls(5161);
+            service.Interrupt();
+            service.WaitForExit();
+        }
+
+        Assert.DoesNotContain("[DEBUG]", LogText(quiet));
+        Assert.Contains("[DEBUG]", LogText(verbose));
+    }
+}
