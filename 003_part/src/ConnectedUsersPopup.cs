@@ -239,7 +239,7 @@ internal sealed class ConnectedUsersPopup : Form, IPopupHost
         {
             // Names over 26 characters are cut to 23 plus "...", 26 in all; a 30-character name
             // loses its last 7.
-            lblName.Text = supervisor.UserName.Length > 26 ? string.Concat(supervisor.UserName.AsSpan(0, 23), "...") : supervisor.UserName;
+            lblName.Text = supervisor.UserName.Length > 26 ? string.Concat(supervisor.UserName.Substring(0, 23), "...") : supervisor.UserName;
             lblAccessLevel.Text = string.IsNullOrEmpty(supervisor.UserAlias) ? "(Service)" : supervisor.UserAlias;
         }
         else

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using Runtime.API.Notifications;
 using Runtime.Internal;
 using Runtime.Internal.Supervisors;
@@ -47,6 +48,15 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
     private bool _canRequestAssistance;
     private bool _assistanceRequested;
     private WebUIPasswordProtectionStatus _passwordProtectionStatus;
+
+    /// <summary>Delay before the link is opened again after it dropped while a connection is requested.</summary>
+    internal static TimeSpan RetryDelay = TimeSpan.FromSeconds(5);
+    private readonly object _linkLock = new object();
+    private PacketReceiver _link;
+    private PeerSession2 _session;
+    private Timer _retryTimer;
+    private int _attempt;
+    private string _exportFilePath;
 
     public AgentController(IServiceHost host)
     {
@@ -161,16 +171,17 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
     {
         WasConnected = false;
         ServerConn.RequestedServerConnectionStatus = ConnectionState.Disconnected;
+        CloseLink();
         SetConnectionStatus(ConnectionState.Disconnected);
         lock (SupervisorListeners)
             SupervisorListeners.Clear();
-        Raise(AgentMessageCode.SupervisorsList, new List<Supervisor>());
+        OnSupervisorsChanged();
     }
 
     /// <summary>Opens an assistance request with the requester's name, contact and description.</summary>
     public void SendUpdate(string requestName, string requestContactInfo, string requestDescription)
     {
-        Send(RemoteControlMessageType.DeviceOpenRequestAssistanceRequest, new[] { requestName, requestContactInfo, requestDescription });
+        Send(RemoteControlMessageType.DeviceOpenRequestAssistanceRequest, new AssistanceTicket { Name = requestName, ContactInfo = requestContactInfo, Description = requestDescription });
     }
 
     public void RequestAssistanceClose()
@@ -180,19 +191,20 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
 
     public void RequestConnectionLogExport(DateTimeOffset from, DateTimeOffset to, string exportFilePath)
     {
-        Send(RemoteControlMessageType.ConnectionLogsExportRequest, new object[] { from, to, exportFilePath });
+        _exportFilePath = exportFilePath;
+        Send(RemoteControlMessageType.ConnectionLogsExportRequest, new ConnectionLogRange { From = from, To = to });
     }
 
     /// <summary>Asks for a single-use token for the named application.</summary>
     public void SendCredentialText(string applicationName)
     {
-        Send(RemoteControlMessageType.COPCDeviceTokenRequest, applicationName);
+        Send(RemoteControlMessageType.COPCDeviceTokenRequest, new TextValue { Text = applicationName });
     }
 
     /// <summary>Asks whether a runtime update setup is available for this file hash.</summary>
     public void SendAnonymousText(string setupHash)
     {
-        Send(RemoteControlMessageType.CheckRuntimeUpdateSetupRequest, setupHash);
+        Send(RemoteControlMessageType.CheckRuntimeUpdateSetupRequest, new TextValue { Text = setupHash });
     }
 
     public void RequestPasswordChange()
@@ -222,12 +234,12 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
             _logger.Warning("No supervisor with this id is connected");
             return;
         }
-        Send(RemoteControlMessageType.RegisterSupervisorReply, response);
+        Send(RemoteControlMessageType.RegisterSupervisorReply, response, uid);
     }
 
     public void SendDeviceChatMessage(string operatorName, string message)
     {
-        Send(RemoteControlMessageType.ChatMessage, new[] { operatorName, message });
+        Send(RemoteControlMessageType.ChatMessage, new LoginPair { Login = operatorName, Secret = message });
     }
 
     /// <summary>Local connections end when the local listener is switched off.</summary>
@@ -242,6 +254,7 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
             foreach (var key in local)
                 SupervisorListeners.Remove(key);
         }
+        OnSupervisorsChanged();
     }
 
     /// <summary>Runtime options the local HMI runtime sent (RHC_UPDATE_RUNTIME_OPTIONS).</summary>
@@ -279,29 +292,244 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
     }
 
     /// <summary>
-    /// Opens the link to the access server. The transport (TLS socket, framing and message
-    /// serializer) is not joined to the agent yet, so no link can be opened and the state goes
-    /// back to Disconnected.
+    /// Opens the link to the access server: a framed message connection (PacketReceiver over TCP)
+    /// to the primary host, or to the secondary host on every second retry, directly or through
+    /// the proxy the settings name. The state moves on when the link connects or drops.
     /// </summary>
     private bool OpenLink(FailoverConnection target)
     {
-        _logger.Error("Cannot connect to {Host}:{Port}: the access-server link is not available", target.PrimaryHost, target.Port);
-        return false;
+        string host = _attempt % 2 == 1 && !string.IsNullOrEmpty(target.SecondaryHost) ? target.SecondaryHost : target.PrimaryHost;
+        if (string.IsNullOrEmpty(host))
+        {
+            _logger.Error("Cannot connect: no access server host is set");
+            return false;
+        }
+        var conn = new PacketReceiver(new TcpConnection(target.Name, TransportKind.Primary, ConnectionFlags3.NoDelay | ConnectionFlags3.ContinuousReceive));
+        conn.AddConnectedHandler((sender, e) => OnLinkConnected(conn));
+        conn.AddDisconnectedHandler((sender, e) => OnLinkDisconnected(conn));
+        conn.Subscribe(OnFrame);
+        PacketReceiver previous;
+        lock (_linkLock)
+        {
+            previous = _link;
+            _link = conn;
+            _session = new PeerSession2(conn);
+        }
+        previous?.Dispose();
+        _logger.Information("Connecting to the access server {Host}:{Port}", host, target.Port);
+        target.UseHost(host, string.IsNullOrEmpty(target.ProxyHost) ? FailoverConnection.ConnectionMode.Direct : FailoverConnection.ConnectionMode.Proxy);
+        conn.Connect(host, target.Port, target.Settings, target.ProxyHost, target.ProxyPort, target.ProxyUser, target.ProxyPassword);
+        return true;
+    }
+
+    private void CloseLink()
+    {
+        PacketReceiver conn;
+        lock (_linkLock)
+        {
+            conn = _link;
+            _link = null;
+            _session = null;
+            _retryTimer?.Dispose();
+            _retryTimer = null;
+        }
+        conn?.Dispose();
+    }
+
+    /// <summary>The link is up: the device registers, and the server answers with its identity.</summary>
+    private void OnLinkConnected(PacketReceiver conn)
+    {
+        if (conn != _link)
+            return;
+        _attempt = 0;
+        SetConnectionStatus(ConnectionState.Connected);
+        Send(RemoteControlMessageType.RegisterDeviceAgentV6, new NamedBlob { Name = DeviceName ?? Environment.MachineName, Data = DeviceID });
     }
 
     /// <summary>
-    /// Sends one request to the access server. Without a link nothing is sent and the request gets
-    /// no reply, so a caller waiting for one sees its timeout.
+    /// The link dropped or could not be opened. While a connection is requested the state stays
+    /// Connecting and the link is opened again after RetryDelay; otherwise it is Disconnected.
     /// </summary>
-    private bool Send(RemoteControlMessageType type, object body)
+    private void OnLinkDisconnected(PacketReceiver conn)
     {
-        if (!ServerConn.IsConnected)
+        lock (_linkLock)
+        {
+            if (conn != _link)
+                return;
+            _link = null;
+            _session = null;
+        }
+        lock (SupervisorListeners)
+            SupervisorListeners.Clear();
+        OnSupervisorsChanged();
+        if (ServerConn.RequestedServerConnectionStatus != ConnectionState.Connected)
+        {
+            SetConnectionStatus(ConnectionState.Disconnected);
+            return;
+        }
+        _logger.Warning("No link to the access server, next try in {Delay}", RetryDelay);
+        SetConnectionStatus(ConnectionState.Connecting);
+        lock (_linkLock)
+        {
+            _retryTimer?.Dispose();
+            _retryTimer = new Timer(_ => Retry(), null, RetryDelay, Timeout.InfiniteTimeSpan);
+        }
+    }
+
+    private void Retry()
+    {
+        if (ServerConn.RequestedServerConnectionStatus != ConnectionState.Connected || _link != null)
+            return;
+        _attempt++;
+        if (!OpenLink(new ConnectionInfoFactory().BuildPacket(AppConfiguration.GetInstance(), _host, nameof(ServerConn))))
+            SetConnectionStatus(ConnectionState.Disconnected);
+    }
+
+    /// <summary>
+    /// Maps each frame from the access server to the agent's state and raises the matching agent
+    /// message. Runs on the link's receive worker; a frame that cannot be read is logged.
+    /// </summary>
+    private void OnFrame(object sender, ProtectedBlob blob)
+    {
+        if (sender != _link)
+            return;
+        try
+        {
+            switch (blob.Header.messageType)
+            {
+                case RemoteControlMessageType.RegisterDeviceReply:
+                    var registered = PeerSession2.Read<RegisterDeviceReply>(blob);
+                    LastRegistrationStatus = (RegistrationStatus)registered.status;
+                    if (registered.status == 0)
+                        SetConnectionStatus(ConnectionState.ConnectedAndValidated);
+                    Raise(AgentMessageCode.RegisterDeviceReply, registered);
+                    break;
+                case RemoteControlMessageType.DeviceRegistrationInfo:
+                case RemoteControlMessageType.GenerateRuntimeDomainIdentityReply:
+                    var identity = PeerSession2.Read<DeviceIdentityInfo>(blob);
+                    DeviceID = identity.DeviceId;
+                    DomainGuid = identity.DomainId;
+                    TenantGuid = identity.TenantId;
+                    DomainName = identity.DomainName;
+                    SetAnonymousCredentials(identity.AnonymousId, identity.AnonymousPassword, identity.DomainId is not { Length: > 0 });
+                    break;
+                case RemoteControlMessageType.AnonymousPasswordChangeReply:
+                case RemoteControlMessageType.NotifyAnonymousPasswordChange:
+                    var credentials = PeerSession2.Read<LoginPair>(blob);
+                    SetAnonymousCredentials(credentials.Login, credentials.Secret, IsAnonymous);
+                    break;
+                case RemoteControlMessageType.DeviceOpenRequestAssistanceReply:
+                    Raise(AgentMessageCode.DeviceOpenRequestAssistanceReply, PeerSession2.Read<ValueHolder>(blob));
+                    break;
+                case RemoteControlMessageType.DeviceCloseRequestedAssistanceReply:
+                    Raise(AgentMessageCode.DeviceCloseRequestedAssistanceReply, PeerSession2.Read<ArtHolder>(blob));
+                    break;
+                case RemoteControlMessageType.RequestAssistanceNotify:
+                    var requested = PeerSession2.Read<DaRequestAssitReqMessage>(blob);
+                    AssistanceRequested = requested.requested;
+                    Raise(AgentMessageCode.RequestAssistanceNotify, requested);
+                    break;
+                case RemoteControlMessageType.DeviceCanRequestAssistanceNotify:
+                    var canRequest = PeerSession2.Read<DeviceCanRequestAssistanceNotify>(blob);
+                    CanRequestAssistance = canRequest.canRequestAssistance;
+                    Raise(AgentMessageCode.DeviceCanRequestAssistanceNotify, canRequest);
+                    break;
+                case RemoteControlMessageType.DeviceRequireInfoForAssistanceRequestNotify:
+                    var requireInfo = PeerSession2.Read<RequireInfoForAssistanceRequestNotify>(blob);
+                    RequireInfoForAssistanceRequest = requireInfo.requireInfo;
+                    Raise(AgentMessageCode.DeviceRequireInfoForAssistanceRequestNotify, requireInfo);
+                    break;
+                case RemoteControlMessageType.ConnectionLogsExportReply:
+                    var export = PeerSession2.Read<ConnectionLogsExportReply>(blob);
+                    // An export asked for from the command line (--dump) goes to the file it named.
+                    if (!string.IsNullOrEmpty(_exportFilePath) && export.Status is ConnectionLogsExportReply.Types.ReplyStatus.Success or ConnectionLogsExportReply.Types.ReplyStatus.NotAllDataReturned)
+                        System.IO.File.WriteAllText(_exportFilePath, export.Content ?? string.Empty);
+                    Raise(AgentMessageCode.ConnectionLogsExportReply, export);
+                    break;
+                case RemoteControlMessageType.COPCDeviceTokenReply:
+                    Raise(AgentMessageCode.COPCDeviceTokenReply, PeerSession2.Read<DeviceTokenReply>(blob));
+                    break;
+                case RemoteControlMessageType.CheckRuntimeUpdateSetupReply:
+                    Raise(AgentMessageCode.CheckRuntimeUpdateSetupReply, PeerSession2.Read<SessionHolder>(blob));
+                    break;
+                case RemoteControlMessageType.ClientConnected:
+                    AddSupervisor(PeerSession2.Read<SignedMessage>(blob));
+                    break;
+                case RemoteControlMessageType.RuntimeAccessAuthorization:
+                    var access = PeerSession2.Read<SignedMessage>(blob);
+                    AddSupervisor(access);
+                    Raise(AgentMessageCode.RuntimeAccessAuthorizationRequest, access);
+                    break;
+                case RemoteControlMessageType.ClientDisconnected:
+                    lock (SupervisorListeners)
+                        SupervisorListeners.Remove(Guid.Parse(PeerSession2.Read<TextValue>(blob).Text).ToByteArray());
+                    OnSupervisorsChanged();
+                    break;
+                case RemoteControlMessageType.ChatMessage:
+                    Raise(AgentMessageCode.Chat, PeerSession2.Read<LoginPair>(blob));
+                    break;
+                case RemoteControlMessageType.ServerDevicePing:
+                    Send(RemoteControlMessageType.DeviceServerPong, null);
+                    break;
+                default:
+                    _logger.Debug("Ignored {Type} from the access server", blob.Header.messageType);
+                    break;
+            }
+        }
+        catch (Exception ex)
+        {
+            _logger.Error(ex, "Cannot handle {Type} from the access server", blob.Header.messageType);
+        }
+    }
+
+    private void SetAnonymousCredentials(string id, string password, bool anonymous)
+    {
+        AnonymousID = id;
+        AnonymousPassword = password;
+        IsAnonymous = anonymous;
+        Raise(AgentMessageCode.AnonymousChanged, anonymous);
+    }
+
+    /// <summary>A supervisor (SignedMessage: connection id, name, address) joins the device's sessions.</summary>
+    private void AddSupervisor(SignedMessage supervisor)
+    {
+        byte[] uid = Guid.Parse(supervisor.Body).ToByteArray();
+        lock (SupervisorListeners)
+            SupervisorListeners[uid] = new Supervisor(uid, supervisor.Recipient, supervisor.Sender, supervisor.Recipient);
+        OnSupervisorsChanged();
+    }
+
+    private void OnSupervisorsChanged()
+    {
+        List<Supervisor> list;
+        lock (SupervisorListeners)
+            list = new List<Supervisor>(SupervisorListeners.Values);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Sessions)));
+        Raise(AgentMessageCode.SupervisorsList, list);
+    }
+
+    /// <summary>
+    /// Sends one request to the access server; a request about one supervisor names it in the
+    /// frame header. Without a link nothing is sent and the request gets no reply, so a caller
+    /// waiting for one sees its timeout.
+    /// </summary>
+    private bool Send(RemoteControlMessageType type, object body, byte[] target = null)
+    {
+        PacketReceiver link;
+        PeerSession2 session;
+        lock (_linkLock)
+        {
+            link = _link;
+            session = _session;
+        }
+        if (!ServerConn.IsConnected || link == null)
         {
             _logger.Warning("{Request} not sent: not connected to the access server", type);
             return false;
         }
-        _logger.Error("{Request} not sent: the access-server link is not available", type);
-        return false;
+        return target == null
+            ? session.SendFrame(type, body, SendOptions2.None)
+            : link.Verify(target, null, type, body, SendOptions.None);
     }
 
     private void Set<T>(ref T field, T value, [CallerMemberName] string name = null)

@@ -19,7 +19,8 @@ internal struct DeviceTokenReply
 }
 
 /// <summary>Reply of the access server to a connection-log export for a time range.</summary>
-internal sealed class ConnectionLogsExportReply
+[MessageContract]
+internal struct ConnectionLogsExportReply
 {
     public static class Types
     {
@@ -33,7 +34,9 @@ internal sealed class ConnectionLogsExportReply
         }
     }
 
+    [Order(0)]
     public Types.ReplyStatus Status;
+    [Order(1)]
     public string Content;
 
     public Task<string> GetContentAsync() => Task.FromResult(Content ?? string.Empty);

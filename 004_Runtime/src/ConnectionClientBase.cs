@@ -2,12 +2,8 @@ using System;
 using System.IO;
 using System.Threading;
 using Runtime;
+using Runtime.Internal.IPC;
 using Serilog;
-
-/// <summary>
-/// A message read from a local IPC connection; the payload is ObjectSerializer output (or empty).
-/// </summary>
-internal delegate void IpcMessageReceivedHandler(IPCMessageType messageType, byte[] payload);
 
 /// <summary>
 /// Client side of the local IPC endpoint (named pipe on Windows, Unix socket on Linux). Subclasses
@@ -21,7 +17,7 @@ internal abstract class ConnectionClientBase : IDisposable
     private volatile bool running;
     private event Action? Connected;
     private event Action? Disconnected;
-    private event IpcMessageReceivedHandler? MessageReceived;
+    private event IPCMessageHandler? MessageReceived;
 
     public void SetPipeName(string name) => pipeName = name;
 
@@ -33,7 +29,7 @@ internal abstract class ConnectionClientBase : IDisposable
 
     public void AddDisconnected(Action handler) => Disconnected += handler;
 
-    public void AddMessageReceived(IpcMessageReceivedHandler handler) => MessageReceived += handler;
+    public void AddMessageReceived(IPCMessageHandler handler) => MessageReceived += handler;
 
     public virtual void Start()
     {

@@ -41,11 +41,11 @@ internal sealed class DigestAuthClient
     }
     static int ParseCode(string infoline)
     {
-        Match match = Regex.Match(infoline, @"^\d+");
+        Match match = Regex.Match(infoline, @"^(?:HTTP/\S+\s+)?(\d+)");
         if (match.Success)
         {
             int res;
-            if (TryParseInt(match.Value, out res))
+            if (TryParseInt(match.Groups[1].Value, out res))
                 return res;
         }
         throw new CryptoException("Response message is incorrect format: " + infoline);
@@ -156,7 +156,7 @@ internal sealed class DigestAuthClient
 
     void WriteAppHeader(SocketLineClient http)
     {
-        http.SendFormatted("{0} {1} {2}", config.httpHost, config.httpPort, config.httpVersion);
+        http.SendFormatted("CONNECT {0}:{1} {2}", config.httpHost, config.httpPort, config.httpVersion);
         http.SendFormatted("Host: {0}", config.httpHost);
         http.SendFormatted("Connection: Keep-Alive");
     }
@@ -301,6 +301,8 @@ internal sealed class DigestAuthClient
             {
                 case 200:
                     {
+                        // The rest of the proxy's reply (header end) must not reach the tunnel.
+                        http.DrainSocket();
                         return true;
                     }
                 case 404:

@@ -136,12 +136,13 @@ internal sealed class HostStartupService : BackgroundService
         builder.Services.AddSingleton(this.protocol);
         builder.Services.AddSingleton(this.assistances);
         builder.Services.AddSingleton(this.bootstrap.GetScheduler());
-        // These four interfaces resolve to the single RuntimeHostService registered above, so
+        // These interfaces resolve to the single RuntimeHostService registered above, so
         // every consumer shares that one instance rather than getting a new object per interface.
         builder.Services.AddSingleton<IAgentControl>((to) => to.GetRequiredService<RuntimeHostService>());
         builder.Services.AddSingleton<ISupervisors>((to) => to.GetRequiredService<RuntimeHostService>());
         builder.Services.AddSingleton<ILanguageUpdater>((to) => to.GetRequiredService<RuntimeHostService>());
         builder.Services.AddSingleton<IRestartRuntime>((to) => to.GetRequiredService<RuntimeHostService>());
+        builder.Services.AddSingleton<IAccessServer>((to) => to.GetRequiredService<RuntimeHostService>());
         builder.Services.AddSingleton<INetworkManager, NetworkManager>();
 
         builder.Services.AddTransient<ISessionEvents, StatusNotifier>();
@@ -243,18 +244,21 @@ internal sealed class HostStartupService : BackgroundService
         {   // Open Assistance Request
             builder.Services.AddSingleton<IValidator<OpenAssistanceRequestRequest>, OpenAssistanceRequestRequestWithInfoValidator>();
             builder.Services.AddScoped<Runtime.API.HttpsResults.OutputTransformers.OpenAssistanceRequestTransformer>();
-            // Registered as a singleton even though its transformer is scoped, so any state it
-            // holds lasts for the service lifetime and is shared by all requests.
-            builder.Services.AddSingleton<OpenAssistanceRequestHandler>();
+            // Scoped: the handler holds the result of one request. The reply handler listens to the
+            // agent for the service lifetime.
+            builder.Services.AddSingleton<OpenAssistanceRequestReplyHandler>();
+            builder.Services.AddScoped<OpenAssistanceRequestHandler>();
         }
 
         {   // Close Assistance Request
             builder.Services.AddScoped<Runtime.API.HttpsResults.OutputTransformers.CloseAssistanceRequestTransformer>();
-            builder.Services.AddSingleton<CloseAssistanceRequestHandler>();
+            builder.Services.AddSingleton<CloseAssistanceRequestReplyHandler>();
+            builder.Services.AddScoped<CloseAssistanceRequestHandler>();
         }
 
         builder.Services.AddScoped<Runtime.API.HttpsResults.OutputTransformers.RenewAnonymousPasswordTransformer>();
-        builder.Services.AddSingleton<AnonymousPasswordRenewHandler>();
+        builder.Services.AddSingleton<Runtime.API.Notifications.IRuntimeEvent, Runtime.API.Notifications.RuntimeEvent>();
+        builder.Services.AddScoped<AnonymousPasswordRenewHandler>();
         builder.Services.AddSingleton<ConnectionConfigurationRepository>();
 
         builder.Services.AddSingleton<Runtime.API.VpnConfigurationRepository>();
@@ -268,7 +272,8 @@ internal sealed class HostStartupService : BackgroundService
         builder.Services.AddSingleton<IValidator<Runtime.API.Commands.ConnectionLogsQueryRequest>, Runtime.API.Commands.ConnectionLogsQueryRequestValidator>();
         builder.Services.AddScoped<Runtime.API.HttpsResults.OutputTransformers.ConnectionLogsQueryTransformer>();
 
-        builder.Services.AddSingleton<ConnectionLogsQueryHandler>();
+        builder.Services.AddSingleton<ExportConnectionLogsReplyHandler>();
+        builder.Services.AddScoped<ConnectionLogsQueryHandler>();
         builder.Services.AddScoped<Runtime.API.HttpsResults.OutputTransformers.RuntimeLogsQueryTransformer>();
         // Built here with the fixed log path rather than by the container, so the path is set once
         // at startup.

@@ -1,11 +1,14 @@
 using Runtime;
 
 /// <summary>
-/// The service's end of the IPC link to the session agent (runtime helper).
+/// The service's end of the IPC link to the session agent (runtime helper); the platform IPC
+/// servers (IpcServerBase2) serve it.
 /// </summary>
 internal interface IAgentSession
 {
-    void Send(IPCMessageType messageType, PriorityValue message);
+    bool SendMessage(IPCMessageType messageType, object message);
+
+    void Send(IPCMessageType messageType, PriorityValue message) => SendMessage(messageType, message);
 }
 
 /// <summary>

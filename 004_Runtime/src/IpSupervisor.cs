@@ -421,8 +421,7 @@ internal sealed class IpSupervisor : Runtime.ISupervisorsIP
                     ThreadPool.QueueUserWorkItem(ProbeAddress, index);
                 }
                 else
-                    lock (updateLock)
-                        isUpdating = false;
+                    OnProbeCompleted(false);
             }
         }
     }

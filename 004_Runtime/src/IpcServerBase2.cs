@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Runtime;
+using Runtime.Internal.IPC;
 using Serilog;
 
 namespace Runtime
@@ -21,12 +22,12 @@ namespace Runtime
 /// Server side of the local IPC endpoint: an accept loop over the platform's AcceptClient, one
 /// reader per client, and messages sent to every connected client (IpcFrame framing).
 /// </summary>
-internal abstract class IpcServerBase2 : IDisposable
+internal abstract class IpcServerBase2 : IAgentSession, IDisposable
 {
     private readonly List<IPCClient> clients = new();
     private string pipeName = string.Empty;
     private volatile bool alive;
-    private IpcMessageReceivedHandler? messageHandler;
+    private IPCMessageHandler? messageHandler;
 
     protected abstract IPCClient AcceptClient();
 
@@ -38,7 +39,7 @@ internal abstract class IpcServerBase2 : IDisposable
 
     protected bool IsAlive() => alive;
 
-    public void SetMessageHandler(IpcMessageReceivedHandler handler) => messageHandler = handler;
+    public void SetMessageHandler(IPCMessageHandler handler) => messageHandler = handler;
 
     public void Start()
     {

@@ -135,11 +135,13 @@ internal sealed partial class LatencyProbe : IDisposable
 
         double deviation;
         int i;
+        _result.Sessions = 0;
         for (i = RequestDelaySkip; i < _responseCount; i++)
         {
             _result.Sessions += _samples[i].Duration();
         }
         _result.Sessions /= samples;
+        _result.Errors = 0;
 
         for (i = RequestDelaySkip; i < _responseCount; i++)
         {

@@ -33,6 +33,11 @@ internal struct NetworkAdapterInfo
 	/// </summary>
 	public readonly string Guid => NetworkInterfaces.GetInterfaceId(this);
 
+	/// <summary>
+	/// The name LicenseValidator reports an adapter under.
+	/// </summary>
+	public readonly string LicenseNumber => Name;
+
 	public override string ToString()
 	{
 		return $"Domain:{Name}, DisplayName:{Description}, TennantId:{HardwareAddress}, State:{Index}, HardwareId:{Status}, UserId:{Ipv4Address}, UserSid:{Ipv6Address}, SgtIfInfos:{JoinList(UnicastAddresses)}, SsgtIfInfos:{JoinList(GatewayAddresses)}, Ssgts: {JoinList(DnsServers)}, NetworkType:{InterfaceType}";
@@ -78,7 +83,7 @@ internal struct NetworkAdapterInfo
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return HashCode.Combine(Name, Description, Index, Status, Ipv4Address, Ipv6Address, InterfaceType);
 	}
 
 	/// <summary>

@@ -116,14 +116,14 @@ sealed class PeerSession : IDisposable
 			IRemoteSession session;
 			if (this.networkType != NetworkType.VPN)
 			{
-				PacketReceiver receiver = new PacketReceiver(connection.__n04e62e67b2205adaccc6a57d());
+				PacketReceiver receiver = new PacketReceiver(connection);
 				receiver.SetLabel(ObfuscatedStrings.GetString(1865627335));
 				receiver.ApplyConfig(ConnectionFlags3.NoDelay);
 				session = receiver;
 			}
 			else
 			{
-				rg sender = new rg(connection.__n04e62e67b2205adaccc6a57d(), false);
+				rg sender = new rg(connection, false);
 				sender.SetLabel(ObfuscatedStrings.GetString(1865627296));
 				// VPN traffic may drop packets past the threshold, while other types only disable
 				// delay.

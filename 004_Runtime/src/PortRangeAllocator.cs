@@ -174,11 +174,9 @@ sealed partial class PortRangeAllocator
 			num = item.Key.GetEnd() + 1u;
 		}
 
-		// The trailing gap stops one short of the block's end, so port 45000 is never handed out
-		// once anything is allocated.
-		if (num < this.reservedRange.GetEnd())
+		if (num <= this.reservedRange.GetEnd())
 		{
-			list.Add(new NumberRange(num, this.reservedRange.GetEnd() - 1u));
+			list.Add(new NumberRange(num, this.reservedRange.GetEnd()));
 		}
 
 		return list;

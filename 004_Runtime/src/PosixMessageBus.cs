@@ -93,7 +93,7 @@ internal sealed class PosixMessageBus
         
         // Each handler is chained onto the multicast delegate; the queue callback is installed
         // only on the first call.
-        AddHandler(new NativeCallback(messageHandler.Invoke));
+        AddHandler(messageHandler);
 
         if (!m_HandlerinstalledListen)
         {
@@ -114,7 +114,7 @@ internal sealed class PosixMessageBus
                 }
                 
                 var _m_MessageType = (uint)type;
-                m_MessageHandler!(_m_MessageType, param1, param2);
+                m_MessageHandler?.Invoke(_m_MessageType, param1, param2);
             });
             m_HandlerinstalledListen = true;
         }

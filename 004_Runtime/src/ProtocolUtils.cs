@@ -7,6 +7,18 @@ using ZENSATIA.Common;
 
 internal static class ProtocolUtils
 {
+    /// <summary>
+    /// The product codes the product variants map to; not the subscription tiers of the global
+    /// LicenseKind.
+    /// </summary>
+    public enum LicenseKind
+    {
+        Invalid,
+        Basic,
+        Pro,
+        ProR
+    }
+
     public static readonly byte[] keyOne;
 
     public static readonly byte[] keyTwo;

@@ -38,7 +38,7 @@ internal partial class QueuedPacketSender : WrappedConnection
     {
         // Keeps a running sender worker: a new queue, token and worker are made only when none is
         // active.
-        if (_sendAsyncTask is { IsCompleted: false } && _currentTaskId != -1) return;
+        if (_sendAsyncTask is { IsCompleted: false }) return;
 
         DisposeConnectionRessources();
 

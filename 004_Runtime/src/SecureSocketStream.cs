@@ -159,6 +159,21 @@ internal sealed class SecureSocketStream : IDisposable
         }
     }
 
+    // The names SslSocketConnection uses for the members around them.
+    public static void CheckCertificateRevocationList(string trustStore) => SetTrustStore(trustStore);
+
+    public static X509Certificate2 GetCertificateFromFile(string subjectName) => GenerateServerCertificate(subjectName);
+
+    public static void AddX509Certificate2ToStore(X509Certificate2 certificate) => SetServerCertificate(certificate);
+
+    public static bool AddCertificateToStore(string subjectName, string certificatePath, string password) => GenerateAndStoreServerCertificate(subjectName, certificatePath, password);
+
+    public static void AddCertificateToStore(string certificatePath, string password) => SetStoredServerCertificate(certificatePath, password);
+
+    public ErrorInfo GetAuthenticationInfo() => GetErrorInfo();
+
+    public X509Certificate2 GetRemoteX509Certificate() => GetPeerCertificate();
+
     /// <summary>
     /// Returns the result information of the last handshake.
     /// </summary>
@@ -1061,6 +1076,18 @@ internal sealed class SecureSocketStream : IDisposable
         private string reason;
         private string context;
         private string description;
+
+        public SslErrorCode GetProtocol() => status;
+
+        public string GetAuthenticationType() => message;
+
+        public string GetCipherAlgorithm() => detail;
+
+        public int GetCipherStrength() => code;
+
+        public string GetKeyExchangeAlgorithm() => source;
+
+        public string GetKeyExchangeStrength() => target;
 
         public SslErrorCode GetStatus()
         {

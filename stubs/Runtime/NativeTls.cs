@@ -87,9 +87,14 @@ internal static class dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd
         }
     }
 
+    /// <summary>
+    /// A PKCS#12 file and its password, or a PEM certificate file and its PEM key file.
+    /// </summary>
     public static void SetStoredServerCertificate(string certificatePath, string password)
     {
-        serverCertificate = X509CertificateLoader.LoadPkcs12FromFile(certificatePath, password);
+        serverCertificate = File.Exists(password)
+            ? X509CertificateLoader.LoadPkcs12(X509Certificate2.CreateFromPemFile(certificatePath, password).Export(X509ContentType.Pfx), null)
+            : X509CertificateLoader.LoadPkcs12FromFile(certificatePath, password);
     }
 
     public static void StartHandshake(nint handle, string targetHost)
@@ -146,7 +151,6 @@ internal static class dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd
         info.SetStatus(session.CertificateStatus);
         info.SetMessage(session.Ssl.SslProtocol.ToString());
         info.SetDetail(session.Ssl.NegotiatedCipherSuite.ToString());
-        info.SetCode((int)session.Ssl.SslProtocol);
         return info;
     }
 

@@ -34,5 +34,6 @@ public enum IPCMessageType
     SendCAD,
     RuntimeHelperStarted,
     RuntimeHelperStartedReply,
-    QuitRuntimeHelper
+    QuitRuntimeHelper,
+    CloseRuntimeUIConnection
 }

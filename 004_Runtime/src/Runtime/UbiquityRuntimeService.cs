@@ -89,6 +89,11 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
             this.m_IPCChannel.SetMessageHandler(sclient_MessageReceived);
             this.m_IPCChannel.Start();
 
+            // The mode saved by the last Connect or Disconnect decides whether the agent connects
+            // to the access server at start.
+            if (this.m_appSettings.GetStringSetting("RuntimeMode", RuntimeMode.LOCAL) == RuntimeMode.SERVICE)
+                Connect();
+
             // On Linux the X11 watcher is only kept when service control is available; otherwise
             // it is closed.
             if (OperatingSystem.IsLinux())

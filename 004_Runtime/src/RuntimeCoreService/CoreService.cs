@@ -32,7 +32,7 @@ public sealed class ActiveSessionsNotification : global::Google.Protobuf.IMessag
 
     [global::System.Diagnostics.DebuggerNonUserCode, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public static global::Google.Protobuf.Reflection.MessageDescriptor Descriptor {
-      get { return global::RuntimeCoreService.CoreOperationsReflection.Descriptor.MessageTypes[13]; }
+      get { return global::RuntimeCoreService.CoreOperationsReflection.Descriptor.MessageTypes[1]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCode, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -211,7 +211,7 @@ public sealed class CanCreateFileRequest : global::Google.Protobuf.IMessage<CanC
 
     [global::System.Diagnostics.DebuggerNonUserCode, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public static global::Google.Protobuf.Reflection.MessageDescriptor Descriptor {
-      get { return global::RuntimeCoreService.CoreOperationsReflection.Descriptor.MessageTypes[38]; }
+      get { return global::RuntimeCoreService.CoreOperationsReflection.Descriptor.MessageTypes[3]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCode, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

@@ -26,7 +26,7 @@ namespace RuntimeCoreService
         [GeneratedCode("protoc", null)]
         public static MessageDescriptor Descriptor
         {
-            get { return CoreOperationsReflection.Descriptor.MessageTypes[25]; }
+            get { return CoreOperationsReflection.Descriptor.MessageTypes[2]; }
         }
 
         [DebuggerNonUserCode]

@@ -48,7 +48,7 @@ namespace RuntimeCoreService
         {
             // The index points at this message's position among the types of its descriptor file,
             // so it must change if the message order in the schema file changes.
-            get { return global::RuntimeCoreService.CoreOperationsReflection.Descriptor.MessageTypes[2]; }
+            get { return global::RuntimeCoreService.CoreOperationsReflection.Descriptor.MessageTypes[0]; }
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

@@ -119,7 +119,7 @@ public class EditInternetSharingConfigurationCommand(
         // normalize to one value count as a duplicate.
         if (normalizedMacAddresses
             .GroupBy(e => e)
-            .Where(e => e != null)
+            .Where(e => !string.IsNullOrEmpty(e.Key))
             .Any(e => e.Count() > 1))
         {
             errors.Add("List contains duplicates");

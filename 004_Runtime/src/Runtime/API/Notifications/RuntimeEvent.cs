@@ -182,7 +182,7 @@ namespace Runtime.API.Notifications
         private void FleckLog_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Property names not listed here are ignored. A registration-status change is raised
-            // when IsAnonymous changes, and the connections list is raised on SessionList changes
+            // when IsAnonymous changes, and the connections list is raised on Sessions changes
             // even though the event reads ConnectionInfo.
             switch (e.PropertyName)
             {
@@ -196,7 +196,7 @@ namespace Runtime.API.Notifications
                 case nameof(fleckLog.DomainName): TriggerDomainNameChangedEvent(); return;
                 case nameof(fleckLog.DeviceName): TriggerDeviceNameChangedEvent(); return;
                 case nameof(fleckLog.IsAnonymous): TriggerRegistrationStatusChangedEvent(); return;
-                case nameof(fleckLog.SessionList): TriggerConnectionsChangedEvent(); return;
+                case nameof(fleckLog.Sessions): TriggerConnectionsChangedEvent(); return;
                 case nameof(fleckLog.LastRegistrationStatus): TriggerRegistrationErrorStatusChangeEvent(); return;
                 case nameof(fleckLog.AssistanceRequested): TriggerAssistanceRequestStatusChangedEvent(); return;
                 case nameof(fleckLog.SSLErrorStatus): TriggerSSLErrorStatusChangeEvent(); return;
@@ -294,9 +294,9 @@ namespace Runtime.API.Notifications
         private void TriggerConnectionsChangedEvent()
         {
             connectionsChanged?.Invoke(this,
-                new ConnectionsChangedEventArgs(fleckLog.ConnectionInfo.Values.Select(c => string.IsNullOrEmpty(c.RemoteComputerName) && c.UserName != ("RemoteSupportAgent")
-                                                        ? (ConnectionInfo)new LocalConnectionInfo(c.UserName)
-                                                        : new RemoteConnectionInfo(c.UserName, c.RemoteComputerName))));
+                new ConnectionsChangedEventArgs(fleckLog.Sessions.Values.Select(c => string.IsNullOrEmpty(c.GetAlias()) && c.GetDisplayName() != ("RemoteSupportAgent")
+                                                        ? (ConnectionInfo)new LocalConnectionInfo(c.GetDisplayName())
+                                                        : new RemoteConnectionInfo(c.GetDisplayName(), c.GetAlias()))));
         }
 
         private void TriggerRegistrationErrorStatusChangeEvent()

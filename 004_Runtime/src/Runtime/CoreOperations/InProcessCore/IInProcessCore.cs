@@ -11,6 +11,11 @@ public interface IInProcessCoreRequestMessage
 {
     RequestMessageType Type { get; }
     MessageRequest Request { get; }
+
+    /// <summary>
+    /// Fails the waiting caller when no processor handled the request.
+    /// </summary>
+    void SetException(Exception exception);
 }
 
 /// <summary>

@@ -17,4 +17,6 @@ public abstract class InProcessCoreRequestMessage<TMessageResponse> : IInProcess
     public RequestMessageType Type { get; init; }
     public MessageRequest Request { get; init; }
     public TaskCompletionSource<TMessageResponse> ResponseSource { get; init; }
+
+    public void SetException(Exception exception) => ResponseSource.TrySetException(exception);
 }

@@ -172,6 +172,7 @@ public class InProcessCoreServer : IDisposable
                 catch (Exception exception)
                 {
                     _logger.LogError(exception, "Got an unhandled exception when processing message");
+                    message.SetException(exception);
                 }
             }
         }

@@ -19,6 +19,7 @@ namespace Runtime.Grpc.Server
 			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.ApplicationLog>, GrpcLogStreamWriter>();
 			builder.Services.AddScoped<GrpcServices.IGrpcStreamWriter<RuntimeConnector.ChatMessage>, GrpcChatStreamWriter>();
 			builder.Services.AddGrpc();
+			builder.Services.AddSingleton<global::Grpc.AspNetCore.Server.Model.IServiceMethodProvider<GrpcServices.Connector.RuntimeConnectorEndpoint>, GrpcServices.Connector.RuntimeConnectorMethodProvider>();
 		}
 
 		public void ConfigureKestrelEndpoint(KestrelServerOptions serverOptions, IHostEnvironment e)
@@ -37,7 +38,7 @@ namespace Runtime.Grpc.Server
 
 		public void MapEndpoints(WebApplication app, CancellationToken e)
 		{
-			app.MapGrpcService<RuntimeConnectorService>().RequireHost("127.0.0.1:" + 5931);
+			app.MapGrpcService<GrpcServices.Connector.RuntimeConnectorEndpoint>().RequireHost("127.0.0.1:" + 5931);
 		}
 	}
 }

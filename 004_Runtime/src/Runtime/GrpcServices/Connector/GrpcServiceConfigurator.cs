@@ -16,7 +16,7 @@ public class GrpcServiceConfigurator : IHostStartup
     builder.Services.AddScoped<IGrpcStreamWriter<Notification>, NotificationForwarder>();
     builder.Services.AddScoped<IGrpcStreamWriter<ApplicationLog>, GrpcLogStreamWriter>();
     builder.Services.AddScoped<IGrpcStreamWriter<ChatMessage>, Runtime.Grpc.Server.GrpcChatStreamWriter>();
-    builder.Services.AddGrpc();
+    builder.Services.AddSingleton<global::Grpc.AspNetCore.Server.Model.IServiceMethodProvider<RuntimeConnectorEndpoint>, RuntimeConnectorMethodProvider>();
   }
 
   public void ConfigureKestrelEndpoint(KestrelServerOptions serverOptions, IHostEnvironment e)
@@ -40,6 +40,6 @@ public class GrpcServiceConfigurator : IHostStartup
 
   public void MapEndpoints(WebApplication app, CancellationToken e)
   {
-    app.MapGrpcService<RuntimeConnectorService>().RequireHost("127.0.0.1:5931", "localhost:5931");
+    app.MapGrpcService<RuntimeConnectorEndpoint>().RequireHost("127.0.0.1:5931", "localhost:5931");
   }
 }

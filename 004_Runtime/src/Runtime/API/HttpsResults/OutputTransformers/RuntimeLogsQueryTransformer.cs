@@ -16,7 +16,7 @@ namespace Runtime.API.HttpsResults.OutputTransformers
 			commandResponse switch
 			{
 				RuntimeLogsQueryResult.Succeeded succeeded =>
-					Results.Stream(succeeded.StreamWriterCallback, fileDownloadName: "text/plain"),
+					Results.Stream(succeeded.StreamWriterCallback, "application/zip", fileDownloadName: "RuntimeLogs.zip"),
 
 				_ =>
 					throw new ArgumentOutOfRangeException(commandResponse.GetType().FullName)
