@@ -16,7 +16,7 @@ internal delegate void PasswordProtectionStatusHandler(object sender, WebUIPassw
 /// connected to it, and the requests it sends over its connection to the access server. Replies
 /// and notifications reach listeners through <see cref="ico"/>.
 /// </summary>
-internal sealed class AgentController : INotifyPropertyChanged, IDisposable
+internal sealed partial class AgentController : INotifyPropertyChanged, IDisposable
 {
     public enum ConnectionMode
     {
@@ -292,7 +292,7 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
     }
 
     /// <summary>
-    /// Opens the link to the access server: a framed message connection (PacketReceiver over TCP)
+    /// Opens the link to the access server: a framed message connection (PacketReceiver over TLS)
     /// to the primary host, or to the secondary host on every second retry, directly or through
     /// the proxy the settings name. The state moves on when the link connects or drops.
     /// </summary>
@@ -304,7 +304,7 @@ internal sealed class AgentController : INotifyPropertyChanged, IDisposable
             _logger.Error("Cannot connect: no access server host is set");
             return false;
         }
-        var conn = new PacketReceiver(new TcpConnection(target.Name, TransportKind.Primary, ConnectionFlags3.NoDelay | ConnectionFlags3.ContinuousReceive));
+        var conn = new PacketReceiver(new TcpConnection(target.Name, TransportKind.SSL, ConnectionFlags3.NoDelay | ConnectionFlags3.ContinuousReceive));
         conn.AddConnectedHandler((sender, e) => OnLinkConnected(conn));
         conn.AddDisconnectedHandler((sender, e) => OnLinkDisconnected(conn));
         conn.Subscribe(OnFrame);

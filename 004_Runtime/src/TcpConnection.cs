@@ -6,9 +6,10 @@ using System.Threading;
 using Serilog;
 
 /// <summary>
-/// Plain TCP IRemoteSession: connects on a worker thread (directly, or through an HTTP proxy with
+/// TCP IRemoteSession: connects on a worker thread (directly, or through an HTTP proxy with
 /// DigestAuthClient unless DisableProxy is set), raises the error event after every completed
 /// send (QueuedPacketSender treats it as "sent"), and delivers received chunks to status handlers.
+/// With TransportKind.SSL the bytes go through TLS (SecureSocketStream) over the socket.
 /// </summary>
 internal sealed class TcpConnection : IRemoteSession
 {
@@ -21,6 +22,7 @@ internal sealed class TcpConnection : IRemoteSession
     private ConnectionFlags3 config;
     private string label;
     private Socket? socket;
+    private SecureSocketStream? tls;
     private int receiving;
     private int closed;
     private event EventHandler? connected;
@@ -60,14 +62,14 @@ internal sealed class TcpConnection : IRemoteSession
     public ConnectionFlags3 GetConfig() => config;
     public void ApplyConfig(ConnectionFlags3 value) => config = value;
 
-    public void Connect(IPEndPoint endPoint) => Start(() =>
+    public void Connect(IPEndPoint endPoint) => Start(endPoint.Address.ToString(), () =>
     {
         var s = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
         s.Connect(endPoint);
         return s;
     });
 
-    public void Connect(string host, int port) => Start(() =>
+    public void Connect(string host, int port) => Start(host, () =>
     {
         IPAddress address = IPAddress.TryParse(host, out IPAddress? ip) ? ip
             : Dns.GetHostAddresses(host).OrderBy(a => a.AddressFamily != AddressFamily.InterNetwork).First();
@@ -85,7 +87,7 @@ internal sealed class TcpConnection : IRemoteSession
             Connect(host, port);
             return;
         }
-        Start(() => new DigestAuthClient(new ConnectionSettings
+        Start(host, () => new DigestAuthClient(new ConnectionSettings
         {
             ProxyServer = proxyHost,
             ProxyPort = proxyPort,
@@ -96,7 +98,7 @@ internal sealed class TcpConnection : IRemoteSession
         }).Connect() ?? throw new SocketException((int)SocketError.ConnectionRefused));
     }
 
-    private void Start(Func<Socket> open)
+    private void Start(string host, Func<Socket> open)
     {
         closed = 0;
         new Thread(() =>
@@ -105,6 +107,11 @@ internal sealed class TcpConnection : IRemoteSession
             {
                 socket = open();
                 socket.NoDelay = (config & ConnectionFlags3.NoDelay) != 0;
+                if (transport == TransportKind.SSL)
+                {
+                    tls = new SecureSocketStream(socket, true, false);
+                    tls.AuthenticateAsClient(host);
+                }
             }
             catch (Exception ex)
             {
@@ -129,6 +136,7 @@ internal sealed class TcpConnection : IRemoteSession
     public bool IsReady()
     {
         Socket? s = socket;
+        SecureSocketStream? t = tls;
         if (s == null || !s.Connected || Interlocked.Exchange(ref receiving, 1) == 1)
         {
             return false;
@@ -140,7 +148,7 @@ internal sealed class TcpConnection : IRemoteSession
             {
                 do
                 {
-                    int n = s.Receive(buffer);
+                    int n = t != null ? t.Read(buffer, 0, buffer.Length) : s.Receive(buffer);
                     if (n <= 0)
                     {
                         Close();
@@ -149,7 +157,7 @@ internal sealed class TcpConnection : IRemoteSession
                     dataReceived?.Invoke(this, new DataReceivedEventArgs { Data = buffer.AsSpan(0, n).ToArray(), Offset = 0, Length = n });
                 } while ((config & ConnectionFlags3.ContinuousReceive) != 0);
             }
-            catch (Exception ex) when (ex is SocketException or ObjectDisposedException)
+            catch (Exception ex) when (ex is SocketException or ObjectDisposedException or TransportException)
             {
                 LogError(ex);
                 Close();
@@ -173,12 +181,17 @@ internal sealed class TcpConnection : IRemoteSession
         {
             int length = count ?? data.Length - offset;
             int done = 0;
+            if (tls != null)
+            {
+                tls.Write(data, offset, length);
+                done = length;
+            }
             while (done < length)
             {
                 done += s.Send(data, offset + done, length - done, SocketFlags.None);
             }
         }
-        catch (Exception ex) when (ex is SocketException or ObjectDisposedException)
+        catch (Exception ex) when (ex is SocketException or ObjectDisposedException or TransportException)
         {
             LogError(ex);
             faulted?.Invoke(this, EventArgs.Empty);
@@ -212,6 +225,7 @@ internal sealed class TcpConnection : IRemoteSession
         catch (Exception ex) when (ex is SocketException or ObjectDisposedException)
         {
         }
+        tls?.Dispose();
         socket?.Dispose();
         disconnected?.Invoke(this, EventArgs.Empty);
     }

@@ -1,13 +1,16 @@
 // STAND-IN for the remote access server. The real server (a server that commands other machines)
 // is not rebuilt; this small program takes its place so that the service's agent can be run and
 // tested. It listens on 127.0.0.1 at the port given on the command line (0 = any free port; the
-// port is printed), speaks the agent's protocol (PacketFrame frames with ObjectSerializer bodies,
-// from the service's own files) and answers each request from what the agent sent. Lines on its
+// port is printed), speaks the agent's protocol (TLS with a self-signed certificate made at start,
+// PacketFrame frames with ObjectSerializer bodies from the service's own files) and answers each
+// request from what the agent sent. Lines on its
 // standard input play the domain side and the supervisors (type "help"). Every message is printed:
 // "<" received from the device, ">" sent to it.
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Runtime.Internal;
 using Runtime.Internal.Supervisors;
@@ -22,11 +25,17 @@ internal static class Program
     private static readonly List<(DateTimeOffset Time, string Text)> Log = new();
     private static readonly List<Visitor> Supervisors = new();
     private static readonly byte[] TokenKey = RandomNumberGenerator.GetBytes(32);
+    private static X509Certificate2 certificate;
     private static bool requireInfo;
     private static int supervisorCount;
 
     private static void Main(string[] args)
     {
+        using (RSA key = RSA.Create(2048))
+        {
+            var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            certificate = X509CertificateLoader.LoadPkcs12(request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1)).Export(X509ContentType.Pfx), null);
+        }
         var listener = new TcpListener(IPAddress.Loopback, args.Length > 0 ? int.Parse(args[0]) : 0);
         listener.Start();
         Print($"listening on 127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}");
@@ -60,38 +69,40 @@ internal static class Program
         Device device = null;
         byte[] pending = [];
         var buffer = new byte[65536];
+        var stream = new SslStream(new NetworkStream(socket, true));
         try
         {
+            stream.AuthenticateAsServer(certificate);
             int count;
-            while ((count = socket.Receive(buffer)) > 0)
+            while ((count = stream.Read(buffer)) > 0)
             {
                 pending = [.. pending, .. buffer.AsSpan(0, count)];
                 while (PacketFrame.Decode(pending, out int length) is ProtectedBlob blob)
                 {
                     pending = pending[length..];
                     lock (Gate)
-                        device = Handle(socket, device, blob);
+                        device = Handle(stream, device, blob);
                 }
             }
         }
-        catch (Exception e) when (e is SocketException or ObjectDisposedException)
+        catch (Exception e) when (e is IOException or ObjectDisposedException or System.Security.Authentication.AuthenticationException)
         {
         }
         lock (Gate)
         {
-            if (device != null && device.Socket == socket)
+            if (device != null && device.Stream == stream)
             {
-                device.Socket = null;
+                device.Stream = null;
                 Devices.Remove(device);
                 Supervisors.RemoveAll(v => v.Device == device);
                 Record($"device {device.Name} disconnected");
             }
         }
         Print("device connection closed");
-        socket.Dispose();
+        stream.Dispose();
     }
 
-    private static Device Handle(Socket socket, Device device, ProtectedBlob blob)
+    private static Device Handle(SslStream stream, Device device, ProtectedBlob blob)
     {
         var type = blob.Header.messageType;
         T In<T>()
@@ -112,7 +123,7 @@ internal static class Program
                 if (hello.Data is not { Length: > 0 } || !Known.TryGetValue(Convert.ToHexString(hello.Data), out device))
                     Known[NewIdentity(device = new Device()).Hex] = device;
                 device.Name = hello.Name;
-                device.Socket = socket;
+                device.Stream = stream;
                 Devices.Add(device);
                 Record($"device {hello.Name} connected");
                 Send(device, RemoteControlMessageType.RegisterDeviceReply, new RegisterDeviceReply { status = 0 });
@@ -243,7 +254,7 @@ internal static class Program
                     break;
                 case "drop-device":
                     foreach (Device device in Devices)
-                        device.Socket?.Shutdown(SocketShutdown.Both);
+                        device.Stream?.Dispose();
                     break;
                 default:
                     Print(Usage);
@@ -308,9 +319,9 @@ internal static class Program
 
     private static void Send(Device device, RemoteControlMessageType type, object body)
     {
-        if (device.Socket == null)
+        if (device.Stream == null)
             return;
-        device.Socket.Send(PacketFrame.Encode(new ProtectedBlob(null, null, type, ObjectSerializer.Serialize(body, false))));
+        device.Stream.Write(PacketFrame.Encode(new ProtectedBlob(null, null, type, ObjectSerializer.Serialize(body, false))));
         Print($"> {type} {Describe(body)}");
     }
 
@@ -329,7 +340,7 @@ internal static class Program
 
     private sealed class Device
     {
-        public Socket Socket;
+        public SslStream Stream;
         public string Name;
         public byte[] Id, DomainId, TenantId;
         public string DomainName, AnonymousId, AnonymousPassword;

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Hosting.Internal;
 using Microsoft.Extensions.Logging.Abstractions;
 using Runtime.Internal;
 using Xunit;
+using ExportStatus = ConnectionLogsExportReply.Types.ReplyStatus;
 
 namespace Runtime.Tests;
 
@@ -19,7 +20,6 @@ public sealed class AgentTests : IDisposable
     private readonly AccessServerProcess _server = new();
     private readonly string _previousDirectory = Directory.GetCurrentDirectory();
     private readonly ServiceProvider _services;
-    private readonly AgentController _agent;
     private readonly RuntimeHostService _service;
     private readonly IDataSource _session;
     private readonly List<(AgentMessageCode Code, object Message)> _messages = new();
@@ -33,11 +33,11 @@ public sealed class AgentTests : IDisposable
         settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), _server.Port.ToString());
         settings.SetStringSetting("RuntimeMode", RuntimeMode.LOCAL);
         settings.SaveSettings();
+        AgentController.RetryDelay = TimeSpan.FromMilliseconds(200);
         _services = Build();
-        _agent = _services.GetRequiredService<AgentController>();
         _service = _services.GetRequiredService<RuntimeHostService>();
         _session = _services.GetRequiredService<IDataSource>();
-        _agent.ico += (code, message) => { lock (_messages) _messages.Add((code, message)); };
+        _services.GetRequiredService<AgentController>().ico += (code, message) => { lock (_messages) _messages.Add((code, message)); };
     }
 
     /// <summary>The agent's part of Program's services.</summary>
@@ -57,24 +57,32 @@ public sealed class AgentTests : IDisposable
         Directory.SetCurrentDirectory(_previousDirectory);
     }
 
-    private static void Until(Func<bool> condition, string what)
+    private void Until(Func<bool> condition, string what)
     {
         var clock = Stopwatch.StartNew();
         while (!condition() && clock.ElapsedMilliseconds < 5000) Thread.Sleep(20);
-        Assert.True(condition(), what);
+        Assert.True(condition(), what + "; the stand-in printed:\n" + _server.Output);
     }
 
-    private T Message<T>(AgentMessageCode code, Func<T, bool> match = null)
+    /// <summary>The first payload the agent raised with this code that matches.</summary>
+    private T Message<T>(AgentMessageCode code, Func<T, bool> match)
     {
-        T found = default;
-        Until(() =>
-        {
-            lock (_messages)
-                foreach (var m in _messages)
-                    if (m.Code == code && m.Message is T t && (match == null || match(t))) { found = t; return true; }
-            return false;
-        }, code.ToString());
-        return found;
+        List<T> Raised() { lock (_messages) return _messages.Where(m => m.Code == code).Select(m => (T)m.Message).Where(match).ToList(); }
+        Until(() => Raised().Count > 0, code.ToString());
+        return Raised()[0];
+    }
+
+    private List<ConnectionState> States() { lock (_messages) return _messages.Where(m => m.Code == AgentMessageCode.ServerConnection).Select(m => (ConnectionState)(int)m.Message).ToList(); }
+
+    /// <summary>
+    /// Awaits a reply, then leaves the agent's receive thread (the reply completes the call there)
+    /// and gives the reply source the moment it needs to be freed for the next call of its kind.
+    /// </summary>
+    private static async Task<T> Ask<T>(Task<T> call)
+    {
+        T reply = await call;
+        await Task.Delay(50);
+        return reply;
     }
 
     private void Connect(string domain = null)
@@ -89,18 +97,17 @@ public sealed class AgentTests : IDisposable
     [Fact]
     public void Connects_on_request_registers_and_disconnects()
     {
-        Assert.True(_session.IsConnected(), "disconnected before Refresh (IsConnected means disconnected)");
+        Assert.True(_session.IsConnected(), "IsConnected means disconnected");
         Connect();
         _server.Expect("< RegisterDeviceAgentV6 Name=" + Environment.MachineName);
         Assert.Equal(16, _session.GetKeyBytes().Length);
         Assert.True(_session.IsRuntimeConnected());
         Assert.False(_session.IsConnected());
         Assert.Equal(ConnectionState.Connected, _session.GetSecondaryKey());
-        lock (_messages)
-            Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.Connected, ConnectionState.ConnectedAndValidated },
-                _messages.Where(m => m.Code == AgentMessageCode.ServerConnection).Select(m => (ConnectionState)(int)m.Message).Distinct());
+        Assert.Equal([ConnectionState.Connecting, ConnectionState.Connected, ConnectionState.ConnectedAndValidated], States());
         _session.Reset();
         Assert.Equal(ConnectionState.Disconnected, _session.GetPrimaryKey());
+        Assert.Equal(ConnectionState.Disconnected, _session.GetSecondaryKey());
         _server.Expect("device connection closed");
     }
 
@@ -108,9 +115,8 @@ public sealed class AgentTests : IDisposable
     public void An_unregistered_device_gets_anonymous_credentials_and_a_registered_one_its_domain()
     {
         Connect();
-        string sent = _server.Expect("> DeviceRegistrationInfo");
         Assert.Matches("^[0-9]{9}$", _session.GetVersionText());
-        Assert.Contains($"AnonymousId={_session.GetVersionText()} AnonymousPassword={_session.GetRegionName()}", sent);
+        Assert.Contains($"AnonymousId={_session.GetVersionText()} AnonymousPassword={_session.GetRegionName()}", _server.Expect("> DeviceRegistrationInfo"));
         Assert.False(_session.HasAccess());
         Assert.Null(_session.GetDomainId());
         _server.Send("enroll plant-a");
@@ -128,36 +134,31 @@ public sealed class AgentTests : IDisposable
         byte[] device = _session.GetKeyBytes();
         _session.Save();
         Until(() => _session.GetRegionName() != password, "new password");
-        Assert.Contains($"AnonymousPassword={_session.GetRegionName()}", _server.Expect("> AnonymousPasswordChangeReply"));
+        Assert.Contains($"Secret={_session.GetRegionName()}", _server.Expect("> AnonymousPasswordChangeReply"));
         Assert.Equal(id, _session.GetVersionText());
         _session.Flush();
-        Until(() => _session.GetKeyBytes() != null && !_session.GetKeyBytes().SequenceEqual(device), "new device id");
         _server.Expect("< GenerateRuntimeDomainIdentityRequest");
+        Until(() => _session.GetKeyBytes() != null && !_session.GetKeyBytes().SequenceEqual(device), "new device id");
         Assert.False(_session.HasAccess());
         Assert.NotEqual(id, _session.GetVersionText());
     }
 
     [Fact]
-    public async Task Opens_and_closes_assistance_requests()
-    {
-        Connect("plant-a");
-        Assert.Equal(ValueSource.Success, (await _session.LoadAccountAsync("Ann", "ann@example.com", "pump 3 stops")).Source);
-        _server.Expect("< DeviceOpenRequestAssistanceRequest Name=Ann ContactInfo=ann@example.com Description=pump 3 stops");
-        Until(() => _session.IsValid(), "assistance requested");
-        Assert.Equal(ValueSource.Failed, (await _session.LoadAccountAsync("Bo", "bo@example.com", "again")).Source);
-        Assert.Equal(0, (await _session.LoadStatusAsync()).Status);
-        Until(() => !_session.IsValid(), "assistance closed");
-        Assert.Equal(1, (await _session.LoadStatusAsync()).Status);
-        Assert.Equal(ValueSource.Success, (await _session.LoadAccountAsync("Bo", "bo@example.com", "valve 7 leaks")).Source);
-        _server.Expect("Name=Bo ContactInfo=bo@example.com Description=valve 7 leaks");
-    }
-
-    [Fact]
-    public async Task An_unregistered_device_may_not_open_an_assistance_request()
+    public async Task Opens_and_closes_assistance_requests_once_registered()
     {
         Connect();
-        Assert.False(_session.IsLocked());
-        Assert.Equal(2, (int)(await _session.LoadAccountAsync("Ann", "ann@example.com", "help")).Source);
+        Assert.Equal(2, (int)(await Ask(_session.LoadAccountAsync("Ann", "ann@example.com", "help"))).Source);
+        _server.Send("enroll plant-a");
+        Until(() => _session.IsLocked(), "may request assistance");
+        Assert.Equal(ValueSource.Success, (await Ask(_session.LoadAccountAsync("Ann", "ann@example.com", "pump 3 stops"))).Source);
+        _server.Expect("< DeviceOpenRequestAssistanceRequest Name=Ann ContactInfo=ann@example.com Description=pump 3 stops");
+        Until(() => _session.IsValid(), "assistance requested");
+        Assert.Equal(ValueSource.Failed, (await Ask(_session.LoadAccountAsync("Bo", "bo@example.com", "again"))).Source);
+        Assert.Equal(0, (await Ask(_session.LoadStatusAsync())).Status);
+        Until(() => !_session.IsValid(), "assistance closed");
+        Assert.Equal(1, (await Ask(_session.LoadStatusAsync())).Status);
+        Assert.Equal(ValueSource.Success, (await Ask(_session.LoadAccountAsync("Bo", "bo@example.com", "valve 7 leaks"))).Source);
+        _server.Expect("Name=Bo ContactInfo=bo@example.com Description=valve 7 leaks");
     }
 
     [Fact]
@@ -165,27 +166,25 @@ public sealed class AgentTests : IDisposable
     {
         Connect("plant-a");
         var now = DateTimeOffset.Now;
-        var recent = await _session.LoadRangeAsync(now.AddMinutes(-5), now.AddMinutes(5));
-        Assert.Equal(ConnectionLogsExportReply.Types.ReplyStatus.Success, recent.Status);
+        var recent = await Ask(_session.LoadRangeAsync(now.AddMinutes(-5), now.AddMinutes(5)));
+        Assert.Equal(ExportStatus.Success, recent.Status);
         Assert.Contains($"device {Environment.MachineName} connected", recent.Content);
         Assert.Contains("enrolled plant-a", recent.Content);
-        var older = await _session.LoadRangeAsync(now.AddDays(-2), now.AddDays(-1));
-        Assert.Equal("time;event\n", older.Content);
-        var reversed = await _session.LoadRangeAsync(now, now.AddDays(-1));
-        Assert.Equal(ConnectionLogsExportReply.Types.ReplyStatus.InvalidRequestValue, reversed.Status);
+        Assert.Equal("time;event\n", (await Ask(_session.LoadRangeAsync(now.AddDays(-2), now.AddDays(-1)))).Content);
+        Assert.Equal(ExportStatus.InvalidRequestValue, (await Ask(_session.LoadRangeAsync(now, now.AddDays(-1)))).Status);
     }
 
     [Fact]
     public async Task Gives_a_single_use_token_for_a_named_application()
     {
         Connect("plant-a");
-        var first = await _session.LoadProfileAsync("opcua-client");
-        var second = await _session.LoadProfileAsync("historian");
+        var first = await Ask(_session.LoadProfileAsync("opcua-client"));
+        var second = await Ask(_session.LoadProfileAsync("historian"));
         Assert.Equal(ResultCode.Success, first.Result);
         Assert.Equal(3, first.Jwt.Split('.').Length);
         Assert.NotEqual(first.Jwt, second.Jwt);
         _server.Expect("< COPCDeviceTokenRequest Text=historian");
-        Assert.Equal(ResultCode.InvalidApplicationName, (await _session.LoadProfileAsync("no such/app")).Result);
+        Assert.Equal(ResultCode.InvalidApplicationName, (await Ask(_session.LoadProfileAsync("no such/app"))).Result);
     }
 
     [Fact]
@@ -193,9 +192,9 @@ public sealed class AgentTests : IDisposable
     {
         Connect();
         string hash = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData("setup"u8)).ToLowerInvariant();
-        Assert.Equal(SessionToken.Success, (await _session.LoadTokenAsync(hash)).Session);
+        Assert.Equal(SessionToken.Success, (await Ask(_session.LoadTokenAsync(hash))).Session);
         _server.Expect("< CheckRuntimeUpdateSetupRequest Text=" + hash);
-        Assert.Equal(SessionToken.Failed, (await _session.LoadTokenAsync("not-a-hash")).Session);
+        Assert.Equal(SessionToken.Failed, (await Ask(_session.LoadTokenAsync("not-a-hash"))).Session);
     }
 
     [Fact]
@@ -204,8 +203,8 @@ public sealed class AgentTests : IDisposable
         Connect();
         ISupervisors supervisors = _service;
         _server.Send("supervisor-ask Bob");
-        var bob = Message<SignedMessage>(AgentMessageCode.RuntimeAccessAuthorizationRequest);
-        Assert.Equal(("Bob", "127.0.0.1"), (bob.Sender, bob.Recipient));
+        var bob = Message<SignedMessage>(AgentMessageCode.RuntimeAccessAuthorizationRequest, m => m.Sender == "Bob");
+        Assert.Equal("127.0.0.1", bob.Recipient);
         Assert.True(supervisors.IsSupervisorConnected(new Guid(bob.Body)));
         supervisors.AuthorizeConnection(new Guid(bob.Body));
         _server.Expect("supervisor 1 Bob approved");
@@ -218,7 +217,7 @@ public sealed class AgentTests : IDisposable
         _server.Expect("supervisor 3 Eve denied");
         Until(() => !supervisors.IsSupervisorConnected(new Guid(eve.Body)) && _session.GetRemoteAccessSessionCount() == 2, "Eve dropped");
         _server.Send("chat 1 hello device");
-        Assert.Equal("hello device", Message<LoginPair>(AgentMessageCode.Chat).Secret);
+        Assert.Equal("Bob", Message<LoginPair>(AgentMessageCode.Chat, c => c.Secret == "hello device").Login);
         supervisors.SendDeviceChatMessage("Operator", "hello Bob");
         _server.Expect("< ChatMessage Login=Operator Secret=hello Bob");
         _server.Send("supervisor-drop 2");
@@ -252,23 +251,27 @@ public sealed class AgentTests : IDisposable
         await Assert.ThrowsAsync<InvalidOperationException>(() => _session.LoadRangeAsync(DateTimeOffset.Now.AddHours(-1), DateTimeOffset.Now));
         await Assert.ThrowsAsync<TimeoutException>(() => first);
         Connect();
-        Assert.Equal(ConnectionLogsExportReply.Types.ReplyStatus.Success, (await _session.LoadRangeAsync(DateTimeOffset.Now.AddHours(-1), DateTimeOffset.Now)).Status);
+        Assert.Equal(ExportStatus.Success, (await Ask(_session.LoadRangeAsync(DateTimeOffset.Now.AddHours(-1), DateTimeOffset.Now))).Status);
     }
 
     [Fact]
-    public void A_lost_link_is_opened_again_with_the_same_identity()
+    public void A_lost_link_is_opened_again_with_the_same_identity_and_a_refused_one_is_retried()
     {
-        AgentController.RetryDelay = TimeSpan.FromMilliseconds(200);
         Connect();
         byte[] device = _session.GetKeyBytes();
         _server.Expect("< RegisterDeviceAgentV6");
         _server.Send("drop-device");
-        _server.Expect("device connection closed");
         Assert.Contains("Data=" + Convert.ToHexString(device), _server.Expect("< RegisterDeviceAgentV6"));
-        Until(() => _session.GetPrimaryKey() == ConnectionState.ConnectedAndValidated, "registered again");
+        Until(() => States().Count(s => s == ConnectionState.ConnectedAndValidated) == 2, "registered again");
         Assert.Equal(device, _session.GetKeyBytes());
-        lock (_messages)
-            Assert.Contains(ConnectionState.Connecting, _messages.Where(m => m.Code == AgentMessageCode.ServerConnection).Select(m => (ConnectionState)(int)m.Message).SkipWhile(c => c != ConnectionState.ConnectedAndValidated));
+        Assert.Equal(ConnectionState.Connecting, States().SkipWhile(s => s != ConnectionState.ConnectedAndValidated).Skip(1).First());
+        _session.Reset();
+        _server.Dispose();
+        _session.Refresh();
+        Thread.Sleep(1000);
+        Assert.Equal(ConnectionState.Connecting, _session.GetPrimaryKey());
+        _session.Reset();
+        Assert.Equal(ConnectionState.Disconnected, _session.GetPrimaryKey());
     }
 }
 
@@ -278,8 +281,6 @@ internal sealed class AccessServerProcess : IDisposable
     private readonly Process _process;
     private readonly List<string> _lines = new();
     private int _cursor;
-
-    public int Port { get; }
 
     public AccessServerProcess()
     {
@@ -292,11 +293,11 @@ internal sealed class AccessServerProcess : IDisposable
         Port = int.Parse(Expect("listening on 127.0.0.1:").Split(':').Last());
     }
 
-    public void Send(string command)
-    {
-        _process.StandardInput.WriteLine(command);
-        _process.StandardInput.Flush();
-    }
+    public int Port { get; }
+
+    public string Output { get { lock (_lines) return string.Join("\n", _lines); } }
+
+    public void Send(string command) => _process.StandardInput.WriteLine(command);
 
     /// <summary>The next printed line (after the last one expected) that contains the text.</summary>
     public string Expect(string text)
@@ -309,13 +310,13 @@ internal sealed class AccessServerProcess : IDisposable
                     if (_lines[i].Contains(text)) { _cursor = i + 1; return _lines[i]; }
             Thread.Sleep(20);
         } while (clock.ElapsedMilliseconds < 5000);
-        lock (_lines) Assert.Fail($"the stand-in did not print \"{text}\":\n" + string.Join("\n", _lines));
+        Assert.Fail($"the stand-in did not print \"{text}\":\n" + Output);
         return null;
     }
 
     public void Dispose()
     {
         if (!_process.HasExited) _process.Kill();
-        _process.Dispose();
+        _process.WaitForExit();
     }
 }

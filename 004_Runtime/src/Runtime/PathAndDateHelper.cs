@@ -15,7 +15,7 @@ namespace Runtime
     /// The time range and target file of a connection-log export.
     /// </summary>
     [MessageContract]
-    internal sealed class TimeWindow
+    internal struct TimeWindow
     {
         [Order(0)] public string Label;
 

@@ -6,7 +6,7 @@ namespace Runtime.Security;
 
 /// <summary>
 /// The TLS certificate of the local connector endpoint (port 5931): a self-signed certificate for
-/// localhost and the loopback address, created on first use and kept in the data directory, so
+/// localhost and the loopback address, created on first use and kept in the data directory (on Linux: the working directory), so
 /// the same certificate is served after a restart.
 /// </summary>
 public static class CertificateProvider
@@ -15,7 +15,7 @@ public static class CertificateProvider
 
     public static X509Certificate2 LoadOrCreateCertificate()
     {
-        var path = Path.Combine(AppConfiguration.GetInstance().GetDataDirectory(), FileName);
+        var path = Path.GetFullPath(Path.Combine(AppConfiguration.GetInstance().GetDataDirectory(), FileName));
         if (File.Exists(path))
         {
             return X509CertificateLoader.LoadPkcs12FromFile(path, null);

@@ -43,7 +43,7 @@ public class CopcServiceConfigurator : IHostStartup
   public void ConfigureKestrelEndpoint(KestrelServerOptions serverOptions, IHostEnvironment e)
   {
     var runtimeBasePath = AppConfiguration.GetInstance().GetDataDirectory();
-    var copcSocketDirPath = Path.Combine(runtimeBasePath, ".copc");
+    var copcSocketDirPath = Path.GetFullPath(Path.Combine(runtimeBasePath, ".copc"));
     if (!File.Exists(copcSocketDirPath))
     {
       if (OperatingSystem.IsWindows())
