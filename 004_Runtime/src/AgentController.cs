@@ -472,7 +472,8 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
                     Send(RemoteControlMessageType.DeviceServerPong, null);
                     break;
                 default:
-                    _logger.Debug("Ignored {Type} from the access server", blob.Header.messageType);
+                    if (!OnSupervisorRequest(blob))
+                        _logger.Debug("Ignored {Type} from the access server", blob.Header.messageType);
                     break;
             }
         }
@@ -504,7 +505,7 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
         List<Supervisor> list;
         lock (SupervisorListeners)
             list = new List<Supervisor>(SupervisorListeners.Values);
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Sessions)));
+        OnPropertyChanged(nameof(Sessions));
         Raise(AgentMessageCode.SupervisorsList, list);
     }
 
@@ -537,7 +538,7 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
         if (EqualityComparer<T>.Default.Equals(field, value))
             return;
         field = value;
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        OnPropertyChanged(name);
     }
 
     private sealed class ByteKeyComparer : IEqualityComparer<byte[]>

@@ -58,7 +58,8 @@ internal sealed class HostStartupService : BackgroundService
         ServiceConfiguratorSet configuration = new(this.bootstrap);
         IHostStartup apiModule = configuration.CreateServices();
         var builder = WebApplication.CreateBuilder(configuration.CreateWebAppOptions());
-        builder.Host.UseSerilog(this.logger);
+        // The logger in force now, which writes to the buffered sink registered above.
+        builder.Host.UseSerilog(Log.Logger);
         // gRPC services are added only when this logger check returns true; endpoints that map
         // gRPC depend on the same condition.
         if (this.bootstrap.GetLogger().cql())

@@ -284,3 +284,15 @@ internal enum SendOptions
 	None = 0,
 	Compress = 1,
 }
+
+/// <summary>
+/// Where a USB device sits: the name of its hub (empty under the root hub) and its port number.
+/// </summary>
+[MessageContract]
+internal struct NameMapping
+{
+    [Order(0)]
+    public string LocalName;
+    [Order(1)]
+    public string RemoteName;
+}

@@ -15,7 +15,7 @@ using System.Text;
 using Runtime.Internal;
 using Runtime.Internal.Supervisors;
 
-internal static class Program
+internal static partial class Program
 {
     private const string Usage = "commands: enroll <domain> | unenroll | require-info on|off | supervisor-connect <name> | supervisor-ask <name> | supervisors | supervisor-drop <n> | chat <n> <text> | drop-device | quit";
     private static readonly object Gate = new();
@@ -194,8 +194,19 @@ internal static class Program
             case RemoteControlMessageType.ChatMessage:
                 In<LoginPair>();
                 break;
-            default:
+            case RemoteControlMessageType.DropSupervisorConnectionNotify:
+                // The device ended a supervisor's connection (named in the frame header).
                 Print($"< {type}");
+                Visitor dropped = Supervisors.Find(v => blob.Header.x is { Length: 16 } && v.Id == new Guid(blob.Header.x));
+                if (dropped == null)
+                    break;
+                Supervisors.Remove(dropped);
+                Record($"supervisor {dropped.Name} dropped by the device");
+                Print($"supervisor {dropped.Number} {dropped.Name} connection closed by the device");
+                break;
+            default:
+                if (!SupervisorReply(type, blob))
+                    Print($"< {type}");
                 break;
         }
         return device;
@@ -257,7 +268,8 @@ internal static class Program
                         device.Stream?.Dispose();
                     break;
                 default:
-                    Print(Usage);
+                    if (!SupervisorCommand(words))
+                        Print(Usage + " | " + ExplorerUsage);
                     break;
             }
         }

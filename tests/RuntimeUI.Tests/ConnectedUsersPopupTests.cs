@@ -120,7 +120,7 @@ public sealed class ConnectedUsersPopupTests
         }
     }
 
-    /// <summary>The service's end of the local pipe, with IPCChannel's framing.</summary>
+    /// <summary>The service's end of the local pipe, with IpcFrame's framing.</summary>
     private sealed class ServiceChannel : IDisposable
     {
         private readonly Socket _listener = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
@@ -150,7 +150,7 @@ public sealed class ConnectedUsersPopupTests
 
         public void Send(IPCMessageType type, byte[] body)
         {
-            var frame = BitConverter.GetBytes((int)type).Concat(BitConverter.GetBytes(body.Length)).Concat(body).ToArray();
+            var frame = BitConverter.GetBytes((int)type).Concat(BitConverter.GetBytes(body.Length)).Concat(BitConverter.GetBytes(12)).Concat(body).ToArray();
             _client.Send(frame);
         }
 
@@ -158,7 +158,9 @@ public sealed class ConnectedUsersPopupTests
         {
             var reader = new BinaryReader(new NetworkStream(_client, false));
             var type = (IPCMessageType)reader.ReadInt32();
-            return (type, reader.ReadBytes(reader.ReadInt32()));
+            int length = reader.ReadInt32();
+            reader.ReadBytes(reader.ReadInt32() - 12);
+            return (type, reader.ReadBytes(length));
         }
 
         public void Dispose()

@@ -29,13 +29,14 @@ internal enum SessionEventKind
 internal delegate void UserEventHandler(SessionEventKind eventType, object eventObject);
 
 /// <summary>
-/// Desktop side of the service's local pipe (Runtime.Internal.IPC.IPCChannel), which .NET serves on
-/// Linux as the Unix domain socket CoreFxPipe_runtime{RuntimeAppName} in the temp folder. A frame is
-/// the message type (int32), the payload length (int32) and the payload written by
+/// Desktop side of the service's local pipe (Runtime.Internal.IPC.IPCChannel over IpcServerBase), the
+/// Unix domain socket UnixSocketConnection connects to. A frame is IpcFrame's: the message type, the
+/// payload length and the payload offset (int32 each, offset 12), then the payload written by
 /// ObjectSerializer. The session connects again while the service is away.
 /// </summary>
 internal sealed class RuntimeSession : IDisposable
 {
+    private const int HeaderSize = 12;
     private readonly string _socketPath;
     private readonly object _writeLock = new object();
     private volatile bool _disposed;
@@ -48,7 +49,8 @@ internal sealed class RuntimeSession : IDisposable
         _socketPath = socketPath ?? DefaultSocketPath;
     }
 
-    public static string DefaultSocketPath => Path.Combine(Path.GetTempPath(), "CoreFxPipe_runtime" + AppResources.RuntimeAppName);
+    public static string DefaultSocketPath => Path.Combine(ObfuscatedStrings.GetString(1865640111),
+        AppResources.RelativeApplicationDataPath.Replace('/', Path.DirectorySeparatorChar), "runtime" + AppResources.RuntimeAppName + "1");
 
     public bool IsConnected => _stream != null;
 
@@ -80,6 +82,7 @@ internal sealed class RuntimeSession : IDisposable
                 var writer = new BinaryWriter(stream);
                 writer.Write((int)type);
                 writer.Write(body.Length);
+                writer.Write(HeaderSize);
                 writer.Write(body);
                 writer.Flush();
             }
@@ -105,6 +108,7 @@ internal sealed class RuntimeSession : IDisposable
                 {
                     var type = (IPCMessageType)reader.ReadInt32();
                     int length = reader.ReadInt32();
+                    reader.ReadBytes(reader.ReadInt32() - HeaderSize);
                     byte[] body = reader.ReadBytes(length);
                     if (body.Length < length)
                         break;

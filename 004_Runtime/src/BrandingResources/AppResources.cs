@@ -7,7 +7,7 @@ namespace BrandingResources
     /// </summary>
     internal static class AppResources
     {
-        public const string ClientBrandID = "0";
+        public const string ClientBrandID = "2";
         public const string CompanyName = "ZENSATIA";
         public const string ProductName = "Alderel";
         public const string QPlatformName = "Alderel";

@@ -3,8 +3,8 @@ namespace Runtime
 	public partial class CommandLineArgumentHandlerLinux
 	{
 		/// <summary>
-		/// The running service's reply to a connection-log export: its result code as a 32-bit
-		/// integer (0 when the export was written).
+		/// The running service's reply to a connection-log export: its result code in an
+		/// IntValuePipeMsg (0 when the export was written).
 		/// </summary>
 		private void OnMessageReceived(IPCMessageType messageType, byte[] payload)
 		{
@@ -13,7 +13,7 @@ namespace Runtime
 				return;
 			}
 
-			_exportLogsResponse = payload.Length >= sizeof(int) ? BitConverter.ToInt32(payload, 0) : 1;
+			_exportLogsResponse = ObjectSerializer.Deserialize<Runtime.Internal.IPC.IntValuePipeMsg>(payload).value;
 			_ = _connectionLogsAutoResetEvent.Set();
 		}
 	}

@@ -89,6 +89,9 @@ public static class CoreServicesExtensions
         services.AddSingleton<IpSupervisor>();
         services.AddSingleton<ISupervisorsIP>(sp => sp.GetRequiredService<IpSupervisor>());
         services.AddSingleton<IRemoteDesktopManager, RemoteDesktopManager>();
+        // A supervisor's file explorer and remote control on the core; it joins the agent at start.
+        services.AddSingleton<InteractiveFileExplorer>();
+        services.AddHostedService(sp => sp.GetRequiredService<InteractiveFileExplorer>());
         return services;
     }
 }

@@ -40,6 +40,12 @@ internal partial class RuntimeHostService
                 if (CanUserRemoteDesktop())
                     SendFilterInput();
                 break;
+
+            // The desktop UI's drop button: the agent ends that supervisor's connection and the
+            // new list comes back through SupervisorsList.
+            case IPCMessageType.CloseRuntimeUIConnection:
+                m_AccessCtx.DropSupervisorConnection(ObjectSerializer.Deserialize<RuntimeConnClientInfo>(payload).uid);
+                break;
         }
     }
 }

@@ -88,6 +88,7 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
             this.m_AccessCtx.ico += MessageCallback;
             this.m_IPCChannel.SetMessageHandler(sclient_MessageReceived);
             this.m_IPCChannel.Start();
+            StartHmiLink();
 
             // The mode saved by the last Connect or Disconnect decides whether the agent connects
             // to the access server at start.
@@ -213,12 +214,12 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
         this.m_appSettings.LoadSettings();
         var runtimeTempSettingsFile = Path.Combine(this.m_appSettings.GetDataDirectory(), $"{Path.GetFileNameWithoutExtension(this.m_appSettings.GetConfigFilePath())}.temp");
         RemoteDesktopDaemonHelper.GetInstance().ReplaceRuntimeSettingsFile(runtimeTempSettingsFile);
-        var language = this.m_appSettings.GetStringSetting("Language", RuntimeLanguage.ENGLISH);
+        var language = this.m_appSettings.GetStringSetting(ObfuscatedStrings.GetString(1865658230), RuntimeLanguage.ENGLISH);
         // An unsupported language is replaced by English and saved, so later reads always get a
         // supported value.
         if (!RuntimeLanguage.IsSupported(language))
         {
-            m_appSettings.SetStringSetting("Language", RuntimeLanguage.ENGLISH);
+            m_appSettings.SetStringSetting(ObfuscatedStrings.GetString(1865658230), RuntimeLanguage.ENGLISH);
             m_appSettings.SaveSettings();
         }
     }
@@ -253,7 +254,7 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
         this.serverListener?.Dispose();
         this.serverListener = null;
         // This setting is changed in memory only; nothing here saves it.
-        this.m_appSettings.SetStringSetting("RuntimeListeningPort", RuntimeMode.LOCAL);
+        this.m_appSettings.SetStringSetting("RuntimeListeningPort", "0");
         this.m_localConnectionAuth.ClearPassword();
         this.m_AccessCtx.DisableLocalConnection();
     }
@@ -261,7 +262,7 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
     {
         // The setting is written before SetupRuntimeServer, which reads it to decide whether to
         // create the listener.
-        this.m_appSettings.SetStringSetting("RuntimeListeningPort", RuntimeMode.SERVICE);
+        this.m_appSettings.SetStringSetting("RuntimeListeningPort", LocalConnectionPort);
         this.m_localConnectionAuth.UpdatePassword(password);
         SetupRuntimeServer(this.m_localConnectionAuth);
     }
@@ -649,9 +650,9 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
 
     public void UpdateLanguage(string language)
     {
-        // The language is saved even when the channel is not running; the UI is only told when a
-        // channel exists.
-        m_appSettings.SetStringSetting("Language", language);
+        // The language is saved even when the channel is not running (under the key
+        // RuntimeLanguageQuery reads); the UI is only told when a channel exists.
+        m_appSettings.SetStringSetting(ObfuscatedStrings.GetString(1865658230), language);
         m_appSettings.SaveSettings();
         if (m_IPCChannel is not null)
         {

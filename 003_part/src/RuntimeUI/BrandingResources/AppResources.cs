@@ -12,6 +12,7 @@ namespace BrandingResources
         public const string CompanyName = "ZENSATIA";
         public const string ProductName = "Alderel";
         public const string RuntimeAppName = "Runtime";
+        public const string RelativeApplicationDataPath = "ZENSATIA/Alderel";
         public const string CompanyAndRuntimeDisplayName = CompanyName + " " + ProductName + " " + RuntimeAppName;
 
         /// <summary>The .ico file's bytes.</summary>

@@ -58,7 +58,7 @@ internal sealed class CertificateStore
 
     public System.Security.Cryptography.X509Certificates.X509Certificate2Collection Certificates { get; private set; } = new();
 
-    /// <summary>Reads the stored CA again; a file that is not a PEM certificate throws.</summary>
+    /// <summary>Reads the stored CA again; a damaged PEM certificate throws, text without one loads none.</summary>
     public void Reload()
     {
         var certificates = new System.Security.Cryptography.X509Certificates.X509Certificate2Collection();

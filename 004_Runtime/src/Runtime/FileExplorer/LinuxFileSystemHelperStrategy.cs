@@ -24,11 +24,13 @@ public class LinuxFileSystemHelperStrategy : IFileSystemHelperStrategy
 
         string fullPath = Path.GetFullPath(path);
 
-        if (fullPath == AppDataPaths.ProgramDataPath)
+        // The data paths are compared as full paths too: in this build they are relative to the
+        // working directory (for absolute ones GetFullPath changes nothing).
+        if (fullPath == Path.GetFullPath(AppDataPaths.ProgramDataPath))
             return true;
 
-        if (fullPath.StartsWith(AppDataPaths.TempPath))
-            if (!AppDataPaths.AllDataPaths.Any(fullPath.StartsWith))
+        if (fullPath.StartsWith(Path.GetFullPath(AppDataPaths.TempPath)))
+            if (!AppDataPaths.AllDataPaths.Any(dataPath => fullPath.StartsWith(Path.GetFullPath(dataPath))))
                 return true;
 
         return m_RemovableDeviceStorageHelper.IsRemovableDevice(fullPath);

@@ -8,9 +8,9 @@ public class ConnectionConfigurationValidator : AbstractValidator<ConnectionConf
     public ConnectionConfigurationValidator()
     {
         // Each section validates itself and adds its failures to the shared context, so all
-        // sections report together.
-        RuleFor(static x => x.ProxyConfiguration).Custom((x, context) => x.Validate(context));
-        RuleFor(static x => x.PortConfiguration).Custom((x, context) => x.Validate(context));
-        RuleFor(static x => x.ServerConfiguration).Custom((x, context) => x.Validate(context));
+        // sections report together; a section left out (null) is not patched, so not checked.
+        RuleFor(static x => x.ProxyConfiguration).Custom((x, context) => x?.Validate(context));
+        RuleFor(static x => x.PortConfiguration).Custom((x, context) => x?.Validate(context));
+        RuleFor(static x => x.ServerConfiguration).Custom((x, context) => x?.Validate(context));
     }
 }

@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Pipes;
-using System.Threading;
 using System.Threading.Tasks;
 using Serilog;
 
@@ -10,52 +7,33 @@ namespace Runtime.Internal.IPC;
 internal delegate void IPCMessageHandler(IPCMessageType type, byte[] payload);
 
 /// <summary>
-/// Server end of the service's local pipe (a Unix domain socket on Linux). One client at a time
-/// (the desktop UI/helper, or a second instance started from the command line). A frame is the
-/// message type (int32), the payload length (int32) and the payload written by ObjectSerializer.
+/// Server end of the service's local pipe: the platform's IPC server
+/// (PlatformServiceFactory.CreatePlatformService: IpcServerBase, a Unix socket on Linux;
+/// NamedPipeIpcListener on Windows). Its clients are the desktop UI/helper and a second instance
+/// started from the command line (ConnectionClientBase); frames are IpcFrame's.
 /// </summary>
 internal sealed class IPCChannel : IDisposable
 {
-    private readonly object _writeLock = new object();
-    private readonly CancellationTokenSource _stop = new CancellationTokenSource();
-    private string _pipeName;
-    private IPCMessageHandler _handler;
-    private NamedPipeServerStream _client;
+    private readonly IpcServerBase2 _server = (IpcServerBase2)PlatformServiceFactory.CreatePlatformService();
 
-    public void SetPipeName(string pipeName) => _pipeName = pipeName;
+    public void SetPipeName(string pipeName) => _server.SetPipeName(pipeName);
 
-    public void SetMessageHandler(IPCMessageHandler handler) => _handler = handler;
-
-    public bool IsClientConnected => _client?.IsConnected ?? false;
-
-    public void Start()
+    public void SetMessageHandler(IPCMessageHandler handler) => _server.SetMessageHandler((type, payload) =>
     {
-        _ = Task.Run(() => AcceptLoop(_stop.Token));
-    }
-
-    /// <summary>Writes the message now; it is dropped when no client is connected.</summary>
-    public void SendMessage(IPCMessageType type, object payload)
-    {
-        var client = _client;
-        if (client == null || !client.IsConnected)
-            return;
-        byte[] body = payload == null ? Array.Empty<byte>() : ObjectSerializer.Serialize(payload, false);
         try
         {
-            lock (_writeLock)
-            {
-                var writer = new BinaryWriter(client);
-                writer.Write((int)type);
-                writer.Write(body.Length);
-                writer.Write(body);
-                writer.Flush();
-            }
+            handler(type, payload);
         }
-        catch (IOException e)
+        catch (Exception e)
         {
-            Log.Warning("Pipe message {Type} not delivered: {Message}", type, e.Message);
+            Log.Error(e, "Error while handling pipe message {Type}", type);
         }
-    }
+    });
+
+    public void Start() => _server.Start();
+
+    /// <summary>Writes the message to every connected client; it is dropped when none is connected.</summary>
+    public void SendMessage(IPCMessageType type, object payload) => _server.SendMessage(type, payload);
 
     /// <summary>Writes the message without waiting for it.</summary>
     public void PostMessage(IPCMessageType type, object payload)
@@ -63,71 +41,7 @@ internal sealed class IPCChannel : IDisposable
         _ = Task.Run(() => SendMessage(type, payload));
     }
 
-    private async Task AcceptLoop(CancellationToken token)
-    {
-        while (!token.IsCancellationRequested)
-        {
-            try
-            {
-                using var pipe = new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
-                await pipe.WaitForConnectionAsync(token);
-                _client = pipe;
-                await ReadLoop(pipe, token);
-            }
-            catch (OperationCanceledException)
-            {
-                return;
-            }
-            catch (Exception e)
-            {
-                Log.Warning("Local pipe {Pipe}: {Message}", _pipeName, e.Message);
-                await Task.Delay(1000, token).ContinueWith(_ => { });
-            }
-            finally
-            {
-                _client = null;
-            }
-        }
-    }
-
-    private async Task ReadLoop(Stream pipe, CancellationToken token)
-    {
-        byte[] header = new byte[8];
-        while (await ReadExactly(pipe, header, token))
-        {
-            var type = (IPCMessageType)BitConverter.ToInt32(header, 0);
-            byte[] body = new byte[BitConverter.ToInt32(header, 4)];
-            if (!await ReadExactly(pipe, body, token))
-                return;
-            try
-            {
-                _handler?.Invoke(type, body);
-            }
-            catch (Exception e)
-            {
-                Log.Error(e, "Error while handling pipe message {Type}", type);
-            }
-        }
-    }
-
-    private static async Task<bool> ReadExactly(Stream stream, byte[] buffer, CancellationToken token)
-    {
-        try
-        {
-            await stream.ReadExactlyAsync(buffer, token);
-            return true;
-        }
-        catch (EndOfStreamException)
-        {
-            return false;
-        }
-    }
-
-    public void Dispose()
-    {
-        _stop.Cancel();
-        _client?.Dispose();
-    }
+    public void Dispose() => _server.Dispose();
 }
 
 internal static class IPCChannelFactory

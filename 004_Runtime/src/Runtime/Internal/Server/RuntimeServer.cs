@@ -1,25 +1,25 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
+using System.Collections.Concurrent;
+using Microsoft.Extensions.DependencyInjection;
 using Runtime.Internal.Server;
 using Serilog;
 
 namespace Runtime.Server;
 
 /// <summary>
-/// Listener of the local connection (clients on this machine's networks, authenticated with the
-/// local connection password) on the "RuntimeListeningPort" setting. Accepted sockets go to
-/// <see cref="ClientAccepted"/>; without a subscriber they are closed.
+/// The local connection (LocalWebSocketServer: wss on 5937, /wtw-api) while the
+/// "RuntimeListeningPort" setting names a port. A client authenticates first with the local
+/// connection password (LocalAuthenticateRequest, TextValue); a wrong password gets
+/// LocalAuthenticateReply with ResultCode.GenericError and the connection is closed. An
+/// authenticated client may ask for the device info (LocalConnectionDeviceInfoRequest).
 /// </summary>
 internal sealed class RuntimeServer : IDisposable
 {
     private readonly AgentController _agent;
     private readonly ServerSettings _settings;
     private readonly ILocalConnectionAuth _auth;
-    private TcpListener _listener;
-
-    public event Action<Socket, ILocalConnectionAuth> ClientAccepted;
+    private readonly ConcurrentDictionary<PacketReceiver, bool> _authenticated = new();
+    private LocalWebSocketServer _server;
 
     public RuntimeServer(AgentController agent, ServerSettings settings, ILocalConnectionAuth auth)
     {
@@ -28,51 +28,55 @@ internal sealed class RuntimeServer : IDisposable
         _auth = auth;
     }
 
+    /// <summary>The certificate and host settings come from the service's container.</summary>
     public bool Start()
     {
-        try
-        {
-            _listener = new TcpListener(IPAddress.Any, _settings.Port);
-            _listener.Start();
-            _ = Task.Run(AcceptLoop);
-            return true;
-        }
-        catch (SocketException e)
-        {
-            Log.Error("Local connection listener on port {Port}: {Message}", _settings.Port, e.Message);
-            _listener = null;
+        IServiceProvider services = Program.ServiceProvider;
+        if (services == null || _settings.Port == 0)
             return false;
-        }
+        _server = new LocalWebSocketServer(services.GetRequiredService<IKeyStore>(), services.GetRequiredService<IServiceHost>(), OnMessage);
+        if (_server.StartListening())
+            return true;
+        _server.Dispose();
+        _server = null;
+        return false;
     }
 
     /// <summary>A local connection is registered while the listener runs with a password set.</summary>
-    public bool IsLocalConnectionRegistered() => _listener != null && _auth.HasPassword;
+    public bool IsLocalConnectionRegistered() => _server != null && _auth.HasPassword;
 
-    private async Task AcceptLoop()
+    private void OnMessage(object sender, ProtectedBlob message)
     {
-        var listener = _listener;
-        while (listener != null)
+        var connection = (PacketReceiver)sender;
+        if (message.Header.messageType == RemoteControlMessageType.LocalAuthenticateRequest)
         {
-            Socket socket;
-            try
-            {
-                socket = await listener.AcceptSocketAsync();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            var handler = ClientAccepted;
-            if (handler != null)
-                handler(socket, _auth);
+            bool valid = _auth.Verify(PeerSession2.Read<TextValue>(message).Text);
+            Log.Information("Local connection from {Client}: {Result}", connection.GetRemoteEndPoint(), valid ? "authenticated" : "wrong password");
+            new PeerSession2(connection).SendFrame(RemoteControlMessageType.LocalAuthenticateReply,
+                new StatusReport { Code = (int)(valid ? ResultCode.Success : ResultCode.GenericError) });
+            if (valid && _authenticated.TryAdd(connection, true))
+                connection.AddDisconnectedHandler((_, _) => _authenticated.TryRemove(connection, out _));
             else
-                socket.Dispose();
+                connection.Disconnect();
+            return;
+        }
+        if (!_authenticated.ContainsKey(connection))
+        {
+            Log.Warning("Local connection from {Client}: {Type} before authentication", connection.GetRemoteEndPoint(), message.Header.messageType);
+            connection.Disconnect();
+            return;
+        }
+        if (message.Header.messageType == RemoteControlMessageType.LocalConnectionDeviceInfoRequest)
+        {
+            new PeerSession2(connection).SendFrame(RemoteControlMessageType.LocalConnectionDeviceInfoReply,
+                new StatusReport { Code = (int)ResultCode.Success, Message = $"{Environment.MachineName} {VersionInfo.VersionText}" });
         }
     }
 
     public void Dispose()
     {
-        _listener?.Stop();
-        _listener = null;
+        _server?.Dispose();
+        _server = null;
+        _authenticated.Clear();
     }
 }
