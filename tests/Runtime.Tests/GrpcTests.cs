@@ -368,12 +368,13 @@ public sealed class GrpcRuleTests : IDisposable
         Agent.AnonymousPassword = ""; // no id and no password: not sent
         Agent.ServerConn.ConnectionStatus = ConnectionState.Connecting;
         Agent.IsAnonymous = false;
+        Agent.AnonymousID = "123456789";
         Agent.AnonymousPassword = "pw2";
         forwarder.ResetStream();
         Agent.ServerConn.ConnectionStatus = ConnectionState.Disconnected;
         Assert.Equal([$"{{ \"serverConnectionChanged\": {{ \"serverConnection\": \"ServerConnection_Connecting\" }} }}",
             "{ \"registrationToDomainChanged\": { \"isRegisteredToDomain\": true } }", "{ \"assistanceRequestChanged\": { } }",
-            "{ \"assistanceRequestModeChanged\": { } }", "{ \"remoteAccessSessionChanged\": { } }", "{ \"anonymousInfoChanged\": { \"password\": \"pw2\" } }"],
+            "{ \"assistanceRequestModeChanged\": { } }", "{ \"remoteAccessSessionChanged\": { } }", "{ \"anonymousInfoChanged\": { \"anonymousID\": \"123456789\", \"password\": \"pw2\" } }"],
             sent.Select(n => n.ToString()));
     }
 

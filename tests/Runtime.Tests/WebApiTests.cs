@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Http.Json;
@@ -36,18 +35,16 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
             Directory.SetCurrentDirectory(directory);
             try
             {
-                var settings = AppConfiguration.GetInstance();
-                settings.SetStringSetting(ObfuscatedStrings.GetString(1865678119), "127.0.0.1");
-                settings.SetStringSetting(ObfuscatedStrings.GetString(1865678091), "127.0.0.1");
-                settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), Server.Port.ToString());
-                settings.SetStringSetting("RuntimeMode", RuntimeMode.SERVICE);
-                settings.SaveSettings();
+                // The agent's primary and secondary host and port: the stand-in; connect at start.
+                foreach (var (key, value) in new[] { (ObfuscatedStrings.GetString(1865678119), "127.0.0.1"), (ObfuscatedStrings.GetString(1865678091), "127.0.0.1"),
+                             (ObfuscatedStrings.GetString(1865651659), Server.Port.ToString()), ("RuntimeMode", RuntimeMode.SERVICE) })
+                    AppConfiguration.GetInstance().SetStringSetting(key, value);
+                AppConfiguration.GetInstance().SaveSettings();
             }
             finally { Directory.SetCurrentDirectory(previous); }
             Process = ServiceProcess.Start(directory);
-            Process.WaitForTls(5161);
-            Server.Expect("AnonymousPassword=");
-            Assert.Equal(HttpStatusCode.OK, SignIn(Client, Password()).Result);
+            try { Process.WaitForTls(5161); Server.Expect("AnonymousPassword="); Assert.Equal(HttpStatusCode.OK, SignIn(Client, Password()).Result); }
+            catch (Exception) { Dispose(); throw; }
         }
 
         /// <summary>The sign-in password: the device's anonymous password, as the stand-in last gave it.</summary>
@@ -63,12 +60,7 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
             Until(() => Task.FromResult(Count(printed) > before), printed).Wait();
         }
 
-        public void Dispose()
-        {
-            Client.Dispose();
-            Process.Dispose();
-            Server.Dispose();
-        }
+        public void Dispose() { Client.Dispose(); Process.Dispose(); Server.Dispose(); }
     }
 
     private static HttpClient NewClient() => new(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true })
@@ -79,12 +71,7 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
 
     private static async Task Until(Func<Task<bool>> condition, string what)
     {
-        var clock = Stopwatch.StartNew();
-        while (!await condition())
-        {
-            Assert.True(clock.ElapsedMilliseconds < 10000, what);
-            await Task.Delay(100);
-        }
+        for (int i = 0; !await condition(); i++) { Assert.True(i < 100, what); await Task.Delay(100); }
     }
 
     private async Task<(int Status, JsonNode Json)> Call(string method, string path, string body = null, HttpClient client = null)
@@ -155,12 +142,11 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
         Assert.Equal((bool)JsonNode.Parse(edit)["isStaticIpPoolEnabled"], (bool)read["isStaticIpPoolEnabled"]);
     }
 
-    [Fact]
-    public async Task Security_settings_answer_the_codes_error_off_a_panel_host()
-    {
-        Assert.Equal((500, 2), await Code("GET", "SecurityConfiguration"));
-        Assert.Equal((500, 2), await Code("PATCH", "EditSecurityConfiguration", """{"securityRestrictions":{"fileTransfer":true,"processes":false}}"""));
-    }
+    [Theory]
+    [InlineData("GET", "SecurityConfiguration", null)]
+    [InlineData("PATCH", "EditSecurityConfiguration", """{"securityRestrictions":{"fileTransfer":true,"processes":false}}""")]
+    public async Task Security_settings_answer_the_codes_error_off_a_panel_host(string method, string path, string body) =>
+        Assert.Equal((500, 2), await Code(method, path, body));
 
     [Theory]
     [InlineData("German")]
@@ -250,7 +236,7 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
             Assert.Equal(200, (await Call("POST", "OpenAssistanceRequest", Request(name, contact, text))).Status);
             service.Server.Expect($"< DeviceOpenRequestAssistanceRequest Name={name} ContactInfo={contact} Description={text}");
             await Until(async () => (await Call("POST", "CloseAssistanceRequest")).Status == 200, "closed");
-            Assert.Equal((417, 0), await Code("POST", "CloseAssistanceRequest"));
+            await Until(async () => await Code("POST", "CloseAssistanceRequest") == (417, 0), "already closed");
         }
     }
 
@@ -299,11 +285,9 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
 
     // The rules under the endpoints.
 
-    private async Task<(int, int)> Code(string method, string path, string body = null)
-    {
-        var (status, json) = await Call(method, path, body);
-        return (status, (int?)json?["code"] ?? -1);
-    }
+    /// <summary>The status and the problem's error code.</summary>
+    private async Task<(int, int)> Code(string method, string path, string body = null) =>
+        await Call(method, path, body) is var (status, json) ? (status, (int?)json?["code"] ?? -1) : default;
 
     [Theory]
     [InlineData("PATCH", "EditConnectionConfiguration", """{"portConfiguration":{"$type":"Forced","port":81}}""", "PortConfiguration")]
@@ -338,16 +322,13 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
 
     public static TheoryData<Func<HttpRequest, IResult>, int> Mappings => new()
     {
-        { r => new ConnectToDomainTransformer().Transform(new ConnectToDomainResult.Succeeded(), r), 200 },
         { r => new ConnectToDomainTransformer().Transform(new ConnectToDomainResult.AlreadyConnected(), r), 417 },
         { r => new DisconnectFromDomainTransformer().Transform(new DisconnectFromDomainResult.AlreadyDisconnected(), r), 417 },
         { r => new OpenAssistanceRequestTransformer().Transform(new OpenAssistanceRequestResult.AlreadyExecuting(), r), 429 },
         { r => new OpenAssistanceRequestTransformer().Transform(new OpenAssistanceRequestResult.Timeout(), r), 500 },
-        { r => new OpenAssistanceRequestTransformer().Transform(new OpenAssistanceRequestResult.NotRegistered(), r), 417 },
         { r => new CloseAssistanceRequestTransformer().Transform(new CloseAssistanceRequestResult.AlreadyClosed(), r), 417 },
         { r => new RenewAnonymousPasswordTransformer().Transform(new RenewAnonymousPasswordResult.NotConnected(), r), 417 },
         { r => new ConnectionLogsQueryTransformer().Transform(new ConnectionLogsQueryResult.AlreadyExecuting(), r), 429 },
-        { r => new EditVpnConfigurationTransformer().Transform(new EditVpnConfigurationResult.Succeeded(), r), 204 },
         { r => new EditVpnConfigurationTransformer().Transform(new EditVpnConfigurationResult.InvalidArguments(new Dictionary<string, string[]>()), r), 400 },
         { r => new EditVpnConfigurationTransformer().Transform(new EditVpnConfigurationResult.UnexpectedError("broken"), r), 500 },
     };

@@ -88,7 +88,7 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
             this.m_AccessCtx.ico += MessageCallback;
             this.m_IPCChannel.SetMessageHandler(sclient_MessageReceived);
             this.m_IPCChannel.Start();
-            StartHmiLink();
+            StartLocalLinks();
 
             // The mode saved by the last Connect or Disconnect decides whether the agent connects
             // to the access server at start.

@@ -1,0 +1,284 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http.Json;
+using System.Net.WebSockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Microsoft.Extensions.Logging.Abstractions;
+using Runtime.CoreOperations.InProcessCore;
+using Runtime.Internal.IPC;
+using Runtime.Internal.Server;
+using Xunit;
+
+namespace Runtime.Tests;
+
+/// <summary>
+/// The local links of a running service (its own process, its agent on the access server stand-in):
+/// a second start's --version and --dump, the local connection server enabled through the web UI,
+/// the HMI runtime's message queue (stubs/hmi-runtime) and the refreshes of the web UI's network
+/// edits. Then the rules under them.
+/// </summary>
+[Collection("service")]
+public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : IClassFixture<LocalLinkTests.RunningService>
+{
+    [Fact]
+    public void A_second_start_prints_the_version_and_dumps_the_connection_logs_of_two_ranges()
+    {
+        var (code, output) = service.SecondStart("--version");
+        Assert.Equal(1, code);
+        Assert.Contains(VersionInfo.VersionText, output);
+
+        Assert.Equal(0, service.SecondStart("--dump", "1", "today", "today.txt").Code);
+        Assert.Matches("^time;event\n.*;device .* connected\n", File.ReadAllText(Path.Combine(service.Directory, "today.txt")));
+        Assert.Equal(0, service.SecondStart("--dump", "2020-01-01", "2020-01-02", "past.txt").Code);
+        Assert.Equal("time;event\n", File.ReadAllText(Path.Combine(service.Directory, "past.txt")));
+
+        // The start after the end: the access server's InvalidRequestValue is the exit code.
+        Assert.Equal((int)ConnectionLogsExportReply.Types.ReplyStatus.InvalidRequestValue, service.SecondStart("--dump", "2030-01-02", "2030-01-01", "wrong.txt").Code);
+        Assert.False(File.Exists(Path.Combine(service.Directory, "wrong.txt")));
+    }
+
+    [Fact]
+    public async Task The_local_client_is_refused_with_a_wrong_password_and_served_with_the_right_one()
+    {
+        Assert.Equal(HttpStatusCode.BadRequest, (await service.Patch("EditLocalConnectionConfiguration", new { isEnabled = true, password = "short" })).StatusCode);
+        Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditLocalConnectionConfiguration", new { isEnabled = true, password = "pass1234" })).StatusCode);
+
+        using (var wrong = await LocalClient.ConnectAsync())
+        {
+            Assert.Equal((int)ResultCode.GenericError, (await wrong.AuthenticateAsync("wrongpw1")).Code);
+            await Assert.ThrowsAnyAsync<Exception>(() => wrong.ReceiveAsync());
+        }
+        using var client = await LocalClient.ConnectAsync();
+        Assert.Equal((int)ResultCode.Success, (await client.AuthenticateAsync("pass1234")).Code);
+        await client.SendAsync(RemoteControlMessageType.LocalConnectionDeviceInfoRequest, new TextValue());
+        var (type, info) = await client.ReceiveAsync();
+        Assert.Equal(RemoteControlMessageType.LocalConnectionDeviceInfoReply, type);
+        Assert.EndsWith(VersionInfo.VersionText, PeerSession2.Read<StatusReport>(info).Message);
+    }
+
+    [Fact]
+    public void The_HMI_runtime_commands_reach_their_handlers_and_the_reboot_request_arrives()
+    {
+        using var listener = Hmi("listen", "20");
+        using var pipe = service.PipeClient(out var replies);
+        Thread.Sleep(500);
+
+        Hmi("send", "99").WaitForExit(); // an unknown message id: ignored
+        Hmi("send", "RHC_GET_RUNTIME_VERSION").WaitForExit();
+        var version = new ZENSATIA.Common.ZENSATIAVersion(VersionInfo.VersionNumber);
+        Until(() => listener.Output.Contains($"RHC_GET_RUNTIME_VERSION_MAJOR param={version.Major}") && listener.Output.Contains("RHC_GET_RUNTIME_VERSION_BUILD"), () => listener.Output);
+        Hmi("send", "RHC_RENEW_ANONYMOUS_DEVICE_PASSWORD").WaitForExit();
+        service.Server.Expect("< AnonymousPasswordChangeRequest");
+        Hmi("send", "RHC_INTERNET_SHARING_CONFIGURATION_UPDATED", "1").WaitForExit();
+        Until(() => service.Service.Output.Contains("Internet sharing refreshed"), () => service.Service.Output);
+        Hmi("send", "RHC_LOG_FILE_EXPORT_REPLY", "3").WaitForExit();
+        Until(() => replies.Contains(3), () => string.Join(",", replies));
+        Hmi("send", "RHC_USER_CONNECT", "0").WaitForExit();
+        service.Server.Expect("device connection closed");
+        Hmi("send", "RHC_USER_CONNECT", "1").WaitForExit();
+        service.Server.Expect("< RegisterDeviceAgentV6");
+        Hmi("send", "RHC_RESET_DEVICE_IDENTITY").WaitForExit();
+        Until(() => listener.Output.Contains("RHC_SERVER_CONNECTION param=0"), () => listener.Output);
+
+        var reboot = new RebootSystemRequestProcessor(NullLogger<RebootSystemRequestProcessor>.Instance, LinuxPanel.Create());
+        reboot.ProcessMessageAsync(new RebootSystemRequestMessage()).Wait();
+        Until(() => listener.Output.Contains("RHC_REQUEST_REBOOT"), () => listener.Output);
+    }
+
+    [Fact]
+    public async Task A_VPN_and_an_internet_sharing_edit_trigger_their_refresh()
+    {
+        var sharing = new { enabledAdapters = Array.Empty<Guid>(), useMacAddressAllowList = true, allowedMacAddresses = new[] { "zz" } };
+        Assert.Equal(HttpStatusCode.BadRequest, (await service.Patch("EditInternetSharingConfiguration", sharing)).StatusCode);
+        Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditInternetSharingConfiguration", sharing with { allowedMacAddresses = new[] { "00-11-22-33-44-55" } })).StatusCode);
+        Until(() => service.Service.Output.Contains("Internet sharing refreshed: adapters [], MAC policy Custom, allowed [00-11-22-33-44-55]"), () => service.Service.Output);
+
+        var vpn = new { isStaticIpPoolEnabled = true, vpnStaticIpPools = Array.Empty<object>() };
+        Assert.Equal(HttpStatusCode.BadRequest, (await service.Patch("EditVpnConfiguration", vpn)).StatusCode);
+        Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditVpnConfiguration", vpn with { vpnStaticIpPools = new object[] { new { from = "192.168.50.10", to = "192.168.50.20", mask = "255.255.255.0" } } })).StatusCode);
+        Until(() => service.Service.Output.Contains("VPN addresses refreshed on"), () => service.Service.Output);
+    }
+
+    [Fact]
+    public void Rules_the_pipe_frames_the_dump_arguments_and_the_local_password()
+    {
+        // IPCChannel and the CLI's client meet on one path (under the working directory here) with
+        // IpcFrame's header.
+        string previous = System.IO.Directory.GetCurrentDirectory();
+        System.IO.Directory.SetCurrentDirectory(ServiceProcess.NewDirectory());
+        using var channel = IPCChannelFactory.Create();
+        string name = "locallinks" + Guid.NewGuid().ToString("N")[..8];
+        var received = new List<IPCMessageType>();
+        channel.SetPipeName(name);
+        channel.SetMessageHandler((type, _) => { lock (received) received.Add(type); });
+        channel.Start();
+        var client = PlatformServiceFactory2.CreateConnectionClient();
+        client.SetPipeName(name);
+        var replies = new List<int>();
+        client.AddMessageReceived((type, payload) => { lock (replies) replies.Add(ObjectSerializer.Deserialize<IntValuePipeMsg>(payload).value); });
+        Until(() => { if (!client.GetRunning()) client.Start(); return client.GetRunning(); }, () => "no connection");
+        Assert.True(client.SendMessage(IPCMessageType.ConnectionLogsExportRequest, new TimeWindow { Label = "x" }));
+        Until(() => { lock (received) return received.Contains(IPCMessageType.ConnectionLogsExportRequest); }, () => "not received");
+        channel.SendMessage(IPCMessageType.ConnectionLogsExportReply, new IntValuePipeMsg { value = 4 });
+        Until(() => { lock (replies) return replies.Contains(4); }, () => "no reply");
+        client.Dispose();
+        System.IO.Directory.SetCurrentDirectory(previous);
+
+        DateTime end = PathAndDateHelper.ParseEndOfDay("2026-03-10");
+        Assert.Equal(new DateTime(2026, 3, 11).AddTicks(-1), end);
+        Assert.Equal(new DateTime(2026, 3, 8), PathAndDateHelper.ParseStartOfDay("3", end));
+        Assert.Equal(new DateTime(2026, 3, 10), PathAndDateHelper.ParseStartOfDay("x", end));
+        Assert.StartsWith("ConnectionLogs_", Path.GetFileName(PathAndDateHelper.PrepareTimestampedFile(Path.GetTempPath())));
+
+        var auth = new LocalConnectionAuth(null);
+        Assert.False(auth.Verify("pass1234"));
+        auth.UpdatePassword("pass1234");
+        Assert.True(auth.Verify("pass1234") && !auth.Verify("pass1235") && auth.HasPassword);
+        auth.ClearPassword();
+        Assert.False(auth.Verify("pass1234"));
+    }
+
+    private static void Until(Func<bool> condition, Func<string> what)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!condition() && clock.ElapsedMilliseconds < 10000) Thread.Sleep(50);
+        Assert.True(condition(), what());
+    }
+
+    private static Tool Hmi(params string[] args) => Tool.Start("python3", [Path.Combine(RunningService.Repo(), "stubs/hmi-runtime/hmi_runtime.py"), .. args]);
+
+    /// <summary>A host whose IsLinuxActive holds (an HMI panel); its other members are not used.</summary>
+    public class LinuxPanel : DispatchProxy
+    {
+        internal static IServiceHost Create() => Create<IServiceHost, LinuxPanel>();
+
+        protected override object Invoke(MethodInfo method, object[] args) => method.Name == "get_IsLinuxActive" ? true : throw new NotSupportedException(method.Name);
+    }
+
+    /// <summary>A program run to its end or until disposed, with its output.</summary>
+    internal sealed class Tool : IDisposable
+    {
+        private readonly Process _process;
+        private readonly System.Text.StringBuilder _output = new();
+
+        private Tool(Process process) => _process = process;
+
+        public static Tool Start(string file, IEnumerable<string> args, string directory = null)
+        {
+            var info = new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = directory ?? "" };
+            var tool = new Tool(Process.Start(info));
+            tool._process.OutputDataReceived += (_, e) => { lock (tool._output) tool._output.AppendLine(e.Data); };
+            tool._process.ErrorDataReceived += (_, e) => { lock (tool._output) tool._output.AppendLine(e.Data); };
+            tool._process.BeginOutputReadLine();
+            tool._process.BeginErrorReadLine();
+            return tool;
+        }
+
+        public string Output { get { lock (_output) return _output.ToString(); } }
+
+        public int WaitForExit()
+        {
+            Assert.True(_process.WaitForExit(30000), "did not end: " + Output);
+            _process.WaitForExit();
+            return _process.ExitCode;
+        }
+
+        public void Dispose()
+        {
+            if (!_process.HasExited) _process.Kill(true);
+        }
+    }
+
+    /// <summary>The wss client of the local connection: PacketFrame frames of ObjectSerializer messages.</summary>
+    private sealed class LocalClient : IDisposable
+    {
+        private readonly ClientWebSocket _socket = new();
+
+        public static async Task<LocalClient> ConnectAsync()
+        {
+            var client = new LocalClient();
+            client._socket.Options.RemoteCertificateValidationCallback = (_, _, _, _) => true;
+            await client._socket.ConnectAsync(new Uri("wss://127.0.0.1:5937/wtw-api"), CancellationToken.None);
+            return client;
+        }
+
+        public async Task<StatusReport> AuthenticateAsync(string password)
+        {
+            await SendAsync(RemoteControlMessageType.LocalAuthenticateRequest, new TextValue { Text = password });
+            var (type, reply) = await ReceiveAsync();
+            Assert.Equal(RemoteControlMessageType.LocalAuthenticateReply, type);
+            return PeerSession2.Read<StatusReport>(reply);
+        }
+
+        public Task SendAsync(RemoteControlMessageType type, object message) =>
+            _socket.SendAsync(PacketFrame.Encode(new ProtectedBlob(null, null, type, ObjectSerializer.Serialize(message, false))), WebSocketMessageType.Binary, true, CancellationToken.None);
+
+        public async Task<(RemoteControlMessageType, ProtectedBlob)> ReceiveAsync()
+        {
+            var buffer = new byte[65536];
+            using var timeout = new CancellationTokenSource(10000);
+            var result = await _socket.ReceiveAsync(buffer, timeout.Token);
+            if (result.MessageType == WebSocketMessageType.Close) throw new WebSocketException("closed");
+            var blob = PacketFrame.Decode(buffer[..result.Count], out _);
+            return (blob.Header.messageType, blob);
+        }
+
+        public void Dispose() => _socket.Dispose();
+    }
+
+    /// <summary>The access server stand-in and the service started once for these tests, signed in to the web UI.</summary>
+    public sealed class RunningService : IDisposable
+    {
+        internal AccessServerProcess Server { get; } = new();
+        internal ServiceProcess Service { get; }
+        public string Directory { get; } = ServiceProcess.NewDirectory();
+        private readonly HttpClient _web = new(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true }) { BaseAddress = new Uri("https://127.0.0.1:5161/") };
+
+        public RunningService()
+        {
+            Assert.Equal(0, Tool.Start("bash", [Path.Combine(Repo(), "stubs/AccessServer/settings.sh"), Server.Port.ToString()], Directory).WaitForExit());
+            Service = ServiceProcess.Start(Directory);
+            string password = Server.Expect("AnonymousPassword=").Split("AnonymousPassword=")[1];
+            Service.WaitForTls(5161);
+            Assert.True(_web.PostAsJsonAsync("AuthenticateByPassword", new { password }).Result.IsSuccessStatusCode);
+            var socket = new UnixSocketConnection();
+            socket.SetPipeName("runtime" + BrandingResources.AppResources.RuntimeAppName);
+            Until(() => File.Exists(Path.Combine(Directory, socket.GetSocketPath())), () => "no pipe: " + Service.Output);
+        }
+
+        public static string Repo([CallerFilePath] string file = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../.."));
+
+        public (int Code, string Output) SecondStart(params string[] args)
+        {
+            using var start = Tool.Start("dotnet", [Path.Combine(AppContext.BaseDirectory, "Runtime.dll"), .. args], Directory);
+            return (start.WaitForExit(), start.Output);
+        }
+
+        public Task<HttpResponseMessage> Patch(string command, object body) => _web.PatchAsJsonAsync(command, body);
+
+        /// <summary>A client of the service's pipe (in its working directory) that keeps the export replies.</summary>
+        internal ConnectionClientBase PipeClient(out List<int> replies)
+        {
+            var client = PlatformServiceFactory2.CreateConnectionClient();
+            client.SetPipeName("runtime" + BrandingResources.AppResources.RuntimeAppName);
+            var list = replies = new();
+            client.AddMessageReceived((type, payload) => { if (type == IPCMessageType.ConnectionLogsExportReply) lock (list) list.Add(ObjectSerializer.Deserialize<IntValuePipeMsg>(payload).value); });
+            string previous = System.IO.Directory.GetCurrentDirectory();
+            System.IO.Directory.SetCurrentDirectory(Directory);
+            client.Start();
+            System.IO.Directory.SetCurrentDirectory(previous);
+            Assert.True(client.GetRunning());
+            return client;
+        }
+
+        public void Dispose()
+        {
+            Service.Interrupt();
+            Service.WaitForExit();
+            Service.Dispose();
+            Server.Dispose();
+            _web.Dispose();
+        }
+    }
+}
