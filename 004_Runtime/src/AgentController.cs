@@ -153,14 +153,14 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
     }
 
     /// <summary>
-    /// Asks for the server connection: the requested state becomes Connected and the link is opened
+    /// Asks for the server connection: the requested state becomes ConnectedAndValidated and the link is opened
     /// to the hosts and port read again from the settings. ServerConn stays the same object, since
     /// listeners keep it.
     /// </summary>
     public void Connect()
     {
         WasConnected = true;
-        ServerConn.RequestedServerConnectionStatus = ConnectionState.Connected;
+        ServerConn.RequestedServerConnectionStatus = ConnectionState.ConnectedAndValidated;
         SetConnectionStatus(ConnectionState.Connecting);
         var target = new ConnectionInfoFactory().BuildPacket(AppConfiguration.GetInstance(), _host, nameof(ServerConn));
         if (!OpenLink(target))
@@ -362,7 +362,7 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
         lock (SupervisorListeners)
             SupervisorListeners.Clear();
         OnSupervisorsChanged();
-        if (ServerConn.RequestedServerConnectionStatus != ConnectionState.Connected)
+        if (ServerConn.RequestedServerConnectionStatus != ConnectionState.ConnectedAndValidated)
         {
             SetConnectionStatus(ConnectionState.Disconnected);
             return;
@@ -378,7 +378,7 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
 
     private void Retry()
     {
-        if (ServerConn.RequestedServerConnectionStatus != ConnectionState.Connected || _link != null)
+        if (ServerConn.RequestedServerConnectionStatus != ConnectionState.ConnectedAndValidated || _link != null)
             return;
         _attempt++;
         if (!OpenLink(new ConnectionInfoFactory().BuildPacket(AppConfiguration.GetInstance(), _host, nameof(ServerConn))))

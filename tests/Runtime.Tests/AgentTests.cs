@@ -103,7 +103,7 @@ public sealed class AgentTests : IDisposable
         Assert.Equal(16, _session.GetKeyBytes().Length);
         Assert.True(_session.IsRuntimeConnected());
         Assert.False(_session.IsConnected());
-        Assert.Equal(ConnectionState.Connected, _session.GetSecondaryKey());
+        Assert.Equal(ConnectionState.ConnectedAndValidated, _session.GetSecondaryKey());
         Assert.Equal([ConnectionState.Connecting, ConnectionState.Connected, ConnectionState.ConnectedAndValidated], States());
         _session.Reset();
         Assert.Equal(ConnectionState.Disconnected, _session.GetPrimaryKey());

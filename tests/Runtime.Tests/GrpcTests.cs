@@ -34,12 +34,12 @@ public sealed class GrpcHost : IDisposable
     {
         string directory = ServiceProcess.NewDirectory(), previous = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(directory);
+        Directory.CreateDirectory(ObfuscatedStrings.GetString(1865678053)); // the settings folder; the store makes it only once per process
         var settings = AppConfiguration.GetInstance();
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678119), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678091), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), Server.Port.ToString());
+        // the stand-in's address (primary and secondary host, port), not connected at start, COPC on
+        foreach (var (key, value) in new[] { (1865678119, "127.0.0.1"), (1865678091, "127.0.0.1"), (1865651659, Server.Port.ToString()), (1865632016, "1") })
+            settings.SetStringSetting(ObfuscatedStrings.GetString(key), value);
         settings.SetStringSetting("RuntimeMode", Runtime.Internal.RuntimeMode.LOCAL);
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865632016), "1");
         settings.SaveSettings();
         Directory.SetCurrentDirectory(previous);
         Service = ServiceProcess.Start(directory);
@@ -47,16 +47,11 @@ public sealed class GrpcHost : IDisposable
         var tls = new HttpClientHandler { ServerCertificateCustomValidationCallback = HttpClientHandler.DangerousAcceptAnyServerCertificateValidator };
         Connector = new ServiceContract.ServiceContractClient(GrpcChannel.ForAddress("https://127.0.0.1:5931", new GrpcChannelOptions { HttpHandler = tls }));
         string socket = Path.Combine(directory, ".copc", "runtime-copc-service-pipe");
-        var unix = new SocketsHttpHandler
-        {
-            ConnectCallback = async (_, token) =>
-            {
-                var s = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
-                await s.ConnectAsync(new UnixDomainSocketEndPoint(socket), token);
-                return new NetworkStream(s, true);
-            }
-        };
+        var unix = new SocketsHttpHandler { ConnectCallback = async (_, token) =>
+            { var s = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified); await s.ConnectAsync(new UnixDomainSocketEndPoint(socket), token); return new NetworkStream(s, true); } };
         Copc = GrpcChannel.ForAddress("http://localhost", new GrpcChannelOptions { HttpHandler = unix }).CreateCallInvoker();
+        Connector.GetStatus(new Empty());
+        Thread.Sleep(2000); // the service subscribes streams on its thread pool, which is busy while it starts
         var call = Connector.NotificationSubscribe(new Empty());
         FromStart = new Received<Notification>(call.ResponseStream, call);
     }
@@ -138,6 +133,7 @@ public sealed class GrpcTests(GrpcHost host) : IClassFixture<GrpcHost>
     {
         _client.ConnectToServer(_);
         Until(() => Status().ServerConnection == ServerConnection.ConnectedAndValidated, "connected");
+        Until(() => _client.GetAnonymousID(_) is { AnonymousResult: AnonymousResult.RuntimeAlreadyRegistered } or { AnonymousID.Length: > 0 }, "identity received");
         if (domain != null == Status().IsRegisteredToDomain) return;
         host.Server.Send(domain == null ? "unenroll" : "enroll " + domain);
         Until(() => Status().IsRegisteredToDomain == (domain != null), "enrollment " + domain);
@@ -335,12 +331,7 @@ public sealed class GrpcRuleTests : IDisposable
         public Task WriteAsync(T message) { lock (Items) Items.Add(message); return Task.CompletedTask; }
     }
 
-    private List<T> Written<T>(IGrpcStreamWriter<T> writer)
-    {
-        var stream = new ListStream<T>();
-        writer.InitializeStream(stream);
-        return stream.Items;
-    }
+    private static List<T> Written<T>(IGrpcStreamWriter<T> writer) { var stream = new ListStream<T>(); writer.InitializeStream(stream); return stream.Items; }
 
     [Fact]
     public void The_agent_tells_registration_credentials_and_identity_errors_under_its_names_and_the_hubs()

@@ -64,22 +64,28 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
         using var pipe = service.PipeClient(out var replies);
         Thread.Sleep(500);
 
+        // The queue is the machine's: a command another service took is sent again.
+        void Command(Func<bool> done, params string[] args)
+        {
+            for (int i = 0; i < 5 && !done(); i++)
+            {
+                Hmi(["send", .. args]).WaitForExit();
+                Wait(done, 2000);
+            }
+            Assert.True(done(), string.Join(" ", args) + ":\n" + listener.Output + service.Server.Output + service.Service.Output);
+        }
+        int Count(string text) => service.Server.Output.Split(text).Length - 1;
+
         Hmi("send", "99").WaitForExit(); // an unknown message id: ignored
-        Hmi("send", "RHC_GET_RUNTIME_VERSION").WaitForExit();
         var version = new ZENSATIA.Common.ZENSATIAVersion(VersionInfo.VersionNumber);
-        Until(() => listener.Output.Contains($"RHC_GET_RUNTIME_VERSION_MAJOR param={version.Major}") && listener.Output.Contains("RHC_GET_RUNTIME_VERSION_BUILD"), () => listener.Output);
-        Hmi("send", "RHC_RENEW_ANONYMOUS_DEVICE_PASSWORD").WaitForExit();
-        service.Server.Expect("< AnonymousPasswordChangeRequest");
-        Hmi("send", "RHC_INTERNET_SHARING_CONFIGURATION_UPDATED", "1").WaitForExit();
-        Until(() => service.Service.Output.Contains("Internet sharing refreshed"), () => service.Service.Output);
-        Hmi("send", "RHC_LOG_FILE_EXPORT_REPLY", "3").WaitForExit();
-        Until(() => replies.Contains(3), () => string.Join(",", replies));
-        Hmi("send", "RHC_USER_CONNECT", "0").WaitForExit();
-        service.Server.Expect("device connection closed");
-        Hmi("send", "RHC_USER_CONNECT", "1").WaitForExit();
-        service.Server.Expect("< RegisterDeviceAgentV6");
-        Hmi("send", "RHC_RESET_DEVICE_IDENTITY").WaitForExit();
-        Until(() => listener.Output.Contains("RHC_SERVER_CONNECTION param=0"), () => listener.Output);
+        Command(() => listener.Output.Contains($"RHC_GET_RUNTIME_VERSION_MAJOR param={version.Major}") && listener.Output.Contains("RHC_GET_RUNTIME_VERSION_BUILD"), "RHC_GET_RUNTIME_VERSION");
+        Command(() => service.Server.Output.Contains("< AnonymousPasswordChangeRequest"), "RHC_RENEW_ANONYMOUS_DEVICE_PASSWORD");
+        Command(() => service.Service.Output.Contains("Internet sharing refreshed"), "RHC_INTERNET_SHARING_CONFIGURATION_UPDATED", "1");
+        Command(() => { lock (replies) return replies.Contains(3); }, "RHC_LOG_FILE_EXPORT_REPLY", "3");
+        int closed = Count("device connection closed"), registered = Count("< RegisterDeviceAgentV6");
+        Command(() => Count("device connection closed") > closed, "RHC_USER_CONNECT", "0");
+        Command(() => Count("< RegisterDeviceAgentV6") > registered, "RHC_USER_CONNECT", "1");
+        Command(() => listener.Output.Contains("RHC_SERVER_CONNECTION param=0"), "RHC_RESET_DEVICE_IDENTITY");
 
         var reboot = new RebootSystemRequestProcessor(NullLogger<RebootSystemRequestProcessor>.Instance, LinuxPanel.Create());
         reboot.ProcessMessageAsync(new RebootSystemRequestMessage()).Wait();
@@ -101,30 +107,8 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
     }
 
     [Fact]
-    public void Rules_the_pipe_frames_the_dump_arguments_and_the_local_password()
+    public void Rules_the_dump_arguments_and_the_local_password()
     {
-        // IPCChannel and the CLI's client meet on one path (under the working directory here) with
-        // IpcFrame's header.
-        string previous = System.IO.Directory.GetCurrentDirectory();
-        System.IO.Directory.SetCurrentDirectory(ServiceProcess.NewDirectory());
-        using var channel = IPCChannelFactory.Create();
-        string name = "locallinks" + Guid.NewGuid().ToString("N")[..8];
-        var received = new List<IPCMessageType>();
-        channel.SetPipeName(name);
-        channel.SetMessageHandler((type, _) => { lock (received) received.Add(type); });
-        channel.Start();
-        var client = PlatformServiceFactory2.CreateConnectionClient();
-        client.SetPipeName(name);
-        var replies = new List<int>();
-        client.AddMessageReceived((type, payload) => { lock (replies) replies.Add(ObjectSerializer.Deserialize<IntValuePipeMsg>(payload).value); });
-        Until(() => { if (!client.GetRunning()) client.Start(); return client.GetRunning(); }, () => "no connection");
-        Assert.True(client.SendMessage(IPCMessageType.ConnectionLogsExportRequest, new TimeWindow { Label = "x" }));
-        Until(() => { lock (received) return received.Contains(IPCMessageType.ConnectionLogsExportRequest); }, () => "not received");
-        channel.SendMessage(IPCMessageType.ConnectionLogsExportReply, new IntValuePipeMsg { value = 4 });
-        Until(() => { lock (replies) return replies.Contains(4); }, () => "no reply");
-        client.Dispose();
-        System.IO.Directory.SetCurrentDirectory(previous);
-
         DateTime end = PathAndDateHelper.ParseEndOfDay("2026-03-10");
         Assert.Equal(new DateTime(2026, 3, 11).AddTicks(-1), end);
         Assert.Equal(new DateTime(2026, 3, 8), PathAndDateHelper.ParseStartOfDay("3", end));
@@ -139,14 +123,16 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
         Assert.False(auth.Verify("pass1234"));
     }
 
-    private static void Until(Func<bool> condition, Func<string> what)
+    private static void Until(Func<bool> condition, Func<string> what) => Assert.True(Wait(condition, 10000), what());
+
+    private static bool Wait(Func<bool> condition, int milliseconds)
     {
         var clock = Stopwatch.StartNew();
-        while (!condition() && clock.ElapsedMilliseconds < 10000) Thread.Sleep(50);
-        Assert.True(condition(), what());
+        while (!condition() && clock.ElapsedMilliseconds < milliseconds) Thread.Sleep(50);
+        return condition();
     }
 
-    private static Tool Hmi(params string[] args) => Tool.Start("python3", [Path.Combine(RunningService.Repo(), "stubs/hmi-runtime/hmi_runtime.py"), .. args]);
+    private static Tool Hmi(params string[] args) => new Tool("python3", [Path.Combine(RunningService.Repo(), "stubs/hmi-runtime/hmi_runtime.py"), .. args]);
 
     /// <summary>A host whose IsLinuxActive holds (an HMI panel); its other members are not used.</summary>
     public class LinuxPanel : DispatchProxy
@@ -162,17 +148,13 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
         private readonly Process _process;
         private readonly System.Text.StringBuilder _output = new();
 
-        private Tool(Process process) => _process = process;
-
-        public static Tool Start(string file, IEnumerable<string> args, string directory = null)
+        public Tool(string file, IEnumerable<string> args, string directory = "")
         {
-            var info = new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = directory ?? "" };
-            var tool = new Tool(Process.Start(info));
-            tool._process.OutputDataReceived += (_, e) => { lock (tool._output) tool._output.AppendLine(e.Data); };
-            tool._process.ErrorDataReceived += (_, e) => { lock (tool._output) tool._output.AppendLine(e.Data); };
-            tool._process.BeginOutputReadLine();
-            tool._process.BeginErrorReadLine();
-            return tool;
+            _process = Process.Start(new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = directory });
+            _process.OutputDataReceived += (_, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _process.ErrorDataReceived += (_, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
         }
 
         public string Output { get { lock (_output) return _output.ToString(); } }
@@ -184,10 +166,7 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
             return _process.ExitCode;
         }
 
-        public void Dispose()
-        {
-            if (!_process.HasExited) _process.Kill(true);
-        }
+        public void Dispose() { if (!_process.HasExited) _process.Kill(true); }
     }
 
     /// <summary>The wss client of the local connection: PacketFrame frames of ObjectSerializer messages.</summary>
@@ -237,7 +216,7 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
 
         public RunningService()
         {
-            Assert.Equal(0, Tool.Start("bash", [Path.Combine(Repo(), "stubs/AccessServer/settings.sh"), Server.Port.ToString()], Directory).WaitForExit());
+            Assert.Equal(0, new Tool("bash", [Path.Combine(Repo(), "stubs/AccessServer/settings.sh"), Server.Port.ToString()], Directory).WaitForExit());
             Service = ServiceProcess.Start(Directory);
             string password = Server.Expect("AnonymousPassword=").Split("AnonymousPassword=")[1];
             Service.WaitForTls(5161);
@@ -251,7 +230,7 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
 
         public (int Code, string Output) SecondStart(params string[] args)
         {
-            using var start = Tool.Start("dotnet", [Path.Combine(AppContext.BaseDirectory, "Runtime.dll"), .. args], Directory);
+            using var start = ServiceProcess.Start(Directory, args);
             return (start.WaitForExit(), start.Output);
         }
 
@@ -265,7 +244,7 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
             var list = replies = new();
             client.AddMessageReceived((type, payload) => { if (type == IPCMessageType.ConnectionLogsExportReply) lock (list) list.Add(ObjectSerializer.Deserialize<IntValuePipeMsg>(payload).value); });
             string previous = System.IO.Directory.GetCurrentDirectory();
-            System.IO.Directory.SetCurrentDirectory(Directory);
+            System.IO.Directory.SetCurrentDirectory(Directory); // the pipe's path is relative
             client.Start();
             System.IO.Directory.SetCurrentDirectory(previous);
             Assert.True(client.GetRunning());

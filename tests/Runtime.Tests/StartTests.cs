@@ -56,6 +56,8 @@ public class StartTests
             // The settings are written by the service's own settings store, in the folder the
             // service will run from.
             Directory.SetCurrentDirectory(verbose);
+            // The store is one per process and its paths are relative: the folder must exist here.
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(AppConfiguration.GetInstance().GetConfigFilePath())));
             AppConfiguration.GetInstance().SetStringSetting(ObfuscatedStrings.GetString(1865678534), "DEBUG");
             AppConfiguration.GetInstance().SaveSettings();
         }

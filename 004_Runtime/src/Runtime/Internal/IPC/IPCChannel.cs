@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 
 namespace Runtime.Internal.IPC;
@@ -9,12 +10,13 @@ internal delegate void IPCMessageHandler(IPCMessageType type, byte[] payload);
 /// <summary>
 /// Server end of the service's local pipe: the platform's IPC server
 /// (PlatformServiceFactory.CreatePlatformService: IpcServerBase, a Unix socket on Linux;
-/// NamedPipeIpcListener on Windows). Its clients are the desktop UI/helper and a second instance
-/// started from the command line (ConnectionClientBase); frames are IpcFrame's.
+/// NamedPipeIpcListener on Windows), the same one the container gives as IAgentSession. Its
+/// clients are the desktop UI/helper and a second instance started from the command line
+/// (ConnectionClientBase); frames are IpcFrame's.
 /// </summary>
 internal sealed class IPCChannel : IDisposable
 {
-    private readonly IpcServerBase2 _server = (IpcServerBase2)PlatformServiceFactory.CreatePlatformService();
+    private readonly IpcServerBase2 _server = (IpcServerBase2)(Program.ServiceProvider?.GetService<IAgentSession>() ?? PlatformServiceFactory.CreatePlatformService());
 
     public void SetPipeName(string pipeName) => _server.SetPipeName(pipeName);
 
