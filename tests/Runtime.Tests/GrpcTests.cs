@@ -32,16 +32,10 @@ public sealed class GrpcHost : IDisposable
 
     public GrpcHost()
     {
-        string directory = ServiceProcess.NewDirectory(), previous = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(directory);
-        Directory.CreateDirectory(ObfuscatedStrings.GetString(1865678053)); // the settings folder; the store makes it only once per process
-        var settings = AppConfiguration.GetInstance();
-        // the stand-in's address (primary and secondary host, port), not connected at start, COPC on
-        foreach (var (key, value) in new[] { (1865678119, "127.0.0.1"), (1865678091, "127.0.0.1"), (1865651659, Server.Port.ToString()), (1865632016, "1") })
-            settings.SetStringSetting(ObfuscatedStrings.GetString(key), value);
-        settings.SetStringSetting("RuntimeMode", Runtime.Internal.RuntimeMode.LOCAL);
-        settings.SaveSettings();
-        Directory.SetCurrentDirectory(previous);
+        string directory = ServiceProcess.NewDirectory();
+        // the stand-in's address (primary and secondary host, port), COPC on, not connected at start
+        ServiceProcess.WriteSettings(directory, (ObfuscatedStrings.GetString(1865678119), "127.0.0.1"), (ObfuscatedStrings.GetString(1865678091), "127.0.0.1"),
+            (ObfuscatedStrings.GetString(1865651659), Server.Port.ToString()), (ObfuscatedStrings.GetString(1865632016), "1"), ("RuntimeMode", Runtime.Internal.RuntimeMode.LOCAL));
         Service = ServiceProcess.Start(directory);
         Service.WaitForTls(5931);
         var tls = new HttpClientHandler { ServerCertificateCustomValidationCallback = HttpClientHandler.DangerousAcceptAnyServerCertificateValidator };

@@ -24,6 +24,29 @@ internal sealed class ServiceProcess : IDisposable
 
     public static string NewDirectory() => System.IO.Directory.CreateTempSubdirectory("runtime-test-").FullName;
 
+    /// <summary>
+    /// Writes a service folder's settings through the service's own settings store. The store is
+    /// one per process and its paths are relative to the working directory, so a fresh one is made
+    /// in the folder and dropped afterwards; earlier tests' settings don't leak in.
+    /// </summary>
+    public static void WriteSettings(string directory, params (string Key, string Value)[] settings)
+    {
+        var instance = typeof(AppConfiguration).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        string previous = System.IO.Directory.GetCurrentDirectory();
+        try
+        {
+            System.IO.Directory.SetCurrentDirectory(directory);
+            instance.SetValue(null, null);
+            foreach (var (key, value) in settings) AppConfiguration.GetInstance().SetStringSetting(key, value);
+            AppConfiguration.GetInstance().SaveSettings();
+        }
+        finally
+        {
+            instance.SetValue(null, null);
+            System.IO.Directory.SetCurrentDirectory(previous);
+        }
+    }
+
     public static ServiceProcess Start(string directory, params string[] args)
     {
         var info = new ProcessStartInfo("dotnet") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };

@@ -50,21 +50,9 @@ public class StartTests
     {
         string quiet = ServiceProcess.NewDirectory();
         string verbose = ServiceProcess.NewDirectory();
-        string previous = Directory.GetCurrentDirectory();
-        try
-        {
-            // The settings are written by the service's own settings store, in the folder the
-            // service will run from.
-            Directory.SetCurrentDirectory(verbose);
-            // The store is one per process and its paths are relative: the folder must exist here.
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(AppConfiguration.GetInstance().GetConfigFilePath())));
-            AppConfiguration.GetInstance().SetStringSetting(ObfuscatedStrings.GetString(1865678534), "DEBUG");
-            AppConfiguration.GetInstance().SaveSettings();
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(previous);
-        }
+        // The settings are written by the service's own settings store, in the folder the service
+        // will run from.
+        ServiceProcess.WriteSettings(verbose, (ObfuscatedStrings.GetString(1865678534), "DEBUG"));
 
         foreach (string directory in new[] { quiet, verbose })
         {
