@@ -26,13 +26,7 @@ public sealed class AgentTests : IDisposable
 
     public AgentTests()
     {
-        Directory.SetCurrentDirectory(ServiceProcess.NewDirectory());
-        var settings = AppConfiguration.GetInstance();
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678119), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678091), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), _server.Port.ToString());
-        settings.SetStringSetting("RuntimeMode", RuntimeMode.LOCAL);
-        settings.SaveSettings();
+        PointAgentAt(_server.Port, RuntimeMode.LOCAL);
         AgentController.RetryDelay = TimeSpan.FromMilliseconds(200);
         _services = Build();
         _service = _services.GetRequiredService<RuntimeHostService>();
@@ -40,15 +34,31 @@ public sealed class AgentTests : IDisposable
         _services.GetRequiredService<AgentController>().ico += (code, message) => { lock (_messages) _messages.Add((code, message)); };
     }
 
+    /// <summary>
+    /// In a new working directory of its own, the in-process settings store names the stand-in as
+    /// the agent's primary and secondary host.
+    /// </summary>
+    internal static void PointAgentAt(int port, string runtimeMode)
+    {
+        Directory.SetCurrentDirectory(ServiceProcess.NewDirectory());
+        var settings = AppConfiguration.GetInstance();
+        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678119), "127.0.0.1");
+        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678091), "127.0.0.1");
+        settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), port.ToString());
+        settings.SetStringSetting("RuntimeMode", runtimeMode);
+        settings.SaveSettings();
+    }
+
     /// <summary>The agent's part of Program's services.</summary>
-    private static ServiceProvider Build() => new ServiceCollection().AddLogging()
+    internal static IServiceCollection AgentServices() => new ServiceCollection().AddLogging()
         .AddSingleton<IHostApplicationLifetime>(new ApplicationLifetime(NullLogger<ApplicationLifetime>.Instance))
         .AddSingleton(Serilog.Log.Logger)
         .AddSingleton<IServiceHost, RuntimeEnvironment>()
         .AddSingleton<AgentController>()
         .AddSingleton<RuntimeHostService>()
-        .AddSingleton<IDataSource, AssistanceSession>()
-        .BuildServiceProvider();
+        .AddSingleton<IDataSource, AssistanceSession>();
+
+    private static ServiceProvider Build() => AgentServices().BuildServiceProvider();
 
     public void Dispose()
     {

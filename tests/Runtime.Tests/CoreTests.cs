@@ -1,8 +1,6 @@
 using System.Diagnostics;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Hosting.Internal;
-using Microsoft.Extensions.Logging.Abstractions;
 using Runtime.CoreOperations;
 using Runtime.FileExplorer;
 using Runtime.FileExplorer.Model;
@@ -28,23 +26,12 @@ public sealed class CoreTests : IDisposable
 
     public CoreTests()
     {
-        Directory.SetCurrentDirectory(ServiceProcess.NewDirectory());
-        var settings = AppConfiguration.GetInstance();
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678119), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), _server.Port.ToString());
-        settings.SetStringSetting("RuntimeMode", RuntimeMode.LOCAL);
-        settings.SaveSettings();
+        AgentTests.PointAgentAt(_server.Port, RuntimeMode.LOCAL);
         _root = Directory.CreateDirectory(Path.GetFullPath(AppDataPaths.ProgramDataPath)).FullName;
         Directory.CreateDirectory(Path.Combine(_root, "sub"));
         File.WriteAllText(Path.Combine(_root, "a.txt"), "alpha");
         File.WriteAllText(Path.Combine(_root, "sub", "b.txt"), "beta");
-        _services = new ServiceCollection().AddLogging()
-            .AddSingleton<IHostApplicationLifetime>(new ApplicationLifetime(NullLogger<ApplicationLifetime>.Instance))
-            .AddSingleton(Serilog.Log.Logger)
-            .AddSingleton<IServiceHost, RuntimeEnvironment>()
-            .AddSingleton<AgentController>()
-            .AddSingleton<RuntimeHostService>()
-            .AddSingleton<IDataSource, AssistanceSession>()
+        _services = AgentTests.AgentServices()
             .AddCoreServices()
             .BuildServiceProvider();
         _services.GetRequiredService<InteractiveFileExplorer>().StartAsync(CancellationToken.None).Wait();

@@ -1,8 +1,6 @@
 using System.Net.Sockets;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Hosting.Internal;
-using Microsoft.Extensions.Logging.Abstractions;
 using Runtime.Internal;
 using Runtime.Internal.IPC;
 using Xunit;
@@ -25,20 +23,8 @@ public sealed class DesktopChannelTests : IDisposable
 
     public DesktopChannelTests()
     {
-        Directory.SetCurrentDirectory(ServiceProcess.NewDirectory());
-        var settings = AppConfiguration.GetInstance();
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678119), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865678091), "127.0.0.1");
-        settings.SetStringSetting(ObfuscatedStrings.GetString(1865651659), _server.Port.ToString());
-        settings.SetStringSetting("RuntimeMode", RuntimeMode.SERVICE);
-        settings.SaveSettings();
-        _services = new ServiceCollection().AddLogging()
-            .AddSingleton<IHostApplicationLifetime>(new ApplicationLifetime(NullLogger<ApplicationLifetime>.Instance))
-            .AddSingleton(Serilog.Log.Logger)
-            .AddSingleton<IServiceHost, RuntimeEnvironment>()
-            .AddSingleton<AgentController>()
-            .AddSingleton<RuntimeHostService>()
-            .BuildServiceProvider();
+        AgentTests.PointAgentAt(_server.Port, RuntimeMode.SERVICE);
+        _services = AgentTests.AgentServices().BuildServiceProvider();
     }
 
     public void Dispose()

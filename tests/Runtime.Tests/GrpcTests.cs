@@ -6,8 +6,6 @@ using Grpc.Core;
 using Grpc.Net.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Hosting.Internal;
-using Microsoft.Extensions.Logging.Abstractions;
 using Runtime.API.Notifications;
 using Runtime.GrpcServices;
 using RuntimeConnector;
@@ -303,13 +301,7 @@ public sealed class GrpcTests(GrpcHost host) : IClassFixture<GrpcHost>
 [Collection("service")]
 public sealed class GrpcRuleTests : IDisposable
 {
-    private readonly ServiceProvider _services = new ServiceCollection().AddLogging()
-        .AddSingleton<IHostApplicationLifetime>(new ApplicationLifetime(NullLogger<ApplicationLifetime>.Instance))
-        .AddSingleton(Serilog.Log.Logger)
-        .AddSingleton<IServiceHost, RuntimeEnvironment>()
-        .AddSingleton<AgentController>()
-        .AddSingleton<RuntimeHostService>()
-        .AddSingleton<IDataSource, AssistanceSession>()
+    private readonly ServiceProvider _services = AgentTests.AgentServices()
         .AddSingleton(new FeatureFlags2(false, false, false, true, true, true, false, true))
         .AddTransient<ISessionEvents, StatusNotifier>()
         .BuildServiceProvider();
