@@ -62,6 +62,11 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
     {
         _host = host;
         ServerConn = new ConnectionInfoFactory().BuildPacket(AppConfiguration.GetInstance(), host, nameof(ServerConn));
+        // The identity kept from an earlier run; the device registers with it.
+        var state = StateFileStore.GetInstance().Load();
+        _deviceId = state?.DeviceId;
+        _anonymousId = state?.AnonymousId;
+        _anonymousPassword = state?.AnonymousPassword;
     }
 
     /// <summary>Replies from the access server and notifications, with their payload.</summary>
@@ -336,14 +341,17 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
         conn?.Dispose();
     }
 
-    /// <summary>The link is up: the device registers, and the server answers with its identity.</summary>
+    /// <summary>
+    /// The link is up: the device registers with the device id its state file keeps (none after the
+    /// file was deleted, for a fresh identity), and the server answers with its identity.
+    /// </summary>
     private void OnLinkConnected(PacketReceiver conn)
     {
         if (conn != _link)
             return;
         _attempt = 0;
         SetConnectionStatus(ConnectionState.Connected);
-        Send(RemoteControlMessageType.RegisterDeviceAgentV6, new NamedBlob { Name = DeviceName ?? Environment.MachineName, Data = DeviceID });
+        Send(RemoteControlMessageType.RegisterDeviceAgentV6, new NamedBlob { Name = DeviceName ?? Environment.MachineName, Data = StateFileStore.GetInstance().Load()?.DeviceId });
     }
 
     /// <summary>
@@ -483,11 +491,13 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
         }
     }
 
+    /// <summary>Takes the anonymous credentials and keeps them, with the device id, in the state file.</summary>
     private void SetAnonymousCredentials(string id, string password, bool anonymous)
     {
         AnonymousID = id;
         AnonymousPassword = password;
         IsAnonymous = anonymous;
+        StateFileStore.GetInstance().Save(new StateFileStore.DeviceState { DeviceId = DeviceID, AnonymousId = id, AnonymousPassword = password });
         Raise(AgentMessageCode.AnonymousChanged, anonymous);
     }
 

@@ -29,10 +29,10 @@ internal sealed class AssistanceSession : IDataSource
         this._prirozaAgentService.ico += _callbackHandler;
         this._logger = logger;
 
-        // The agent's stored anonymous id and password seed these values, so these getters return
-        // data before any setter is called.
-        SetSessionKey(_prirozaAgentService.AnonymousID);
-        SetUserEmail(_prirozaAgentService.AnonymousPassword);
+        // The stored values seed the anonymous id and password, so these getters return data
+        // before any setter is called.
+        SetSessionKey(serviceHost.GetStorage().gty());
+        SetUserEmail(serviceHost.GetStorage().gua());
     }
 
     public string GetHostName() => _anonymousId;

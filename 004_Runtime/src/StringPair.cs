@@ -1,5 +1,6 @@
 /// <summary>
-/// The primary and secondary default server addresses.
+/// The primary and secondary default server addresses, and the anonymous id and password that
+/// the device's state file keeps.
 /// </summary>
 internal sealed class StringPair
 {
@@ -16,7 +17,7 @@ internal sealed class StringPair
 
     public string GetSecondaryAddress() => _secondary;
 
-    public string gty() => GetPrimaryAddress();
+    public string gty() => StateFileStore.GetInstance().Load()?.AnonymousId;
 
-    public string gua() => GetSecondaryAddress();
+    public string gua() => StateFileStore.GetInstance().Load()?.AnonymousPassword;
 }

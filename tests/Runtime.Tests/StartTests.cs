@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+using Runtime.Internal;
 using Xunit;
 
 namespace Runtime.Tests;
@@ -64,5 +66,27 @@ public class StartTests
 
         Assert.DoesNotContain("[DEBUG]", LogText(quiet));
         Assert.Contains("[DEBUG]", LogText(verbose));
+    }
+
+    [Fact]
+    public void Two_starts_in_one_folder_keep_one_device_id()
+    {
+        using var server = new AccessServerProcess();
+        string directory = ServiceProcess.NewDirectory();
+        ServiceProcess.WriteSettings(directory, (ObfuscatedStrings.GetString(1865678119), "127.0.0.1"), (ObfuscatedStrings.GetString(1865678091), "127.0.0.1"),
+            (ObfuscatedStrings.GetString(1865651659), server.Port.ToString()), ("RuntimeMode", RuntimeMode.SERVICE));
+        string deviceId;
+        using (var first = ServiceProcess.Start(directory))
+        {
+            first.WaitForTls(5161);
+            Assert.EndsWith("Data=", server.Expect("< RegisterDeviceAgentV6"));
+            deviceId = Regex.Match(server.Expect("> DeviceRegistrationInfo"), "DeviceId=(\\w+)").Groups[1].Value;
+            first.Interrupt();
+            first.WaitForExit();
+        }
+
+        using var second = ServiceProcess.Start(directory);
+        second.WaitForTls(5161);
+        Assert.EndsWith("Data=" + deviceId, server.Expect("< RegisterDeviceAgentV6"));
     }
 }
