@@ -10,7 +10,6 @@ using Runtime.API.Data;
 
 internal sealed class EditLocalConnectionConfigurationHandler(
     IAgentControl runtime, 
-    ConnectionConfigurationRepository localConnectionConfigurationService, 
     ILogger<EditLocalConnectionConfigurationHandler> logger) : ICommandHandler<EditLocalConnectionConfigurationRequest, EditLocalConnectionConfigurationResult>
 {
     public async Task<EditLocalConnectionConfigurationResult> HandleAsync(EditLocalConnectionConfigurationRequest request)
@@ -18,19 +17,15 @@ internal sealed class EditLocalConnectionConfigurationHandler(
         try {
             LocalConnectionConfigurationPatch patch = request.LocalConnectionConfigurationPatch;
 
-            // The configuration is loaded before validation but is read only when the patch
-            // disables the connection.
-            var config = localConnectionConfigurationService.LoadLocalConnectionConfiguration();
-
             // Invalid input returns before any runtime call, so a rejected patch changes nothing.
             if (!TryValidate(patch, out var errors)) {
                 return new EditLocalConnectionConfigurationResult.InvalidArguments(errors);
             }
 
-            // A disabling patch acts only when the stored configuration is currently enabled.
-            // Otherwise it succeeds without touching the runtime.
+            // A disabling patch acts only while the local connection runs. Otherwise it succeeds
+            // without touching the runtime.
             if (!patch.IsEnabled) {
-                if (config.IsEnabled) {
+                if (runtime.IsRunning()) {
                     logger.LogInformation("Disabling local connection for modbus and grpc connections.");
                     runtime.Start();
                 }

@@ -3,15 +3,16 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Runtime.API;
 using Runtime.API.Commands;
+using Runtime.API.Data;
 
 
 sealed class LocalConnectionConfigurationHandler : ICommandHandler<LocalConnectionConfigurationRequest, QueryLocalConnectionConfigurationResult>
 {
-	private ConnectionConfigurationRepository settingsMapper;
+	private IAgentControl runtime;
 	private ILogger<LocalConnectionConfigurationHandler> logger;
-	public LocalConnectionConfigurationHandler(ConnectionConfigurationRepository mapper, ILogger<LocalConnectionConfigurationHandler> logger)
+	public LocalConnectionConfigurationHandler(IAgentControl runtime, ILogger<LocalConnectionConfigurationHandler> logger)
 	{
-		this.settingsMapper = mapper;
+		this.runtime = runtime;
 		this.logger = logger;
 	}
 
@@ -23,7 +24,8 @@ sealed class LocalConnectionConfigurationHandler : ICommandHandler<LocalConnecti
 	{
 		try
 		{
-			QueryLocalConnectionConfigurationResult.Succeeded succeeded = await Task.FromResult(new QueryLocalConnectionConfigurationResult.Succeeded(this.settingsMapper.LoadLocalConnectionConfiguration()));
+			// The local connection is on while its listener runs.
+			QueryLocalConnectionConfigurationResult.Succeeded succeeded = await Task.FromResult(new QueryLocalConnectionConfigurationResult.Succeeded(new LocalConnectionConfiguration(this.runtime.IsRunning())));
 			return succeeded;
 		}
 		catch (Exception ex)

@@ -80,6 +80,9 @@ internal sealed class LocalWebSocketServer : ILocalConnectionServer, IDisposable
 
         try
         {
+            // The open clients are closed first, so their requests end and stopping does not wait
+            // for them.
+            m_localConnectionManager.CloseAll();
             // Stopping is given 5 seconds before its token cancels. The call blocks the caller
             // until stop and dispose finish.
             m_app.StopAsync(new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token)

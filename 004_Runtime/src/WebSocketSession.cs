@@ -319,10 +319,10 @@ internal sealed class WebSocketSession : IRemoteSession, IDisposable
         if (!disposed)
             if (disposing)
             {
-                // Cancelling first stops a pending receive or send before Disconnect closes and
-                // disposes the socket.
-                cancellation.Cancel();
+                // Disconnect sends the close frame first; cancelling then stops a pending receive
+                // or send, which aborts the socket.
                 Disconnect();
+                cancellation.Cancel();
             }
 
         disposed = true;

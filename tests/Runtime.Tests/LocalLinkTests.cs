@@ -39,7 +39,7 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
     }
 
     [Fact]
-    public async Task The_local_client_is_refused_with_a_wrong_password_and_served_with_the_right_one()
+    public async Task The_local_client_is_refused_with_a_wrong_password_served_with_the_right_one_and_closed_when_switched_off()
     {
         Assert.Equal(HttpStatusCode.BadRequest, (await service.Patch("EditLocalConnectionConfiguration", new { isEnabled = true, password = "short" })).StatusCode);
         Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditLocalConnectionConfiguration", new { isEnabled = true, password = "pass1234" })).StatusCode);
@@ -55,6 +55,22 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
         var (type, info) = await client.ReceiveAsync();
         Assert.Equal(RemoteControlMessageType.LocalConnectionDeviceInfoReply, type);
         Assert.EndsWith(VersionInfo.VersionText, PeerSession2.Read<StatusReport>(info).Message);
+
+        // A settings reload (the file written anew with the log level Debug, whose lines show it) leaves it on.
+        ServiceProcess.WriteSettings(service.Directory, (ObfuscatedStrings.GetString(1865678534), "Debug"));
+        Until(() => service.LocalConnectionEnabled().Result && service.Service.Output.Contains(" DBG] "), () => service.Service.Output);
+        // Switched off: the client gets a close frame.
+        Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditLocalConnectionConfiguration", new { isEnabled = false })).StatusCode);
+        await Assert.ThrowsAsync<WebSocketException>(client.ReceiveAsync);
+        Assert.Equal(WebSocketCloseStatus.NormalClosure, client.CloseStatus);
+
+        // On again, another setting saved, the service restarted: off, and its port closed.
+        Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditLocalConnectionConfiguration", new { isEnabled = true, password = "pass1234" })).StatusCode);
+        Assert.Equal(HttpStatusCode.NoContent, (await service.Patch("EditRuntimeLanguage", new { language = "French" })).StatusCode);
+        service.Stop();
+        service.Start();
+        Assert.False(await service.LocalConnectionEnabled());
+        await Assert.ThrowsAnyAsync<Exception>(LocalClient.ConnectAsync);
     }
 
     [Fact]
@@ -203,6 +219,8 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
             return (blob.Header.messageType, blob);
         }
 
+        public WebSocketCloseStatus? CloseStatus => _socket.CloseStatus;
+
         public void Dispose() => _socket.Dispose();
     }
 
@@ -210,15 +228,23 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
     public sealed class RunningService : IDisposable
     {
         internal AccessServerProcess Server { get; } = new();
-        internal ServiceProcess Service { get; }
+        internal ServiceProcess Service { get; private set; }
         public string Directory { get; } = ServiceProcess.NewDirectory();
         private readonly HttpClient _web = new(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true }) { BaseAddress = new Uri("https://127.0.0.1:5161/") };
 
         public RunningService()
         {
             Assert.Equal(0, new Tool("bash", [Path.Combine(Repo(), "stubs/AccessServer/settings.sh"), Server.Port.ToString()], Directory).WaitForExit());
+            Start();
+        }
+
+        /// <summary>Starts the service and signs in with the anonymous password the stand-in gives it.</summary>
+        public void Start()
+        {
+            int given = Server.Output.Split("AnonymousPassword=").Length;
             Service = ServiceProcess.Start(Directory);
-            string password = Server.Expect("AnonymousPassword=").Split("AnonymousPassword=")[1];
+            Until(() => Server.Output.Split("AnonymousPassword=").Length > given, () => Server.Output);
+            string password = Server.Output.Split("AnonymousPassword=")[^1].Split('\n')[0];
             Service.WaitForTls(5161);
             Assert.True(_web.PostAsJsonAsync("AuthenticateByPassword", new { password }).Result.IsSuccessStatusCode);
             var socket = new UnixSocketConnection();
@@ -236,6 +262,8 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
 
         public Task<HttpResponseMessage> Patch(string command, object body) => _web.PatchAsJsonAsync(command, body);
 
+        public async Task<bool> LocalConnectionEnabled() => (await _web.GetFromJsonAsync<System.Text.Json.JsonElement>("LocalConnectionConfiguration")).GetProperty("isEnabled").GetBoolean();
+
         /// <summary>A client of the service's pipe (in its working directory) that keeps the export replies.</summary>
         internal ConnectionClientBase PipeClient(out List<int> replies)
         {
@@ -251,11 +279,16 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
             return client;
         }
 
-        public void Dispose()
+        public void Stop()
         {
             Service.Interrupt();
             Service.WaitForExit();
             Service.Dispose();
+        }
+
+        public void Dispose()
+        {
+            Stop();
             Server.Dispose();
             _web.Dispose();
         }

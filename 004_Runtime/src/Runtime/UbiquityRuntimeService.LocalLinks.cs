@@ -4,8 +4,8 @@ namespace Runtime;
 
 internal partial class RuntimeHostService
 {
-    /// <summary>The port LocalWebSocketServer listens on, as the "RuntimeListeningPort" setting holds it.</summary>
-    private const string LocalConnectionPort = "5937";
+    /// <summary>The port LocalWebSocketServer listens on.</summary>
+    private const int LocalConnectionPort = 5937;
 
     private RuntimeMessageDispatcher? m_hmiDispatcher;
 

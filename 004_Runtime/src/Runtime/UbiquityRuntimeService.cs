@@ -72,8 +72,8 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
     {
         try
         {
-            // Settings are loaded first because the settings file update, the local connection
-            // auth and the listener port all read from this instance.
+            // Settings are loaded first because the settings file update and the local connection
+            // auth read from this instance.
             this.m_appSettings = AppConfiguration.GetInstance();
             RemoteDesktopDaemonHelper.GetInstance().Initialize();
             // Runs before the channel starts so the UI and helper never see a stale settings file
@@ -100,8 +100,8 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
             if (OperatingSystem.IsLinux())
                 SetupLinuxX11(RuntimeService.IsControlAvailable(AgentController.ServiceName));
 
+            // The local connection stays off until it is enabled with a password.
             this.m_localConnectionAuth = new LocalConnectionAuth(this.m_appSettings);
-            this.SetupRuntimeServer(this.m_localConnectionAuth);
             // No helper should run at startup; it is only started later, once CanUserRemoteDesktop
             // allows it.
             InputFilterHelper.CloseHelper(m_IPCChannel);
@@ -145,15 +145,9 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
     {
         try
         {
-            // A port of 0, or no setting at all, means no command listener is created and
-            // serverListener stays null.
-            var port = this.m_appSettings.GetIntSetting("RuntimeListeningPort", 0);
-            if (port == 0)
-                return;
-
             _logger.Information("Setting up server listener");
 
-            this.serverListener = new RuntimeGrpcServer(m_AccessCtx, new ServerSettings(m_appSettings), localConnectionAuth);
+            this.serverListener = new RuntimeGrpcServer(m_AccessCtx, new ServerSettings(LocalConnectionPort), localConnectionAuth);
 
             // A failed Start is only logged; serverListener is still kept, so later checks go
             // through its IsLocalConnectionRegistered.
@@ -253,16 +247,11 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
     {
         this.serverListener?.Dispose();
         this.serverListener = null;
-        // This setting is changed in memory only; nothing here saves it.
-        this.m_appSettings.SetStringSetting("RuntimeListeningPort", "0");
         this.m_localConnectionAuth.ClearPassword();
         this.m_AccessCtx.DisableLocalConnection();
     }
     public void EnableLocalConnection(string password)
     {
-        // The setting is written before SetupRuntimeServer, which reads it to decide whether to
-        // create the listener.
-        this.m_appSettings.SetStringSetting("RuntimeListeningPort", LocalConnectionPort);
         this.m_localConnectionAuth.UpdatePassword(password);
         SetupRuntimeServer(this.m_localConnectionAuth);
     }

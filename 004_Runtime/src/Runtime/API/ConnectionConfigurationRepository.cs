@@ -195,10 +195,9 @@ public class ConnectionConfigurationRepository
 
     public LocalConnectionConfiguration LoadLocalConnectionConfiguration()
     {
-        // The local connection is on while its listener has a port: the setting the runtime's
-        // Enable/DisableLocalConnection write and the listener reads; a missing key reads as 0.
-        var enableLandFlag = VPNSettings.KeyDictionary.GetInt("RuntimeListeningPort", 0);
-        return new LocalConnectionConfiguration(enableLandFlag != 0);
+        // Only the exact value 1 enables the flag; a missing key reads as 0.
+        var enableLandFlag = VPNSettings.KeyDictionary.GetInt("AC_ENABLE_LAND_FLAG", 0);
+        return new LocalConnectionConfiguration(enableLandFlag == 1);
     }
 
     /// <summary>

@@ -53,9 +53,9 @@ internal sealed class LocalConnectionAuth : ILocalConnectionAuth
 /// <summary>Settings of the local connection listener.</summary>
 internal sealed class ServerSettings
 {
-    public ServerSettings(AppConfiguration settings)
+    public ServerSettings(int port)
     {
-        Port = settings.GetIntSetting("RuntimeListeningPort", 0);
+        Port = port;
     }
 
     public int Port { get; }

@@ -7,11 +7,11 @@ using Serilog;
 namespace Runtime.Server;
 
 /// <summary>
-/// The local connection (LocalWebSocketServer: wss on 5937, /wtw-api) while the
-/// "RuntimeListeningPort" setting names a port. A client authenticates first with the local
-/// connection password (LocalAuthenticateRequest, TextValue); a wrong password gets
-/// LocalAuthenticateReply with ResultCode.GenericError and the connection is closed. An
-/// authenticated client may ask for the device info (LocalConnectionDeviceInfoRequest).
+/// The local connection (LocalWebSocketServer: wss on 5937, /wtw-api) while it is enabled. A
+/// client authenticates first with the local connection password (LocalAuthenticateRequest,
+/// TextValue); a wrong password gets LocalAuthenticateReply with ResultCode.GenericError and the
+/// connection is closed. An authenticated client may ask for the device info
+/// (LocalConnectionDeviceInfoRequest).
 /// </summary>
 internal sealed class RuntimeServer : IDisposable
 {
