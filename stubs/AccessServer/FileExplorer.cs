@@ -1,12 +1,12 @@
-// The stand-in's supervisor at work on the device: the file explorer, processes and remote
-// desktop (the device's InteractiveFileExplorer; messages in FileExplorerMessages.cs). Each command
-// acts as the supervisor connected last; a path ending in "/" names a folder.
+// The stand-in's supervisor at work on the device: the file explorer, processes, remote desktop
+// and reboot (the device's InteractiveFileExplorer; messages in FileExplorerMessages.cs). Each
+// command acts as the supervisor connected last; a path ending in "/" names a folder.
 using System.Collections;
 
 internal static partial class Program
 {
     private const string ExplorerUsage = "ls <folder> | stat <path>[/] | get <remote> <local> | put <local> <remote> | mv <old>[/] <new> | rm <path>[/] | " +
-        "mkdir <folder> <name> | exists <folder> <name> | cancreate <folder> <name> [overwrite|resume] | tmp | kill <pid> | exec <program> [arguments] | rd-start [session] | rd-stop";
+        "mkdir <folder> <name> | exists <folder> <name> | cancreate <folder> <name> [overwrite|resume] | tmp | kill <pid> | exec <program> [arguments] | rd-start [session] | rd-stop | reboot";
     private const int PieceSize = 64 * 1024;
     // Files being fetched with get: the device's path and the local file.
     private static readonly Dictionary<string, (string Local, FileStream File)> Downloads = new();
@@ -65,6 +65,9 @@ internal static partial class Program
             case "rd-stop":
                 Ask(RemoteControlMessageType.Disconnect, null);
                 break;
+            case "reboot":
+                Ask(RemoteControlMessageType.Reboot, null);
+                break;
             default:
                 return false;
         }
@@ -110,7 +113,7 @@ internal static partial class Program
             case RemoteControlMessageType.CreateFolderReply or RemoteControlMessageType.ResolveFolderPathReply or RemoteControlMessageType.FileCopyReply
                 or RemoteControlMessageType.RenameFile or RemoteControlMessageType.DeleteFile or RemoteControlMessageType.SystemTemporaryDirectoryReply
                 or RemoteControlMessageType.KillProcessReply or RemoteControlMessageType.ExecuteCommandReply
-                or RemoteControlMessageType.ReplyScreenRefreshV2 or RemoteControlMessageType.DisconnectReply:
+                or RemoteControlMessageType.ReplyScreenRefreshV2 or RemoteControlMessageType.DisconnectReply or RemoteControlMessageType.RebootReply:
                 Print($"< {type} {Text(ObjectSerializer.Deserialize<FileResultReply>(blob.Payload))}");
                 break;
             default:

@@ -139,6 +139,9 @@ public sealed class CoreTests : IDisposable
     }
 
     [Fact]
+    public void Reboots_with_the_cores_result() => Supervise("reboot", "< RebootReply Result=Success"); // no RebootSystem.sh here: the core logs it
+
+    [Fact]
     public void Mistakes_get_the_cores_own_error_results()
     {
         Supervise("ls /etc", "< ReplyFolderContentV2 /etc: 0 entries", "stat /etc/passwd", "Result=NotAccessibleByFileTransfer Path=/etc/passwd",

@@ -23,6 +23,7 @@ using System.Collections.Generic;
 //   ExecuteCommand           ProgramRequest(Path, Arguments, Id = session) -> ExecuteCommandReply FileResultReply
 //   RequestScreenRefreshV2   ProgramRequest(Id = session): starts the remote desktop -> ReplyScreenRefreshV2 FileResultReply
 //   Disconnect               (none): stops the remote desktop  -> DisconnectReply FileResultReply
+//   Reboot                   (none): reboots the device        -> RebootReply FileResultReply, Success once the core has taken it
 
 [MessageContract]
 internal struct FilePathRequest

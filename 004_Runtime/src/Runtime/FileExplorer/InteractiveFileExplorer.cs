@@ -12,9 +12,9 @@ namespace Runtime.FileExplorer;
 /// <summary>
 /// The device's side of a supervisor's file explorer and remote control: takes the remote-control
 /// requests of connected supervisors from the agent (AgentController.SupervisorRequest), runs each
-/// through the core (ICoreFileTransfer, ICoreProcesses, ICoreRemoteDesktop) and answers the
-/// supervisor with the core's result. The messages are listed in FileExplorerMessages.cs. It joins
-/// the agent when the host starts.
+/// through the core (ICoreFileTransfer, ICoreProcesses, ICoreRemoteDesktop, ICoreRebootSystem)
+/// and answers the supervisor with the core's result. The messages are listed in
+/// FileExplorerMessages.cs. It joins the agent when the host starts.
 /// </summary>
 internal sealed class InteractiveFileExplorer : IHostedService
 {
@@ -23,23 +23,25 @@ internal sealed class InteractiveFileExplorer : IHostedService
         Request.RequestFolderContent, Request.DirectoryContentRequest, Request.SendFile, Request.SendFileNotify,
         Request.SetFileMetadata, Request.CreateFolderRequest, Request.ResolveFolderPathRequest, Request.FileCopyRequest,
         Request.RenameFile, Request.DeleteFile, Request.SystemTemporaryDirectoryRequest, Request.KillProcess,
-        Request.ExecuteCommand, Request.RequestScreenRefreshV2, Request.Disconnect
+        Request.ExecuteCommand, Request.RequestScreenRefreshV2, Request.Disconnect, Request.Reboot
     ];
 
     private readonly AgentController _agent;
     private readonly ICoreFileTransfer _files;
     private readonly ICoreProcesses _processes;
     private readonly ICoreRemoteDesktop _desktop;
+    private readonly ICoreRebootSystem _reboot;
     private readonly ILogger<InteractiveFileExplorer> _logger;
     // The file each supervisor is sending, piece by piece, to the core's writer.
     private readonly ConcurrentDictionary<Guid, Channel<FileContentChunk>> _uploads = new();
 
-    public InteractiveFileExplorer(AgentController agent, ICoreFileTransfer files, ICoreProcesses processes, ICoreRemoteDesktop desktop, ILogger<InteractiveFileExplorer> logger)
+    public InteractiveFileExplorer(AgentController agent, ICoreFileTransfer files, ICoreProcesses processes, ICoreRemoteDesktop desktop, ICoreRebootSystem reboot, ILogger<InteractiveFileExplorer> logger)
     {
         _agent = agent;
         _files = files;
         _processes = processes;
         _desktop = desktop;
+        _reboot = reboot;
         _logger = logger;
     }
 
@@ -138,6 +140,11 @@ internal sealed class InteractiveFileExplorer : IHostedService
                 break;
             case Request.Disconnect:
                 Answer(supervisor, Request.DisconnectReply, Done(await _desktop.StopRemoteDesktopAsync()));
+                break;
+            case Request.Reboot:
+                // The core gives no result of its own: it logs a reboot it cannot start.
+                await _reboot.RebootAsync();
+                Answer(supervisor, Request.RebootReply, Done(true));
                 break;
         }
     }
