@@ -468,6 +468,13 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
                 case RemoteControlMessageType.ChatMessage:
                     Raise(AgentMessageCode.Chat, PeerSession2.Read<LoginPair>(blob));
                     break;
+                case RemoteControlMessageType.NotifyDeviceLicenseUpdate:
+                    // One change for both, under LicenseType: its listeners read the serial too.
+                    var license = PeerSession2.Read<DeviceLicenseInfo>(blob);
+                    _licenseSerialNumber = license.SerialNumber;
+                    _licenseType = (LicenseKind)license.LicenseType;
+                    OnPropertyChanged(nameof(LicenseType));
+                    break;
                 case RemoteControlMessageType.ServerDevicePing:
                     Send(RemoteControlMessageType.DeviceServerPong, null);
                     break;

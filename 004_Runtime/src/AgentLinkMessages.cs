@@ -35,3 +35,11 @@ internal struct ConnectionLogRange
     [Order(0)] public DateTimeOffset From;
     [Order(1)] public DateTimeOffset To;
 }
+
+/// <summary>The device's licence as the access server tells it (NotifyDeviceLicenseUpdate): its serial number and kind (a LicenseKind).</summary>
+[MessageContract]
+internal struct DeviceLicenseInfo
+{
+    [Order(0)] public string SerialNumber;
+    [Order(1)] public int LicenseType;
+}

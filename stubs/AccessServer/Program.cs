@@ -17,7 +17,7 @@ using Runtime.Internal.Supervisors;
 
 internal static partial class Program
 {
-    private const string Usage = "commands: enroll <domain> | unenroll | require-info on|off | supervisor-connect <name> | supervisor-ask <name> | supervisors | supervisor-drop <n> | chat <n> <text> | drop-device | quit";
+    private const string Usage = "commands: enroll <domain> | unenroll | require-info on|off | supervisor-connect <name> | supervisor-ask <name> | supervisors | supervisor-drop <n> | chat <n> <text> | license <serial> <kind> | drop-device | quit";
     private static readonly object Gate = new();
     private static readonly List<Device> Devices = new();
     private static readonly Dictionary<string, Device> Known = new();
@@ -262,6 +262,15 @@ internal static partial class Program
                 case "chat":
                     Visitor from = Find(words[1]);
                     Send(from.Device, RemoteControlMessageType.ChatMessage, new LoginPair { Login = from.Name, Secret = words[2] });
+                    break;
+                case "license":
+                    // The kind: a number of the service's LicenseKind.
+                    int kind = int.Parse(words[2]);
+                    foreach (Device device in Devices)
+                    {
+                        Record($"device {device.Name} licensed {words[1]} kind {kind}");
+                        Send(device, RemoteControlMessageType.NotifyDeviceLicenseUpdate, new DeviceLicenseInfo { SerialNumber = words[1], LicenseType = kind });
+                    }
                     break;
                 case "drop-device":
                     foreach (Device device in Devices)

@@ -263,6 +263,18 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
     }
 
     [Fact]
+    public async Task The_devices_stream_sends_the_licence_the_access_server_tells()
+    {
+        using var response = await service.Client.GetAsync("devices", HttpCompletionOption.ResponseHeadersRead);
+        using var events = new StreamReader(await response.Content.ReadAsStreamAsync());
+        await Receive(events, "\"$type\":\"LicenseStatus\"");
+        service.Server.Send("license SN-4711 2");
+        await Receive(events, "\"licenseSerialNumber\":\"SN-4711\",\"licenseType\":2}");
+        service.Server.Send("license SN-4712 2"); // the serial alone changes
+        await Receive(events, "\"licenseSerialNumber\":\"SN-4712\",\"licenseType\":2}");
+    }
+
+    [Fact]
     public async Task The_log_stream_sends_the_services_log_lines_as_they_are_written()
     {
         using var response = await service.Client.GetAsync("logging/requests", HttpCompletionOption.ResponseHeadersRead);
