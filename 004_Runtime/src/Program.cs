@@ -34,10 +34,11 @@ public static class Program
         LoggerUtils.LoggingLevelSwitch.MinimumLevel = LoggerUtils.ConvertLogLevel(loglevel);
 
         // The console sink uses Verbose, so the switch set above decides which events reach the
-        // console.
+        // console. The sinks registered later (log streams) are reached through the logger manager.
+        var loggerManager = new LoggerManager();
         Log.Logger = LoggerUtils.CreateLoggerConfiguration(LogFilePath)
             .WriteTo.Console(outputTemplate: Res.Logger,
-            restrictedToMinimumLevel: LogEventLevel.Verbose).CreateLogger();
+            restrictedToMinimumLevel: LogEventLevel.Verbose).WriteTo.Sink(loggerManager).CreateLogger();
 
         var builder = Host.CreateDefaultBuilder(args)
             .UseContentRoot(AppContext.BaseDirectory);
@@ -72,7 +73,7 @@ public static class Program
 
 
             // Регистрируем LoggerManager как singleton
-            services.AddSingleton<ILoggerManager, LoggerManager>();
+            services.AddSingleton<ILoggerManager>(loggerManager);
 
 
 

@@ -233,6 +233,12 @@ public sealed class GrpcTests(GrpcHost host) : IClassFixture<GrpcHost>
         // A supervisor id that is not 16 bytes is logged as an error and answered RuntimeNotConnected.
         Assert.Equal(IncomingRemoteConnectionApprovalResult.RuntimeNotConnected, _client.ApproveIncomingRemoteConnection(new() { SupervisorId = ByteString.CopyFrom(1, 2, 3) }).ApproveIncomingRemoteConnectionResult);
         Assert.Contains("[ERROR]", logs.Wait(l => l.Log.Contains("16 bytes")).Log);
+        // The agent's and the web host's lines, through the loggers they took at start.
+        host.Server.Send("drop-device");
+        logs.Wait(l => l.Log.Contains("[WARNING] No link to the access server, next try"));
+        using var web = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true });
+        web.GetAsync("https://127.0.0.1:5161/RuntimeInfo").Wait();
+        logs.Wait(l => l.Log.Contains("Request finished") && l.Log.Contains("/RuntimeInfo"));
     }
 
     [Fact]

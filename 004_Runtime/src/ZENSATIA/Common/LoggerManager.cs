@@ -2,18 +2,19 @@ using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using Serilog;
 using Serilog.Core;
+using Serilog.Events;
 
 namespace ZENSATIA.Common
 {
     /// <summary>
-    /// Keeps extra sinks and rebuilds the global Serilog logger whenever the set changes.
+    /// Keeps extra sinks and writes each event it gets to the sinks registered at the time. The
+    /// global logger made at start writes to it (Program), so every logger taken from that one,
+    /// before or after a sink is registered, reaches the sinks.
     /// </summary>
-    public class LoggerManager : ILoggerManager
+    public class LoggerManager : ILoggerManager, ILogEventSink
     {
         private readonly List<ILogEventSink> sinks = new List<ILogEventSink>();
         private readonly object lockObject = new object();
-        // The logger in force before any sink was registered; each rebuild forwards to it.
-        private readonly Serilog.ILogger baseLogger = Log.Logger;
 
         public LoggerManager()
         {
@@ -25,8 +26,6 @@ namespace ZENSATIA.Common
         /// <param name="loggerConfiguration">configuration</param>
         public void ConfigureLogger(LoggerConfiguration loggerConfiguration)
         {
-            // The lock is re-entered from RegisterSink and UnregisterSink, which C# monitors allow
-            // on the same thread.
             lock (this.lockObject)
             {
                 foreach (var sink in sinks)
@@ -43,8 +42,7 @@ namespace ZENSATIA.Common
         /// </summary>
         public ILoggerFactory GetLoggerFactory()
         {
-            // Wraps the logger current at call time, so factories made before a later sink change
-            // keep the old logger.
+            // Wraps the global logger, which writes to the registered sinks.
             return new LoggerFactory().AddSerilog(Log.Logger);
         }
 
@@ -56,9 +54,6 @@ namespace ZENSATIA.Common
             lock (this.lockObject)
             {
                 this.sinks.Add(sink);
-                // The new configuration forwards to the base logger and adds every registered sink,
-                // so each sink receives each event once.
-                ConfigureLogger(new LoggerConfiguration().MinimumLevel.ControlledBy(LoggerUtils.LoggingLevelSwitch).WriteTo.Logger(baseLogger));
             }
         }
 
@@ -69,12 +64,24 @@ namespace ZENSATIA.Common
         {
             lock (this.lockObject)
             {
-                // Rebuilds only when the sink was registered; the new logger forwards to the base
-                // logger and no longer writes to the removed sink.
-                if (this.sinks.Remove(sink))
-                {
-                    ConfigureLogger(new LoggerConfiguration().MinimumLevel.ControlledBy(LoggerUtils.LoggingLevelSwitch).WriteTo.Logger(baseLogger));
-                }
+                this.sinks.Remove(sink);
+            }
+        }
+
+        /// <summary>
+        /// Writes the event to each registered sink; a sink registered or removed meanwhile counts
+        /// from the next event.
+        /// </summary>
+        public void Emit(LogEvent logEvent)
+        {
+            ILogEventSink[] current;
+            lock (this.lockObject)
+            {
+                current = this.sinks.ToArray();
+            }
+            foreach (var sink in current)
+            {
+                sink.Emit(logEvent);
             }
         }
     }
