@@ -250,10 +250,10 @@ internal static class MapCommandsExtensions
         [FromServices] EditVpnConfigurationTransformer transformer
     )
     {
-        // The patch may be null. It is wrapped rather than passed bare, so the runner always gets
-        // a non-null EditVpnConfigurationRequest, and the handler sees the null inside it.
+        // The patch may be null. A missing one reaches the runner as null (400), as with the
+        // connection configuration; a patch is wrapped in an EditVpnConfigurationRequest.
         return CommandRunner.ApplyAsync(
-            new EditVpnConfigurationRequest(VpnConfiguration),
+            VpnConfiguration is null ? null : new EditVpnConfigurationRequest(VpnConfiguration),
             commandHandler,
             transformer,
             context
@@ -279,10 +279,9 @@ internal static class MapCommandsExtensions
         [FromServices] EditLocalConnectionConfigurationTransformer transformer
     )
     {
-        // The same wrapping applies here. A null patch stays inside a non-null
-        // EditLocalConnectionConfigurationRequest.
+        // The same applies here: a missing patch reaches the runner as null.
         return CommandRunner.ApplyAsync(
-            new EditLocalConnectionConfigurationRequest(configuration),
+            configuration is null ? null : new EditLocalConnectionConfigurationRequest(configuration),
             commandHandler,
             transformer,
             context
@@ -313,10 +312,9 @@ internal static class MapCommandsExtensions
         [FromServices] EditInternetSharingConfigurationTransformer transformer
     )
     {
-        // The same wrapping applies here. A null patch stays inside a non-null
-        // EditInternetSharingConfigurationRequest.
+        // The same applies here: a missing patch reaches the runner as null.
         return CommandRunner.ApplyAsync(
-            new EditInternetSharingConfigurationRequest(configuration),
+            configuration is null ? null : new EditInternetSharingConfigurationRequest(configuration),
             commandHandler,
             transformer,
             context
@@ -354,10 +352,9 @@ internal static class MapCommandsExtensions
         [FromServices] EditRuntimeLanguageTransformer transformer
     )
     {
-        // The same wrapping applies here. A null language stays inside a non-null
-        // EditRuntimeLanguageRequest.
+        // The same applies here: a missing language reaches the runner as null.
         return CommandRunner.ApplyAsync(
-            new EditRuntimeLanguageRequest(configuration),
+            configuration is null ? null : new EditRuntimeLanguageRequest(configuration),
             commandHandler,
             transformer,
             context
@@ -383,8 +380,7 @@ internal static class MapCommandsExtensions
         [FromServices] EditSecurityConfigurationTransformer transformer
     )
     {
-        // The same wrapping applies here. A null security configuration stays inside a non-null
-        // EditSecurityConfigurationRequest.
+        // A null security configuration stays inside a non-null EditSecurityConfigurationRequest.
         return CommandRunner.ApplyAsync(
             new EditSecurityConfigurationRequest(securityConfiguration),
             commandHandler,
