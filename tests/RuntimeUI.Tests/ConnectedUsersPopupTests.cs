@@ -46,6 +46,17 @@ public sealed class ConnectedUsersPopupTests
         PumpUntil(() => Rows(popup).Count == 2);
         Assert.Equal(new[] { "alice|PC-ALICE", "carol|PC-CAROL" }, Rows(popup));
 
+        // The link drops: hidden as for an empty list; the new link's lists come after an access request.
+        service.Drop();
+        PumpUntil(() => !popup.Visible);
+        Assert.Empty(Rows(popup));
+        Assert.False(ControlBar(popup));
+        service.Accept();
+        service.Send(IPCMessageType.RuntimeAccessAuthorizationRequest, new byte[] { 0 });
+        service.SendList(("PC-DAVE", "dave"));
+        PumpUntil(() => popup.Visible && Rows(popup).Count == 1);
+        Invoke(popup, "ConnectedUsersPopup_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+
         service.SendList();
         PumpUntil(() => !popup.Visible);
         Assert.Empty(Rows(popup));
@@ -141,6 +152,8 @@ public sealed class ConnectedUsersPopupTests
             _client = _listener.Accept();
             _client.ReceiveTimeout = 10000;
         }
+
+        public void Drop() => _client.Close();
 
         public void SendList(params (string machine, string user)[] supervisors) =>
             Send(IPCMessageType.SupervisorsList, ObjectSerializer.Serialize(new SupervisorListIPCMsg

@@ -13,7 +13,7 @@ using Serilog;
 /// </summary>
 internal enum SessionEventKind
 {
-    /// <summary>The supervisors now connected: a List&lt;ConnectedUser&gt;.</summary>
+    /// <summary>The supervisors now connected: a List&lt;ConnectedUser&gt; (empty when the link drops).</summary>
     SupervisorsList,
 
     /// <summary>A supervisor asks for access: the request's payload bytes.</summary>
@@ -129,6 +129,9 @@ internal sealed class RuntimeSession : IDisposable
             }
             finally
             {
+                // The old run's supervisors are gone with the link.
+                if (_stream != null)
+                    EventAccessor?.Invoke(SessionEventKind.SupervisorsList, new List<ConnectedUser>());
                 _stream = null;
                 socket.Close();
             }
