@@ -8,7 +8,6 @@ using System.Linq;
 internal sealed class SettingsStore
 {
     private const string AdaptersKey = "VpnEnabledAdapters";
-    private const string PoolEnabledKey = "VpnStaticIpPoolEnabled";
     private const string PoolsKey = "VpnStaticIpPools";
     private static readonly SettingsStore instance = new();
 
@@ -28,9 +27,9 @@ internal sealed class SettingsStore
     public void SaveGuidList(IEnumerable<Guid> adapters) =>
         Save(AdaptersKey, string.Join(';', adapters.Select(a => a.ToString("B").ToUpperInvariant())));
 
-    public bool IsFlagEnabled() => AppConfiguration.GetInstance().GetIntSetting(PoolEnabledKey, 0) == 1;
+    public bool IsFlagEnabled() => AppConfiguration.GetInstance().GetIntSetting(ObfuscatedStrings.GetString(1865665005), 0) == 1;
 
-    public void SetFlag(bool enabled) => Save(PoolEnabledKey, enabled ? "1" : "0");
+    public void SetFlag(bool enabled) => Save(ObfuscatedStrings.GetString(1865665005), enabled ? "1" : "0");
 
     public List<Entry> GetEntries() =>
         AppConfiguration.GetInstance().GetStringSetting(PoolsKey, string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries)

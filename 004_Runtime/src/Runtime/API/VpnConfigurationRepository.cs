@@ -15,9 +15,10 @@ public class VpnConfigurationRepository
         // Adapters come from the current platform interfaces each time, so adapters that have been
         // removed drop out of the result.
         var networkConnections = InterfaceCache.Build(NetworkInterfaces.GetPlatformInterfaces()).GetEntries();
-        // Read from the store Patch writes it to (and the IP supervisor reads it from).
+        // The setting counts as true only when it equals 1; a missing setting defaults to 0,
+        // giving false.
         var useVpnWhenHasInternet =
-            SettingsStore.Instance().IsFlagEnabled();
+            AppConfiguration.GetInstance().GetIntSetting(ObfuscatedStrings.GetString(1865665005), 0) == 1;
         var vpnStaticIpPools = SettingsStore.Instance().GetEntries();
 
         return new VpnConfiguration(
