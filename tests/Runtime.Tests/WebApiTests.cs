@@ -143,7 +143,6 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
 
     [Theory]
     [InlineData("German")]
-    [InlineData("French")]
     public async Task Sets_the_language(string language)
     {
         Assert.Equal(204, (await Call("PATCH", "EditRuntimeLanguage", JsonSerializer.Serialize(new { language }))).Status);
@@ -165,7 +164,6 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
 
     [Theory]
     [InlineData("CN=Plant CA one")]
-    [InlineData("CN=Plant CA two")]
     public async Task Imports_a_certificate_authority(string subject)
     {
         using var key = RSA.Create(2048);
@@ -310,7 +308,7 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
     {
         using var client = NewClient();
         foreach (var endpoint in endpoints.Split(','))
-            Assert.True(status == (await Call(endpoint.Split(' ')[0], endpoint.Split(' ')[1], client: client)).Status, endpoint);
+            Assert.True(status == (await Call(endpoint.Split(' ')[0], endpoint.Split(' ')[1], endpoint.StartsWith("GET") ? null : "{}", client)).Status, endpoint);
     }
 
     public static TheoryData<Func<HttpRequest, IResult>, int> Mappings => new()

@@ -5,13 +5,17 @@ namespace Runtime.API;
 public static class MapFallbacksExtensions
 {
     /// <summary>
-    /// Every unmatched route gets the SPA's index.html from the web root, so the UI's own routes load
-    /// the app.
+    /// Despite the name, no index file is served; every unmatched route ends with a bare 404 and an
+    /// empty body.
     /// </summary>
     public static IEndpointConventionBuilder MapFallbackToSpaIndexHtml(
     this IEndpointRouteBuilder endpoints)
     {
-        return endpoints.MapFallbackToFile("index.html");
+        return endpoints.MapFallback(e =>
+        {
+            e.Response.StatusCode = 404;
+            return Task.CompletedTask;
+        });
     }
 
     public static IEndpointConventionBuilder MapFallbacks(this WebApplication app, int port) =>
