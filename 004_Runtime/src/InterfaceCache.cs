@@ -12,7 +12,7 @@ internal sealed class InterfaceCache
    public IReadOnlyList<FilterSpec> GetEntries()
    {
       // Copies the values into an array so callers see a fixed snapshot while entries changes.
-      return entries.Values.ToArray();
+      return new ReadOnlyArrayList<FilterSpec>(entries.Values.ToArray());
    }
 
    public IEnumerable<string> GetAddressTexts()

@@ -4,10 +4,10 @@
 [MessageContract]
 struct IpcMessage
 {
-	[Order(0)]
+	[MessageMember(0)]
 	public Runtime.IPCMessageType MessageType;
-	[Order(1)]
+	[MessageMember(1)]
 	public int Argument1;
-	[Order(2)]
+	[MessageMember(2)]
 	public int Argument2;
 }

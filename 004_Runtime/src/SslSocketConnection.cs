@@ -150,7 +150,7 @@ internal sealed class SslSocketConnection : IDisposable
     public X509Certificate2 GetCertificate()
     {
         // Not guarded by disposed, so calling this after Dispose fails on the null stream.
-        return isocket.GetPeerCertificate();
+        return isocket.GetRemoteX509Certificate();
     }
 
     public void Dispose()

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Runtime.API.Notifications;
+using Runtime.Configuration;
 using System.Threading;
 
 namespace Runtime.Grpc.Server
@@ -14,12 +15,11 @@ namespace Runtime.Grpc.Server
 		{
 			// Scoped registrations give each gRPC call its own writers, so each client stream has
 			// its own subscription.
-			builder.Services.AddScoped<GrpcServices.Connector.IGrpcCommandExecutor, GrpcCommandExecutor>();
-			builder.Services.AddScoped<GrpcServices.IGrpcStreamWriter<RuntimeConnector.Notification>, NotificationForwarder>();
+			builder.Services.AddScoped<IGrpcCommandExecutor, GrpcCommandExecutor>();
+			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.Notification>, GrpcNotificationStreamWriter>();
 			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.ApplicationLog>, GrpcLogStreamWriter>();
-			builder.Services.AddScoped<GrpcServices.IGrpcStreamWriter<RuntimeConnector.ChatMessage>, GrpcChatStreamWriter>();
+			builder.Services.AddScoped<IGrpcStreamWriter<RuntimeConnector.ChatMessage>, GrpcChatStreamWriter>();
 			builder.Services.AddGrpc();
-			builder.Services.AddSingleton<global::Grpc.AspNetCore.Server.Model.IServiceMethodProvider<GrpcServices.Connector.RuntimeConnectorEndpoint>, GrpcServices.Connector.RuntimeConnectorMethodProvider>();
 		}
 
 		public void ConfigureKestrelEndpoint(KestrelServerOptions serverOptions, IHostEnvironment e)
@@ -28,7 +28,7 @@ namespace Runtime.Grpc.Server
 			// the endpoint is reachable only from this machine.
 			serverOptions.ListenLocalhost(5931, (listenOptions) =>
 				{
-					listenOptions.UseHttps(Security.CertificateProvider.LoadOrCreateCertificate());
+					listenOptions.UseHttps(X509Certificates.Server);
 				});
 		}
 
@@ -38,7 +38,7 @@ namespace Runtime.Grpc.Server
 
 		public void MapEndpoints(WebApplication app, CancellationToken e)
 		{
-			app.MapGrpcService<GrpcServices.Connector.RuntimeConnectorEndpoint>().RequireHost("127.0.0.1:" + 5931);
+			app.MapGrpcService<GrpcDispatcherService>().RequireHost("127.0.0.1:" + 5931);
 		}
 	}
 }
