@@ -11,7 +11,7 @@ using Serilog;
 internal delegate void PasswordProtectionStatusHandler(object sender, WebUIPasswordProtectionStatus status);
 
 /// <summary>
-/// The remote-access agent (older name RuntimeAccessApplicationContext): the device's identity on
+/// The remote-access agent: the device's identity on
 /// the access server, its anonymous credentials, the assistance request state, the supervisors
 /// connected to it, and the requests it sends over its connection to the access server. Replies
 /// and notifications reach listeners through <see cref="ico"/>.

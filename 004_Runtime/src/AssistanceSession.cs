@@ -171,7 +171,7 @@ internal sealed class AssistanceSession : IDataSource
     /// </summary>
     private static async Task<T> RunWithTimeout<T>(System.Action action, TaskCompletionSourceSync<T> replyObjectSource, int timeout)
     {
-        // TryCreate fails while an earlier task for this source is still pending, so a second call
+        // SafeInitialize fails while an earlier task for this source is still pending, so a second call
         // of the same kind is rejected rather than allowed to share the first call's reply.
         if (!replyObjectSource.SafeInitialize())
         {

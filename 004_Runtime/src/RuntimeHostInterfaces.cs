@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-/// <summary>Local connection listener control (the older ILocalConnectionControl).</summary>
+/// <summary>Local connection listener control.</summary>
 internal interface IAgentControl
 {
     /// <summary>Disables the local connection.</summary>

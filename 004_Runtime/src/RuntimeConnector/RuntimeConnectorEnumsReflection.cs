@@ -5,7 +5,7 @@ namespace RuntimeConnector
 {
   /// <summary>
   /// Descriptor of protos/kept/runtime_connector_enums.proto, which runtime_connector.proto
-  /// imports. The enums' C# is the first commit's own (the other files of this folder), so protoc
+  /// imports. The enums' C# is part of the source (the other files of this folder), so protoc
   /// does not emit this class; it is built here from those enums and their OriginalName values.
   /// </summary>
   public static class RuntimeConnectorEnumsReflection

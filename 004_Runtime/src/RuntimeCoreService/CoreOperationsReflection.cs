@@ -5,7 +5,7 @@ using Label = global::Google.Protobuf.Reflection.FieldDescriptorProto.Types.Labe
 namespace RuntimeCoreService
 {
   /// <summary>
-  /// Descriptor of protos/kept/core_operations.proto. Its messages keep the first commit's C#
+  /// Descriptor of protos/kept/core_operations.proto. Its messages' C# is part of the source
   /// (the other files of this folder), so protoc does not emit this file's code; the descriptor is
   /// built here and must follow that proto (core_operations_contract.proto imports it).
   /// </summary>

@@ -4,7 +4,7 @@ using FieldType = global::Google.Protobuf.Reflection.FieldDescriptorProto.Types.
 namespace Torvaza.Ftra.Copc.V1
 {
   /// <summary>
-  /// Descriptor of protos/kept/copc.proto. Two of its messages keep the first commit's C#
+  /// Descriptor of protos/kept/copc.proto. Two of its messages have their C# in the source
   /// (CopcService.cs), so protoc does not emit this file's code; the descriptor is built here and
   /// must follow that proto (copc_service.proto imports it).
   /// </summary>
