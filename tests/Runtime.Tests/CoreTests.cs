@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using Microsoft.Extensions.DependencyInjection;
+using Serilog;
 using Microsoft.Extensions.Hosting;
 using Runtime.CoreOperations;
 using Runtime.FileExplorer;
@@ -23,6 +24,7 @@ public sealed class CoreTests : IDisposable
     private readonly string _previousDirectory = Directory.GetCurrentDirectory();
     private readonly ServiceProvider _services;
     private readonly string _root;
+    private readonly System.Collections.Concurrent.ConcurrentQueue<string> _log = new();
 
     public CoreTests()
     {
@@ -32,6 +34,7 @@ public sealed class CoreTests : IDisposable
         File.WriteAllText(Path.Combine(_root, "a.txt"), "alpha");
         File.WriteAllText(Path.Combine(_root, "sub", "b.txt"), "beta");
         _services = AgentTests.AgentServices()
+            .AddLogging(b => b.AddSerilog(new LoggerConfiguration().WriteTo.Sink(new ZENSATIA.Common.PostLogEventSink(_log.Enqueue)).CreateLogger()))
             .AddCoreServices()
             .BuildServiceProvider();
         _services.GetRequiredService<InteractiveFileExplorer>().StartAsync(CancellationToken.None).Wait();
@@ -202,7 +205,8 @@ public sealed class CoreTests : IDisposable
     {
         Assert.False(await _services.GetRequiredService<ICoreSECLauncher>().StartSECServiceAsync()); // no SecureRuntime beside the service
         Assert.False(await _services.GetRequiredService<ICoreRestartRuntime>().ScheduleRestartAsync()); // the marker's folder is the runtime's
-        await _services.GetRequiredService<ICoreRebootSystem>().RebootAsync(); // no RebootSystem.sh beside the service: logged
+        await _services.GetRequiredService<ICoreRebootSystem>().RebootAsync();
+        Assert.Contains(_log, line => line.Contains("RebootSystem.sh")); // no RebootSystem.sh beside the service: logged
         Assert.False(await _services.GetRequiredService<ICoreRemoteDesktop>().StartRemoteDesktopAsync(1));
         Assert.True(await _services.GetRequiredService<ICoreRemoteDesktop>().StopRemoteDesktopAsync());
     }

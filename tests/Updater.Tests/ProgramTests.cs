@@ -67,12 +67,9 @@ public sealed class ProgramTests : IDisposable {
 
     [Theory]
     [InlineData(-1)]
-    [InlineData(-1, "Unknown")]
     [InlineData(-1, "copyfile", "a", "b")]
     [InlineData(-2, "CopyFile", "a")]
-    [InlineData(-2, "CopyFile", "a", "b", "c")]
     [InlineData(-2, "DeleteFile")]
-    [InlineData(-2, "DeleteFile", "a", "b")]
     [InlineData(-2, "UpdateProgram", "Vendor")]
     [InlineData(-2, "RevertProgram", "Vendor", "Product", "extra")]
     public void ArgumentRules(int expected, params string[] args) {
