@@ -47,6 +47,14 @@ internal sealed class ServiceProcess : IDisposable
         }
     }
 
+    /// <summary>
+    /// The settings a device installed for the access server stand-in gets: its primary and
+    /// secondary host and port, and RuntimeMode SERVICE so that the agent connects at start.
+    /// </summary>
+    public static void WriteAgentSettings(string directory, int port) =>
+        WriteSettings(directory, (ObfuscatedStrings.GetString(1865678119), "127.0.0.1"), (ObfuscatedStrings.GetString(1865678091), "127.0.0.1"),
+            (ObfuscatedStrings.GetString(1865651659), port.ToString()), ("RuntimeMode", Runtime.Internal.RuntimeMode.SERVICE));
+
     public static ServiceProcess Start(string directory, params string[] args)
     {
         var info = new ProcessStartInfo("dotnet") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };

@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using Runtime.Internal;
 using Xunit;
 
 namespace Runtime.Tests;
@@ -73,8 +72,7 @@ public class StartTests
     {
         using var server = new AccessServerProcess();
         string directory = ServiceProcess.NewDirectory();
-        ServiceProcess.WriteSettings(directory, (ObfuscatedStrings.GetString(1865678119), "127.0.0.1"), (ObfuscatedStrings.GetString(1865678091), "127.0.0.1"),
-            (ObfuscatedStrings.GetString(1865651659), server.Port.ToString()), ("RuntimeMode", RuntimeMode.SERVICE));
+        ServiceProcess.WriteAgentSettings(directory, server.Port);
         string deviceId;
         using (var first = ServiceProcess.Start(directory))
         {

@@ -32,9 +32,7 @@ public sealed class WebApiTests(WebApiTests.Service service) : IClassFixture<Web
         public Service()
         {
             string directory = ServiceProcess.NewDirectory();
-            // The agent's primary and secondary host and port: the stand-in; connect at start.
-            ServiceProcess.WriteSettings(directory, (ObfuscatedStrings.GetString(1865678119), "127.0.0.1"), (ObfuscatedStrings.GetString(1865678091), "127.0.0.1"),
-                (ObfuscatedStrings.GetString(1865651659), Server.Port.ToString()), ("RuntimeMode", RuntimeMode.SERVICE));
+            ServiceProcess.WriteAgentSettings(directory, Server.Port);
             Process = ServiceProcess.Start(directory);
             try { Process.WaitForTls(5161); Server.Expect("AnonymousPassword="); Assert.Equal(HttpStatusCode.OK, SignIn(Client, Password()).Result); }
             catch (Exception) { Dispose(); throw; }
