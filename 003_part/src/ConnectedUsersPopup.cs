@@ -210,6 +210,12 @@ internal sealed class ConnectedUsersPopup : Form, IPopupHost
     {
         ConnectedUser lastSupervisor = null;
 
+        if (_supervisors == null)
+        {
+            return;
+        }
+        ClearSupervisorPanel();
+
         // An empty list hides the popup; it is shown only when at least one user is listed.
         if (_supervisors.Count > 0)
         {

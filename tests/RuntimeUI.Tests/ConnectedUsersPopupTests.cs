@@ -84,9 +84,11 @@ public sealed class ConnectedUsersPopupTests
         PumpUntil(() => Rows(popup).Count == 2);
         Assert.Equal(new[] { "a|PC-A", "a-name-of-thirty-charac...|PC-C" }, Rows(popup));
 
-        // Each list replaces the rows; a culture refresh redraws the current list.
+        // Each list replaces the rows, also two that come before a redraw; a culture refresh redraws the current list.
+        raise(SessionEventKind.SupervisorsList, Users(("PC-B", "b", UserStatus.Connected)));
         raise(SessionEventKind.SupervisorsList, Users(("PC-A", "a", UserStatus.Connected)));
-        PumpUntil(() => Rows(popup).Count == 1);
+        Pump();
+        Assert.Equal(new[] { "a|PC-A" }, Rows(popup));
         ((IPopupHost)popup).RefreshForCulture(CultureInfo.GetCultureInfo("en-US"));
         PumpUntil(() => Rows(popup).Count == 1);
         Assert.Equal(new[] { "a|PC-A" }, Rows(popup));
