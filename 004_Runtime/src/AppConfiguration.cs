@@ -68,10 +68,11 @@ internal sealed class AppConfiguration
             {
                 if (_instance == null)
                 {
-                    _instance = new AppConfiguration();
+                    AppConfiguration instance = new AppConfiguration();
                     // Loads inside the lock, so no caller receives an instance before its first
                     // load has run.
-                    _instance.LoadSettings();
+                    instance.LoadSettings();
+                    Volatile.Write(ref _instance, instance);
                 }
             }
         }
