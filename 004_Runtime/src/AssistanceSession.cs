@@ -180,7 +180,15 @@ internal sealed class AssistanceSession : IDataSource
 
         // The action is sent only after the reply source exists, so a reply that arrives at once
         // still has a task to complete.
-        action();
+        try
+        {
+            action();
+        }
+        catch
+        {
+            replyObjectSource.SetCanceled();
+            throw;
+        }
 
         // A reply that doesn't arrive within the timeout (2000 ms here) cancels the pending task,
         // which frees the source for the next call, and then surfaces as a TimeoutException.
