@@ -60,9 +60,8 @@ internal sealed class ConfigFileStore
     {
         lock (entriesLock)
         {
-            // The lock covers only handing out the reference; the list is returned as is, not
-            // copied.
-            return entries;
+            // A copy is taken under the lock, so callers can walk it while Load adds entries.
+            return new List<string>(entries);
         }
     }
 
