@@ -50,17 +50,21 @@ internal sealed class CopcGrpcService : CopcContractService.CopcContractServiceB
 
 
     [EnableRateLimiting("COPC_GENERIC")]
-    public override Task NotificationSubscribe(NotificationSubscribeRequest request, IServerStreamWriter<NotificationSubscribeResponse> streamWriter, ServerCallContext context)
+    public override async Task NotificationSubscribe(NotificationSubscribeRequest request, IServerStreamWriter<NotificationSubscribeResponse> streamWriter, ServerCallContext context)
     {
-        // Runs in the background so this call can block until the client goes away; the shared
+        // Runs in the background so this call can wait until the client goes away; the shared
         // writer pushes notifications onto this stream.
         _ = Task.Run(() => _grpcStreamWriter.InitializeStream(streamWriter));
-        // Blocks a thread-pool thread until the call is cancelled, so each open subscription holds
-        // one thread.
-        context.CancellationToken.WaitHandle.WaitOne();
+        // Waits asynchronously until the call is cancelled, without holding a thread.
+        try
+        {
+            await Task.Delay(Timeout.Infinite, context.CancellationToken);
+        }
+        catch (OperationCanceledException)
+        {
+        }
         // Must run after cancellation so the shared writer stops writing to a stream that has
         // closed.
         _grpcStreamWriter.ResetStream();
-        return Task.FromResult(0);
     }
 }
