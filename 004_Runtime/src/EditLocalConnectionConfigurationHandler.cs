@@ -27,7 +27,7 @@ internal sealed class EditLocalConnectionConfigurationHandler(
             if (!patch.IsEnabled) {
                 if (runtime.IsRunning()) {
                     logger.LogInformation("Disabling local connection for modbus and grpc connections.");
-                    runtime.Start();
+                    runtime.Stop();
                 }
                 return new EditLocalConnectionConfigurationResult.Succeeded();
 

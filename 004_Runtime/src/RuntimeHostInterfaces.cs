@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 internal interface IAgentControl
 {
     /// <summary>Disables the local connection.</summary>
-    void Start();
+    void Stop();
     /// <summary>True while a local connection is registered.</summary>
     bool IsRunning();
     /// <summary>Replaces the password of the running local connection.</summary>

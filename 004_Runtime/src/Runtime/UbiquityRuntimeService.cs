@@ -673,7 +673,7 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
         return serverListener?.IsLocalConnectionRegistered() ?? false;
     }
 
-    void IAgentControl.Start()
+    void IAgentControl.Stop()
     {
         DisableLocalConnection();
     }
