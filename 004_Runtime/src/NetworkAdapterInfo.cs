@@ -91,6 +91,10 @@ internal struct NetworkAdapterInfo
 	/// </summary>
 	private static bool AreListsEqual(List<CompositeKey> list1, List<CompositeKey> list2)
 	{
+		if (list1 == null || list2 == null)
+		{
+			return list1 == list2;
+		}
 		if (list1.Count != list2.Count)
 		{
 			return false;
@@ -107,6 +111,10 @@ internal struct NetworkAdapterInfo
 	
 	private static bool AreListsEqual(List<string> list1, List<string> list2)
 	{
+		if (list1 == null || list2 == null)
+		{
+			return list1 == list2;
+		}
 		if (list1.Count != list2.Count)
 		{
 			return false;
