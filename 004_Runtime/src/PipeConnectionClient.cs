@@ -1,3 +1,4 @@
+using System;
 using System.IO.Pipes;
 using System.Runtime.Versioning;
 using System.Threading;
@@ -24,8 +25,17 @@ internal sealed class PipeConnectionClient : ConnectionClientBase
         {
             Monitor.Enter(obj, ref lockTaken);
             pipeClient = new NamedPipeClientStream(ObfuscatedStrings.GetString(1865677935), GetPipeName(), PipeDirection.InOut, PipeOptions.Asynchronous);
-            pipeClient.Connect();
-            if (pipeClient.SafePipeHandle.IsInvalid)
+            bool connected = true;
+            try
+            {
+                pipeClient.Connect(0);
+            }
+            catch (TimeoutException)
+            {
+                connected = false;
+            }
+
+            if (!connected || pipeClient.SafePipeHandle.IsInvalid)
             {
                 if (logConnectFailure)
                 {
