@@ -107,7 +107,14 @@ internal sealed class RemoteDesktopManager : global::Runtime.IRemoteDesktopManag
             }
             try
             {
-                agentSession.Send(IPCMessageType.QuitRuntimeHelper, null);
+                try
+                {
+                    agentSession.Send(IPCMessageType.QuitRuntimeHelper, null);
+                }
+                catch (Exception ex)
+                {
+                    logger.LogError(ex, "Sending QuitRuntimeHelper to runtimehelper is failed");
+                }
                 remoteDesktop.StopRemoteDesktopAsync().GetAwaiter().GetResult();
             }
             catch (Exception ex)
