@@ -34,7 +34,7 @@ internal class AuthenticateCommand : ICommandHandler<AuthenticationRequest, Auth
             // Logs the full exception, with its inner exception and stack trace, before only the
             // message goes back to the caller.
             _logger.LogError(exception, "{Message} {InnerMessage}{NewLine}{StackTrace}",
-                exception.Message, exception.InnerException, exception.StackTrace);
+                exception.Message, exception.InnerException, Environment.NewLine, exception.StackTrace);
             return new AuthenticationResult.UnexpectedError(exception.Message);
         }
     }
