@@ -43,7 +43,7 @@ namespace Runtime.API.Commands
 
         /// <summary>
         /// Runs its checks in order (reuse, connection, registration, open request) before sending
-        /// the close. The outcome is always written into the completion source, so each instance
+        /// the close. The outcome of the first call is written into the completion source, so each instance
         /// settles exactly once.
         /// </summary>
         public async Task<CloseAssistanceRequestResult> HandleAsync(CloseAssistanceRequestRequest request)
@@ -51,10 +51,9 @@ namespace Runtime.API.Commands
             try
             {
                 // The completion source is never reset, so a second call on the same instance
-                // lands here. SetResult on an already completed source throws, which is caught
-                // below and then throws again from the catch.
+                // lands here and is answered without touching the completed source.
                 if (_completionSource.Task.IsCompleted)
-                    return await CompleteCommandWithResult(new CloseAssistanceRequestResult.AlreadyExecuting());
+                    return new CloseAssistanceRequestResult.AlreadyExecuting();
 
                 if (!_service.IsConnected)
                     return await CompleteCommandWithResult(new CloseAssistanceRequestResult.NotConnected());
