@@ -33,16 +33,15 @@ namespace Runtime.API.Commands
 
         public async Task<ExportConnectionLogsResult> HandleAsync(ExportConnectionLogsRequest request)
         {
+            // Must come before any other check so a second caller gets AlreadyExecuting
+            // without touching the first call's result.
+            if (!_tcs.TryStart())
+            {
+                return new ExportConnectionLogsResult.AlreadyExecuting();
+            }
+
             try
             {
-                // Must come before any other check so a second caller gets AlreadyExecuting
-                // without touching the first call's result.
-                if (!_tcs.TryStart())
-                {
-                    return await SetResult(
-                        new ExportConnectionLogsResult.AlreadyExecuting());
-                }
-
                 if (!_service.IsConnected)
                 {
                     return await SetResult(
