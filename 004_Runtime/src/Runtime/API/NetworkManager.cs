@@ -25,14 +25,21 @@ internal class NetworkManager : INetworkManager
         _ = Task.Run(ProcessLanDiscoveryRequests);
 
         // Like the other loops, this async lambda runs for the service's lifetime and is not
-        // observed, so an exception thrown inside it is not caught here.
+        // observed, so an exception from the refresh is caught inside it.
         Action internetSharingLoop = async () =>
         {
             while (true)
             {
                 _ = await internetSharingChannel.Reader.ReadAsync();
 
-                _ubiquityRuntimeService.UpdateInternetSharing();
+                try
+                {
+                    _ubiquityRuntimeService.UpdateInternetSharing();
+                }
+                catch (Exception)
+                {
+                    // Keep the loop alive so later requests are still processed.
+                }
             }
         };
 
@@ -65,9 +72,16 @@ internal class NetworkManager : INetworkManager
         {
             _ = await vpnChannel.Reader.ReadAsync();
 
-            _ubiquityRuntimeService.UpdateVPNConfig();
-            // A VPN config change is always followed by LAN discovery.
-            _ubiquityRuntimeService.ForceLanDiscovery();
+            try
+            {
+                _ubiquityRuntimeService.UpdateVPNConfig();
+                // A VPN config change is always followed by LAN discovery.
+                _ubiquityRuntimeService.ForceLanDiscovery();
+            }
+            catch (Exception)
+            {
+                // Keep the loop alive so later requests are still processed.
+            }
         }
     }
 
@@ -77,7 +91,14 @@ internal class NetworkManager : INetworkManager
         {
             _ = await lanChannel.Reader.ReadAsync();
 
-            _ubiquityRuntimeService.ForceLanDiscovery();
+            try
+            {
+                _ubiquityRuntimeService.ForceLanDiscovery();
+            }
+            catch (Exception)
+            {
+                // Keep the loop alive so later requests are still processed.
+            }
         }
     }
 
