@@ -535,7 +535,9 @@ public partial class RuntimeCoreClient : RuntimeCoreService.CoreOperationsContra
         canCreateFileCompletion = new TaskCompletionSource<RuntimeCoreService.CanCreateFileResponse>();
         // Cancelling the token cancels the completion, so the await below throws
         // TaskCanceledException instead of waiting forever for a reply.
-        cancellationToken.Register(canCreateFileCompletion.SetCanceled);
+        using CancellationTokenRegistration registration = cancellationToken.Register(
+            state => ((TaskCompletionSource<RuntimeCoreService.CanCreateFileResponse>)state!).TrySetCanceled(),
+            canCreateFileCompletion);
 
         await receiveFileCall!.RequestStream.WriteAsync(
             new RuntimeCoreService.ReceiveFileRequest { CanCreateFileRequest = request },
@@ -596,7 +598,9 @@ public partial class RuntimeCoreClient : RuntimeCoreService.CoreOperationsContra
         // One chunk is in flight at a time. WriteFileContentAsync awaits each result before
         // sending the next, which keeps this single slot correct.
         writeFileContentCompletion = new TaskCompletionSource<RuntimeCoreService.WriteFileContentResponse>();
-        cancellationToken.Register(writeFileContentCompletion.SetCanceled);
+        using CancellationTokenRegistration registration = cancellationToken.Register(
+            state => ((TaskCompletionSource<RuntimeCoreService.WriteFileContentResponse>)state!).TrySetCanceled(),
+            writeFileContentCompletion);
 
         await receiveFileCall!.RequestStream.WriteAsync(
             new RuntimeCoreService.ReceiveFileRequest { WriteFileContentChunkRequest = request },
@@ -735,7 +739,18 @@ public partial class RuntimeCoreClient : RuntimeCoreService.CoreOperationsContra
         }
 
         if (sendFilesTask != null)
-            await sendFilesTask;
+        {
+            try
+            {
+                await sendFilesTask;
+            }
+            catch (RpcException ex) when (ex.StatusCode == StatusCode.Cancelled)
+            {
+            }
+            catch (OperationCanceledException)
+            {
+            }
+        }
 
         // Same order for the receive stream, followed by awaiting its background task.
         if (receiveFileCancellation != null)
