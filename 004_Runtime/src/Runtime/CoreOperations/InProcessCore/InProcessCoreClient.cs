@@ -504,6 +504,8 @@ public class InProcessCoreClient : IInProcessCoreClient, ICoreCertificateGenerat
         IFileWriter? fileWriter = null;
         WriteFileContentChunkResult? result = null;
 
+        try
+        {
         await foreach (FileContentChunk fileContentChunk in fileContentStream)
         {
             // Cleared on each pass, so the value left after the loop belongs only to a chunk that
@@ -591,9 +593,12 @@ public class InProcessCoreClient : IInProcessCoreClient, ICoreCertificateGenerat
         // null.
         if (result != null)
             yield return result;
-
-        // Releases the writer on every exit that reaches this point, including after Close.
-        fileWriter?.Dispose();
+        }
+        finally
+        {
+            // Releases the writer on every exit, including after Close, an error or an early dispose.
+            fileWriter?.Dispose();
+        }
     }
 
     public async Task SetFileInformationAsync(FileInformation fileInformation)
