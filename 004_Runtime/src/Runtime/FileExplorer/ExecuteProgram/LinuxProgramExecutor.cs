@@ -16,7 +16,7 @@ public class LinuxProgramExecutor : IProgramExecutor
         p.StartInfo.FileName = programPath;
         if (p.StartInfo.FileName.Substring(0, 2) == "./")
         {
-            p.StartInfo.FileName = p.StartInfo.FileName.Substring(1);
+            p.StartInfo.FileName = Path.GetFullPath(p.StartInfo.FileName);
         }
 
         p.StartInfo.FileName = EnvironmentHelper.ToPlatformPath(p.StartInfo.FileName);
