@@ -168,6 +168,11 @@ public sealed class CoreTests : IDisposable
         Assert.False(strategy.IsPathAccessibleByFileTransfer(""));
         File.WriteAllText(R(".hidden"), "");
         Assert.True(strategy.IsSpecialFSEntry(R(".hidden"))); // a hidden entry counts as special
+        File.CreateSymbolicLink(R("to-hidden"), ".hidden"); // a link is judged by its target, found beside it
+        Assert.True(strategy.IsSpecialFSEntry(R("to-hidden")));
+        File.CreateSymbolicLink(R("loop1"), R("loop2"));
+        File.CreateSymbolicLink(R("loop2"), R("loop1"));
+        Assert.True(strategy.IsSpecialFSEntry(R("loop1"))); // a cycle of links ends at the link
         Assert.False(strategy.IsSpecialFSEntry(R("a.txt")));
         Assert.False(strategy.IsSpecialFSEntry(R("sub")));
         Supervise($"rm {R(".hidden")}", "< DeleteFile Result=SpecialEntry", $"stat {R(".hidden")}", "Result=SpecialEntry");

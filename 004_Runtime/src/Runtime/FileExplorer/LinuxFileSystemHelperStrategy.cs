@@ -51,13 +51,18 @@ public class LinuxFileSystemHelperStrategy : IFileSystemHelperStrategy
 
     private static FileAttributes GetFileAttributes(string filePath)
     {
+        return GetFileAttributes(filePath, new HashSet<string>());
+    }
+
+    private static FileAttributes GetFileAttributes(string filePath, HashSet<string> visited)
+    {
         var fileInfo = new FileInfo(filePath);
         bool isLink = (fileInfo.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint;
 
-        if (isLink)
+        if (isLink && visited.Add(fileInfo.FullName))
         {
-            string targetPath = GetSymlinkTargetLinux(fileInfo.FullName);
-            return GetFileAttributes(targetPath);
+            string targetPath = Path.Combine(Path.GetDirectoryName(fileInfo.FullName)!, GetSymlinkTargetLinux(fileInfo.FullName));
+            return GetFileAttributes(targetPath, visited);
         }
 
         return fileInfo.Attributes;
