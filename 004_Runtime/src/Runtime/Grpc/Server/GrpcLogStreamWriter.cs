@@ -16,6 +16,9 @@ namespace Runtime.Grpc.Server
 
 		private readonly object syncRoot = new object();
 
+		[ThreadStatic]
+		private static bool reportingWriteError;
+
 		private readonly ILoggerManager loggerManager;
 
 		public GrpcLogStreamWriter(ILoggerManager loggerManager)
@@ -64,7 +67,19 @@ namespace Runtime.Grpc.Server
 			}
 			catch (Exception e)
 			{
-				Log.Logger.Error(e, "Error while sending log data to GRPC notification stream");
+				if (reportingWriteError)
+				{
+					return;
+				}
+				reportingWriteError = true;
+				try
+				{
+					Log.Logger.Error(e, "Error while sending log data to GRPC notification stream");
+				}
+				finally
+				{
+					reportingWriteError = false;
+				}
 			}
 		}
 	}
