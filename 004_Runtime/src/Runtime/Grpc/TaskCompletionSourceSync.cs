@@ -163,12 +163,17 @@ namespace Runtime.Grpc
 
 		/// <summary>
 		/// Writes under the same lock as SafeInitialize so creation and clearing do not interleave.
+		/// Only a completed source is replaced, so one that SafeInitialize armed after a racing
+		/// completer read the field stays.
 		/// </summary>
 		private void setTaskCompletionSource(TaskCompletionSource<T>? taskCompletionSource)
 		{
 			lock (taskCompletionSourceLock)
 			{
-				this.taskCompletionSource = taskCompletionSource;
+				if (this.taskCompletionSource?.Task.IsCompleted == true)
+				{
+					this.taskCompletionSource = taskCompletionSource;
+				}
 			}
 		}
 	}
