@@ -184,7 +184,10 @@ namespace Runtime.GrpcServices
         {
             lock (_lockObject)
             {
-                _tcs = null;
+                if (_tcs != null && _tcs.Task.IsCompleted)
+                {
+                    _tcs = null;
+                }
             }
         }
     }
