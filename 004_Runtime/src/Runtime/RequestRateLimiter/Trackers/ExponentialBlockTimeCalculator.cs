@@ -25,7 +25,7 @@ namespace Runtime.RequestRateLimiter.Trackers
         /// </summary>
         public int GetBlockTimeInSeconds(int baseBlockTimeInSeconds, int blockCount, int maxBlockTimeInMinutes)
         {
-            return Math.Min(maxBlockTimeInMinutes * 60, (int)(baseBlockTimeInSeconds * Math.Pow(2, blockCount - 1)));
+            return (int)Math.Min(maxBlockTimeInMinutes * 60, baseBlockTimeInSeconds * Math.Pow(2, blockCount - 1));
         }
     }
 }
