@@ -25,7 +25,7 @@ namespace Runtime
         // Therefore the compare function takes the the UI Port (1,2,3,..) and maps it to the Physical Port Name (/dev/ttyS0)
         public static string GetPhysicalSerialPortName(string userFriendlySerialPortName)
 		{
-			// This expects names like "Port 3" and parses after the first three characters, here "
+			// This expects names like "Port 3" and parses after the first four characters, here "
 			// 3". "Port 3" gives /dev/ttyS2. "Port 0" wraps the uint around.
 			uint serialPortId = GetUserFriendlyPortId(userFriendlySerialPortName) - 1;
 			return "/dev/ttyS" + serialPortId;
@@ -38,9 +38,9 @@ namespace Runtime
 
 			foreach (var line in lines)
 			{
-				// Substring(11) skips the 9 characters of "/dev/ttyS" plus two more, so ids are
+				// The id is parsed from the text after the 9 characters of "/dev/ttyS", so ids are
 				// parsed only from names of a fixed form. Entries that do not parse are ignored.
-				if (line.Contains("/dev/ttyS") && uint.TryParse(line.Substring(11), out uint result))
+				if (line.Contains("/dev/ttyS") && uint.TryParse(line.Substring(line.IndexOf("/dev/ttyS") + 9), out uint result))
 				{
 					ids.Add(result);
 				}
@@ -51,7 +51,7 @@ namespace Runtime
 		static uint GetUserFriendlyPortId(string port) 
         {
             var s = port;
-            return uint.Parse(s.Substring(3));
+            return uint.Parse(s.Substring(4));
         }
 	}
 }
