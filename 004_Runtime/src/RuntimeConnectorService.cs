@@ -53,39 +53,35 @@ internal sealed class RuntimeConnectorService(IGrpcCommandExecutor grpcCommandEx
 		return Task.FromResult(grpcCommandExecutor.DenyIncomingRemoteConnection(request));
 	}
 
-	public override Task NotificationSubscribe(Empty request, IServerStreamWriter<Notification> responseStream, ServerCallContext context)
+	public override async Task NotificationSubscribe(Empty request, IServerStreamWriter<Notification> responseStream, ServerCallContext context)
 	{
-		// Stream registration runs on the thread pool so the blocking wait below starts at once,
+		// Stream registration runs on the thread pool so the wait below starts at once,
 		// whatever InitializeStream does.
 		_ = Task.Run(() =>
 		{
 			notificationWriter.InitializeStream(responseStream);
 		});
 		
-		// Blocks this call thread until the client cancels; the stream stays registered with the
+		// Waits, without holding a thread, until the client cancels; the stream stays registered with the
 		// writer the whole time and is reset only after cancellation.
-		context.CancellationToken.WaitHandle.WaitOne();
+		await Task.Delay(Timeout.Infinite, context.CancellationToken).ContinueWith(_ => { });
 		
 		notificationWriter.ResetStream();
-		
-		return Task.FromResult(0);
 	}
 
-	public override Task GetApplicationLogs(Empty request, IServerStreamWriter<ApplicationLog> responseStream, ServerCallContext context)
+	public override async Task GetApplicationLogs(Empty request, IServerStreamWriter<ApplicationLog> responseStream, ServerCallContext context)
 	{
 		_ = Task.Run(() =>
 		{
 			logWriter.InitializeStream(responseStream);
 		});
 		
-		context.CancellationToken.WaitHandle.WaitOne();
+		await Task.Delay(Timeout.Infinite, context.CancellationToken).ContinueWith(_ => { });
 		
 		logWriter.ResetStream();
-		
-		return Task.FromResult(0);
 	}
 
-	public override Task Chat(IAsyncStreamReader<ChatMessage> requestStream, IServerStreamWriter<ChatMessage> responseStream, ServerCallContext context)
+	public override async Task Chat(IAsyncStreamReader<ChatMessage> requestStream, IServerStreamWriter<ChatMessage> responseStream, ServerCallContext context)
 	{
 		// Incoming chat is read on its own task; read errors, including cancellation of the token,
 		// are only logged and never end the call.
@@ -111,10 +107,8 @@ internal sealed class RuntimeConnectorService(IGrpcCommandExecutor grpcCommandEx
 		
 		// The call returns only after cancellation, so both chat directions live exactly as long
 		// as the client's call.
-		context.CancellationToken.WaitHandle.WaitOne();
+		await Task.Delay(Timeout.Infinite, context.CancellationToken).ContinueWith(_ => { });
 		
 		chatWriter.ResetStream();
-		
-		return Task.FromResult(0);
 	}
 }
