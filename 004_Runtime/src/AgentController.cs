@@ -98,7 +98,6 @@ internal sealed partial class AgentController : INotifyPropertyChanged, IDisposa
     public AgentNetworkPart LanDiscoveryListener { get; } = new AgentNetworkPart("LAN discovery");
     public AgentNetworkPart ProxyControl { get; } = new AgentNetworkPart("internet sharing");
     public AgentNetworkPart networkInfo => ProxyControl;
-    public AgentNetworkPart transferService => ProxyControl;
 
     public ConnectionMode ConnectionPolicy { get; set; } = ConnectionMode.Always;
 

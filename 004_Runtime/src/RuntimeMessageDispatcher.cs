@@ -173,12 +173,12 @@ internal sealed class RuntimeMessageDispatcher
         AppConfiguration.GetInstance().LoadSettings();
         if (enabled)
         {
-            // Start and stop go through different engine members, networkInfo and transferService.
+            // Start and stop both go through the same engine member, networkInfo.
             engine.networkInfo.StartServer();
             return;
         }
 
-        engine.transferService.StopServer();
+        engine.networkInfo.StopServer();
     }
 
     private void RHC_VPN_CONFIGURATION_UPDATED()
