@@ -364,7 +364,7 @@ internal sealed partial class SocketCommandClient
 		System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
 		xmlDocument.LoadXml(response);
 		System.Xml.XmlNode xmlNode = xmlDocument?.DocumentElement?.SelectSingleNode("DataResponse");
-		bool result = xmlNode.InnerText == expected;
+		bool result = xmlNode?.InnerText == expected;
 		return result;
 	}
 
