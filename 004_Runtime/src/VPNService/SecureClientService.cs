@@ -656,7 +656,7 @@ namespace VPNService
                         // list order, and -1 means none was found. The same paramValue object is
                         // reused across ids, so a failed read leaves the previous id's value in
                         // place.
-                        if (paramValue.ToString() == connectionName)
+                        if (paramValue is not null && paramValue.ToString() == connectionName)
                             return id;
                     }
                 }
