@@ -248,12 +248,12 @@ internal sealed class WebSocketSession : IRemoteSession, IDisposable
         if (!IsOpen() || Interlocked.Exchange(ref sending, 1) == 1) return false;
         try
         {
-            // The data sent always starts at index 0, so packetStartPos does not move it; with
-            // packetSize omitted the whole buffer goes out.
-            packetSize ??= packetBuffer.Length;
+            // The data sent starts at packetStartPos; with packetSize omitted the rest of the
+            // buffer from that position goes out.
+            packetSize ??= packetBuffer.Length - packetStartPos;
             // Blocks the calling thread until the frame is sent; the message goes out as one
             // complete binary frame.
-            webSocket!.SendAsync(packetBuffer.AsMemory(0, packetSize.Value), WebSocketMessageType.Binary, true,
+            webSocket!.SendAsync(packetBuffer.AsMemory(packetStartPos, packetSize.Value), WebSocketMessageType.Binary, true,
                 cancellation.Token).AsTask().GetAwaiter().GetResult();
             // The flag is cleared before sent is raised, so a handler may call TrySend again.
             Interlocked.Exchange(ref sending, 0);
