@@ -75,6 +75,7 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 		// Initialize.
 		if (_prevTotal == 0){
 			_prevTotal = now;
+			_procAfter = GetCpuTime(Environment.ProcessId);
 
 			return 0;
 		}
@@ -125,6 +126,7 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 			ProcessSample processInfo = _processInfos.ContainsKey(process.Id) ? (ProcessSample)_processInfos[process.Id]! : new ProcessSample();
 
 			try{
+				bool wasSeen = processInfo.IsSeen;
 				processInfo.IsSeen = true;
 
 				processInfo.ProcessId = process.Id;
@@ -132,7 +134,7 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 
 				// This is a difference from the stored tick count, clamped below if the counter
 				// decreased.
-				long processTotal = GetCpuTime(process.Id) - processInfo.LastProcessTicks;
+				long processTotal = wasSeen ? GetCpuTime(process.Id) - processInfo.LastProcessTicks : 0L;
 
 				if (processTotal < 0){
 					processTotal = 0L;
@@ -191,10 +193,12 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 	}
 
 	private static long GetCpuTime(int id){
-		// Skipping 13 fields reaches utime and stime, fields 14 and 15 of /proc/[pid]/stat.
-		return File.ReadAllText($"/proc/{id}/stat")
+		// After the closing parenthesis of the name, skipping 11 fields reaches utime and stime,
+		// fields 14 and 15 of /proc/[pid]/stat.
+		string stat = File.ReadAllText($"/proc/{id}/stat");
+		return stat.Substring(stat.LastIndexOf(')') + 1)
 		           .Split([' '], StringSplitOptions.RemoveEmptyEntries)
-		           .Skip(13)
+		           .Skip(11)
 		           .Take(2)
 		           .Select(long.Parse)
 		           .Sum();
