@@ -236,7 +236,7 @@ internal sealed class ProcessMonitor : ProcessMonitorBase
                     {
                         entry.hasBaseline = true;
                     }
-                    else
+                    else if (elapsed > 0)
                     {
                         // Times are in 100 ns units, so dividing by 10000 gives milliseconds. For
                         // example, 500000 units is 50 ms, and over 1000 ms elapsed on 4 processors
