@@ -192,10 +192,10 @@ internal sealed class ObjectSerializer {
         /// </summary>
         private static byte[] EncodeValue(object value, System.Type type, bool root) {
             byte[] countBytes, result, lengthBytes, framed;
-            // Null yields null here, except for strings and byte arrays, which have an encoding
-            // for null.
+            // Null yields an empty list for list types and zero bytes otherwise, except for
+            // strings and byte arrays, which have an encoding for null.
             if (value == null && type != typeof(string) && type != typeof(byte[])) {
-                return null;
+                return ObjectSerializer.IsList(type) ? EncodeValue(System.Activator.CreateInstance(type), type) : new byte[0];
             }
 
             if (type == typeof(short)) {
@@ -208,7 +208,7 @@ internal sealed class ObjectSerializer {
 
             // Enums are written as int, with tag 1.
             if (type == typeof(int) || type.IsEnum) {
-                return Encode((int)value);
+                return Encode(System.Convert.ToInt32(value));
             }
 
             if (type == typeof(uint)) {
