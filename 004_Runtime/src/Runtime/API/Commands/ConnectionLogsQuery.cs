@@ -37,8 +37,7 @@ internal class ConnectionLogsQueryHandler : ICommandHandler<ConnectionLogsQueryR
 
             // If we're already executing we can't handle a request now.
             if (_exportCompletionSource.Task.IsCompleted)
-                return await HandleFailure(new ConnectionLogsQueryResult
-                    .AlreadyExecuting());
+                return new ConnectionLogsQueryResult.AlreadyExecuting();
 
             // If we're not connected to the service we can't do anything
             // relevant, so don't even try.

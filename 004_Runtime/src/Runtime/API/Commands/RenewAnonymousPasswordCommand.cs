@@ -32,7 +32,7 @@ public class AnonymousPasswordRenewHandler : ICommandHandler<RenewAnonymousPassw
             // A completed task means an earlier call on this instance already set a result.
             if (this.taskCompletionSource.Task.IsCompleted)
             {
-                return await this.Respond(new RenewAnonymousPasswordResult.AlreadyExecuting());
+                return new RenewAnonymousPasswordResult.AlreadyExecuting();
             }
             else if (!this.service.IsConnected)
             {
