@@ -107,7 +107,7 @@ internal partial class QueuedPacketSender : WrappedConnection
 
     public override bool TrySend(byte[] bytes, int startIndex = 0, int? count = null)
     {
-        count ??= bytes.Length;
+        count ??= bytes.Length - startIndex;
         
         if (!IsConnected()) return false;
         
