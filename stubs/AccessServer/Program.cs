@@ -378,7 +378,7 @@ internal static partial class Program
     }
 }
 
-// The same layouts as these contracts in 004_Runtime/src/FensarexTunnelService_Decompiled.cs, which
+// The same layouts as these contracts in Runtime/src/FensarexTunnelService_Decompiled.cs, which
 // is too entangled with the rest of the service to link here (an enum field goes as an int:
 // ValueSource and SessionToken, 0 = success).
 [MessageContract] internal struct TextValue { [Order(0)] public string Text; }

@@ -8,7 +8,7 @@ using Xunit;
 namespace Runtime.Tests;
 
 /// <summary>
-/// The service's local pipe as the desktop UI (003_part RuntimeSession) uses it: frames of type,
+/// The service's local pipe as the desktop UI (RuntimeUI RuntimeSession) uses it: frames of type,
 /// payload length and payload offset (12), then the ObjectSerializer payload, over the Unix socket
 /// runtime{RuntimeAppName}1 under the data folder, with the service's RuntimeHostService started and
 /// its agent connected to the access server stand-in.

@@ -4,7 +4,7 @@ namespace BrandingResources
 {
     /// <summary>
     /// The brand's names and art for the desktop UI program; the same names as the service's
-    /// AppResources (004_Runtime/src/BrandingResources). The product's art is not in the tree: the
+    /// AppResources (Runtime/src/BrandingResources). The product's art is not in the tree: the
     /// icon is a blank placeholder.
     /// </summary>
     internal static class AppResources

@@ -4,7 +4,7 @@ using System.IO.Compression;
 
 /// <summary>
 /// ZLib compression for ObjectSerializer on .NET Framework, which has no ZLibStream: the same
-/// format as 003_part/src/ZLibCompression.cs (a 2-byte header, the deflate data and the Adler-32
+/// format as RuntimeUI/src/ZLibCompression.cs (a 2-byte header, the deflate data and the Adler-32
 /// of the data, big-endian).
 /// </summary>
 internal static class ZLibCompression

@@ -1,6 +1,6 @@
 using System;
 
-// Helpers of 003's OsInfo (PelviVik.Runtime.cs).
+// Helpers of OsInfo (RuntimeUI/src/PelviVik.Runtime.cs).
 
 /// <summary>
 /// Stand-in for the hidden-string decoder of OsInfo. It decodes nothing: each id gives an opaque

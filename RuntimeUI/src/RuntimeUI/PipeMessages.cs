@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Runtime.Internal.IPC;
 
 // The payloads of the service's local pipe that the desktop UI reads or writes, the same fields in
-// the same order as in 004_Runtime/src/Runtime/Internal/IPC/PipeMessages.cs (written with
+// the same order as in Runtime/src/Runtime/Internal/IPC/PipeMessages.cs (written with
 // ObjectSerializer).
 
 [MessageContract]
