@@ -17,7 +17,7 @@ internal sealed class StringPair
 
     public string GetSecondaryAddress() => _secondary;
 
-    public string gty() => StateFileStore.GetInstance().Load()?.AnonymousId;
+    public string GetAnonymousId() => StateFileStore.GetInstance().Load()?.AnonymousId;
 
-    public string gua() => StateFileStore.GetInstance().Load()?.AnonymousPassword;
+    public string GetAnonymousPassword() => StateFileStore.GetInstance().Load()?.AnonymousPassword;
 }
