@@ -34,12 +34,12 @@ internal sealed class ProbeOptions : IDisposable
 
     public int Port { get; }
 
-    public void eck(CompletedHandler handler)
+    public void AddCompletedHandler(CompletedHandler handler)
     {
         _completed += handler;
     }
 
-    public void ecl(CompletedHandler handler)
+    public void RemoveCompletedHandler(CompletedHandler handler)
     {
         _completed -= handler;
     }
@@ -47,7 +47,7 @@ internal sealed class ProbeOptions : IDisposable
     /// <summary>
     /// Starts the probes on a background thread.
     /// </summary>
-    public void ecm()
+    public void Start()
     {
         new Thread(Run) { IsBackground = true }.Start();
     }

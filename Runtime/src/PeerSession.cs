@@ -200,8 +200,8 @@ sealed class PeerSession : IDisposable
 		Serilog.Log.Logger.Information(((networkType == NetworkType.VPN) ? ObfuscatedStrings.GetString(1865627278) : ObfuscatedStrings.GetString(1865627291)) + ObfuscatedStrings.GetString(1865627645));
 
 		probe = new ProbeOptions(entries.ToList(), FailoverConnection.currentPort);
-		probe.eck(OnProbeCompleted);
-		probe.ecm();
+		probe.AddCompletedHandler(OnProbeCompleted);
+		probe.Start();
 	}
 
 
@@ -209,7 +209,7 @@ sealed class PeerSession : IDisposable
 	{
 		if (probe != null)
 		{
-			probe.ecl(OnProbeCompleted);
+			probe.RemoveCompletedHandler(OnProbeCompleted);
 			probe.Dispose();
 			probe = null;
 		}
