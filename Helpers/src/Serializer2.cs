@@ -272,9 +272,9 @@ internal sealed class ObjectSerializer {
                 if (ObjectSerializer.IsStruct(type)) {
                     if (root) {
                         System.Collections.Generic.List<byte[]> rootParts = new System.Collections.Generic.List<byte[]>();
-                        // Field order comes from FieldReflector.adz. The reader uses the same
+                        // Field order comes from FieldReflector.GetOrderedFields. The reader uses the same
                         // call, and both sides must list fields identically.
-                        foreach (System.Reflection.FieldInfo field in FieldReflector.adz(value.GetType())) {
+                        foreach (System.Reflection.FieldInfo field in FieldReflector.GetOrderedFields(value.GetType())) {
                             rootParts.Add(EncodeValue(field.GetValue(value), field.FieldType));
                         }
                         int rootLength = 0;
@@ -290,7 +290,7 @@ internal sealed class ObjectSerializer {
                         return body;
                     }
                     System.Collections.Generic.List<byte[]> parts = new System.Collections.Generic.List<byte[]>();
-                    foreach (System.Reflection.FieldInfo field in FieldReflector.adz(value.GetType())) {
+                    foreach (System.Reflection.FieldInfo field in FieldReflector.GetOrderedFields(value.GetType())) {
                         parts.Add(EncodeValue(field.GetValue(value), field.FieldType));
                     }
                     int length = 0;
@@ -533,7 +533,7 @@ internal sealed class ObjectSerializer {
                         CheckLength(length, offset, end);
                     }
                     start = offset;
-                    foreach (System.Reflection.FieldInfo field in FieldReflector.adz(type)) {
+                    foreach (System.Reflection.FieldInfo field in FieldReflector.GetOrderedFields(type)) {
                         field.SetValue(instance,
                             ReadValue(data, ref offset, start + length, field.FieldType));
                     }

@@ -19,5 +19,5 @@ internal sealed class FlagSet
     /// <summary>
     /// True when a gRPC module is on, so the host must add gRPC.
     /// </summary>
-    public bool cql() => Connector || CopcUa;
+    public bool HasGrpcModule() => Connector || CopcUa;
 }

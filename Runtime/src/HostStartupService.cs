@@ -62,7 +62,7 @@ internal sealed class HostStartupService : BackgroundService
         builder.Host.UseSerilog(Log.Logger);
         // gRPC services are added only when this logger check returns true; endpoints that map
         // gRPC depend on the same condition.
-        if (this.bootstrap.GetLogger().cql())
+        if (this.bootstrap.GetLogger().HasGrpcModule())
         {
             builder.Services.AddGrpc();
         }

@@ -32,7 +32,7 @@ internal static class FieldReflector
 {
     private static readonly ConcurrentDictionary<Type, FieldInfo[]> Cache = new();
 
-    public static FieldInfo[] adz(Type type)
+    public static FieldInfo[] GetOrderedFields(Type type)
     {
         return Cache.GetOrAdd(type, t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(f => f.GetCustomAttribute<OrderAttribute>() != null)
