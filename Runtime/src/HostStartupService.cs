@@ -60,9 +60,9 @@ internal sealed class HostStartupService : BackgroundService
         var builder = WebApplication.CreateBuilder(configuration.CreateWebAppOptions());
         // The logger in force now, which writes to the buffered sink registered above.
         builder.Host.UseSerilog(Log.Logger);
-        // gRPC services are added only when this logger check returns true; endpoints that map
+        // gRPC services are added only when a gRPC module is on; endpoints that map
         // gRPC depend on the same condition.
-        if (this.bootstrap.GetLogger().HasGrpcModule())
+        if (this.bootstrap.GetWebModules().HasGrpcModule())
         {
             builder.Services.AddGrpc();
         }

@@ -16,7 +16,7 @@ internal interface IServiceHost
 
     FeatureFlags2 GetScheduler();
 
-    FlagSet GetLogger();
+    FlagSet GetWebModules();
 
     StringPair GetStorage();
 

@@ -117,7 +117,7 @@ internal sealed class RuntimeEnvironment : IServiceHost
 
     public void SetFeatureFlags(FeatureFlags2 featureFlags) => _featureFlags = featureFlags;
 
-    public FlagSet GetLogger() => _connectionOptions;
+    public FlagSet GetWebModules() => _connectionOptions;
 
     public void SetConnectionOptions(FlagSet connectionOptions) => _connectionOptions = connectionOptions;
 

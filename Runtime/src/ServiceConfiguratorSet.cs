@@ -20,15 +20,15 @@ internal sealed class ServiceConfiguratorSet
     {
         List<IHostStartup> services = new List<IHostStartup>();
 
-        if (_config.GetLogger().Connector)
+        if (_config.GetWebModules().Connector)
         {
             services.Add(new Runtime.GrpcServices.Connector.GrpcServiceConfigurator());
         }
-        if (_config.GetLogger().SPA)
+        if (_config.GetWebModules().SPA)
         {
             services.Add(new Runtime.RuntimeUIServiceConfigurator());
         }
-        if (_config.GetLogger().CopcUa)
+        if (_config.GetWebModules().CopcUa)
         {
             services.Add(new Runtime.GrpcServices.COPC.CopcServiceConfigurator());
         }
@@ -39,7 +39,7 @@ internal sealed class ServiceConfiguratorSet
     public Microsoft.AspNetCore.Builder.WebApplicationOptions CreateWebAppOptions()
     {
         // Content folders are set only when SPA is on; otherwise the web host defaults apply.
-        if (!_config.GetLogger().SPA)
+        if (!_config.GetWebModules().SPA)
         {
             return new Microsoft.AspNetCore.Builder.WebApplicationOptions();
         }

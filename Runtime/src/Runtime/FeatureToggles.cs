@@ -5,7 +5,7 @@ namespace Runtime;
 /// </summary>
 internal static class FeatureToggles
 {
-    private static FlagSet Flags => Program.ServiceProvider.GetRequiredService<IServiceHost>().GetLogger();
+    private static FlagSet Flags => Program.ServiceProvider.GetRequiredService<IServiceHost>().GetWebModules();
 
     public static bool IsConnectorApiEnabled() => Flags.Connector;
 
