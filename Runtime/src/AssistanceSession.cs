@@ -31,8 +31,8 @@ internal sealed class AssistanceSession : IDataSource
 
         // The stored values seed the anonymous id and password, so these getters return data
         // before any setter is called.
-        SetSessionKey(serviceHost.GetStorage().GetAnonymousId());
-        SetUserEmail(serviceHost.GetStorage().GetAnonymousPassword());
+        SetSessionKey(serviceHost.GetServerEntry().GetAnonymousId());
+        SetUserEmail(serviceHost.GetServerEntry().GetAnonymousPassword());
     }
 
     public string GetHostName() => _anonymousId;

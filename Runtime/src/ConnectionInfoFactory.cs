@@ -7,8 +7,8 @@ internal sealed class ConnectionInfoFactory : IPayloadBuilder
     /// </summary>
     public FailoverConnection BuildPacket(AppConfiguration configuration, IServiceHost host, string connectionName)
     {
-        string primaryHost = configuration.GetStringSetting(ObfuscatedStrings.GetString(1865678119), host.GetStorage().GetPrimaryAddress());
-        string secondaryHost = configuration.GetStringSetting(ObfuscatedStrings.GetString(1865678091), host.GetStorage().GetSecondaryAddress());
+        string primaryHost = configuration.GetStringSetting(ObfuscatedStrings.GetString(1865678119), host.GetServerEntry().GetPrimaryAddress());
+        string secondaryHost = configuration.GetStringSetting(ObfuscatedStrings.GetString(1865678091), host.GetServerEntry().GetSecondaryAddress());
         ConnectionSettings2 settings = (ConnectionSettings2)configuration.GetIntSetting(ObfuscatedStrings.GetString(1865656638), 1);
         string proxyHost = configuration.GetStringSetting(ObfuscatedStrings.GetString(1865656590), string.Empty);
         // The casts to ushort wrap values outside 0–65535 instead of rejecting them. For example,

@@ -136,7 +136,7 @@ internal sealed class HostStartupService : BackgroundService
 
         builder.Services.AddSingleton(this.protocol);
         builder.Services.AddSingleton(this.assistances);
-        builder.Services.AddSingleton(this.bootstrap.GetScheduler());
+        builder.Services.AddSingleton(this.bootstrap.GetFeatureFlags());
         // These interfaces resolve to the single RuntimeHostService registered above, so
         // every consumer shares that one instance rather than getting a new object per interface.
         builder.Services.AddSingleton<IAgentControl>((to) => to.GetRequiredService<RuntimeHostService>());
@@ -153,7 +153,7 @@ internal sealed class HostStartupService : BackgroundService
             // Only one authentication command is registered, chosen by the scheduler's
             // IncludeLinkLocal flag; endpoints that ask for the other command cannot resolve it
             // from the container.
-            if (this.bootstrap.GetScheduler().IncludeLinkLocal)
+            if (this.bootstrap.GetFeatureFlags().IncludeLinkLocal)
             {
                 builder.Services.AddScoped<AuthenticateByLocalUserWindowsIdentityCommand>();
             }

@@ -14,13 +14,13 @@ internal interface IServiceHost
 
     RuntimeHostTypeEnum GetPlatform();
 
-    FeatureFlags2 GetScheduler();
+    FeatureFlags2 GetFeatureFlags();
 
     FlagSet GetWebModules();
 
-    StringPair GetStorage();
+    StringPair GetServerEntry();
 
-    ScanRecord GetNotifier();
+    ScanRecord GetFolderPaths();
 
     bool IsLinuxReady { get; }
 

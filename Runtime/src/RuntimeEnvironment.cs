@@ -113,7 +113,7 @@ internal sealed class RuntimeEnvironment : IServiceHost
 
     public void SetNetworkEnabled(bool networkEnabled) => _networkEnabled = networkEnabled;
 
-    public FeatureFlags2 GetScheduler() => _featureFlags;
+    public FeatureFlags2 GetFeatureFlags() => _featureFlags;
 
     public void SetFeatureFlags(FeatureFlags2 featureFlags) => _featureFlags = featureFlags;
 
@@ -121,11 +121,11 @@ internal sealed class RuntimeEnvironment : IServiceHost
 
     public void SetConnectionOptions(FlagSet connectionOptions) => _connectionOptions = connectionOptions;
 
-    public StringPair GetStorage() => _serverEntry;
+    public StringPair GetServerEntry() => _serverEntry;
 
     public void SetServerEntry(StringPair serverEntry) => _serverEntry = serverEntry;
 
-    public ScanRecord GetNotifier() => _folderPaths;
+    public ScanRecord GetFolderPaths() => _folderPaths;
 
     public void SetFolderPaths(ScanRecord folderPaths) => _folderPaths = folderPaths;
 

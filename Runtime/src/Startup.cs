@@ -139,7 +139,7 @@ internal sealed class Startup : IHostStartup
 
         // Negotiate (Windows sign-in) and its matching policy are registered only when this
         // scheduler flag is set. The same flag is checked again in ConfigureAuthorization.
-        if (serviceHost.GetScheduler().IncludeLinkLocal)
+        if (serviceHost.GetFeatureFlags().IncludeLinkLocal)
         {
             builder.Services.AddAuthentication(ObfuscatedStrings.GetString(1865624344)).AddNegotiate();
         }
@@ -153,7 +153,7 @@ internal sealed class Startup : IHostStartup
             policy.RequireAuthenticatedUser();
         });
 
-        if (serviceHost.GetScheduler().IncludeLinkLocal)
+        if (serviceHost.GetFeatureFlags().IncludeLinkLocal)
         {
             authorization.AddPolicy(ObfuscatedStrings.GetString(1865624510), static policy => {
                 policy.AddAuthenticationSchemes(ObfuscatedStrings.GetString(1865624344));

@@ -150,7 +150,7 @@ public class RuntimeUIServiceConfigurator : IRuntimeAPIConfigurator
         // on, as its command is registered only then.
         var authorization = builder.Services.AddAuthorizationBuilder().AddPolicy("AuthenticatedUsers", policy =>
             policy.AddAuthenticationSchemes(CookieAuthenticationDefaults.AuthenticationScheme).RequireAuthenticatedUser());
-        if (Program.ServiceProvider.GetRequiredService<IServiceHost>().GetScheduler().IncludeLinkLocal)
+        if (Program.ServiceProvider.GetRequiredService<IServiceHost>().GetFeatureFlags().IncludeLinkLocal)
         {
             builder.Services.AddAuthentication().AddNegotiate();
             authorization.AddPolicy("WindowsUsers", policy =>
