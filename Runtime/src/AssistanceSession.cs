@@ -65,7 +65,7 @@ internal sealed class AssistanceSession : IDataSource
     /// <summary>
     /// This is true only when the status is Disconnected, the opposite of what the name suggests.
     /// </summary>
-    public bool IsConnected() => _prirozaAgentService.ServerConn.ConnectionStatus == ConnectionState.Disconnected;
+    public bool IsDisconnected() => _prirozaAgentService.ServerConn.ConnectionStatus == ConnectionState.Disconnected;
 
     public bool IsExpired() => _prirozaAgentService.RequireInfoForAssistanceRequest;
 

@@ -13,7 +13,7 @@ internal interface IDataSource
     bool HasAccess();
     bool IsRuntimeConnected();
     /// <summary>True while the server link is Disconnected.</summary>
-    bool IsConnected();
+    bool IsDisconnected();
     bool IsExpired();
     bool IsLocked();
     bool IsValid();

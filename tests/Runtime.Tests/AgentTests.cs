@@ -107,12 +107,12 @@ public sealed class AgentTests : IDisposable
     [Fact]
     public void Connects_on_request_registers_and_disconnects()
     {
-        Assert.True(_session.IsConnected(), "IsConnected means disconnected");
+        Assert.True(_session.IsDisconnected());
         Connect();
         _server.Expect("< RegisterDeviceAgentV6 Name=" + Environment.MachineName);
         Assert.Equal(16, _session.GetKeyBytes().Length);
         Assert.True(_session.IsRuntimeConnected());
-        Assert.False(_session.IsConnected());
+        Assert.False(_session.IsDisconnected());
         Assert.Equal(ConnectionState.ConnectedAndValidated, _session.GetSecondaryKey());
         Assert.Equal([ConnectionState.Connecting, ConnectionState.Connected, ConnectionState.ConnectedAndValidated], States());
         _session.Reset();

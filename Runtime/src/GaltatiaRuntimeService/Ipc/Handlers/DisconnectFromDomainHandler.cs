@@ -10,7 +10,7 @@ internal sealed class DisconnectFromDomainHandler(IDataSource domainSources, ILo
 	{
 		try
 		{
-			if (domainSources.IsConnected())
+			if (domainSources.IsDisconnected())
 			{
 				return new DisconnectFromDomainResult.AlreadyDisconnected();
 			}
