@@ -6,9 +6,9 @@ using System;
 /// Stand-in for the hidden-string decoder of OsInfo. It decodes nothing: each id gives an opaque
 /// token, as ObfuscatedStrings does.
 /// </summary>
-internal static class pe
+internal static class OsInfoStrings
 {
-    public static string dil(int id)
+    public static string GetString(int id)
     {
         return "s" + ((uint)id).ToString("x8");
     }
@@ -18,7 +18,7 @@ internal static class pe
 /// OS description from the GetVersionEx fields: the framework's platform and version text, with
 /// " Server" when the product type is not a workstation (VER_NT_WORKSTATION = 1).
 /// </summary>
-internal sealed class gr(PlatformID platform, int major, int minor, int build, short suiteMask, byte productType)
+internal sealed class OsVersionDescription(PlatformID platform, int major, int minor, int build, short suiteMask, byte productType)
 {
     public override string ToString()
     {

@@ -83,7 +83,7 @@ internal static partial class OsInfo
 		string text = string.Empty;
 		if (OperatingSystem.IsLinux())
 		{
-			using (Process process = Process.Start(new ProcessStartInfo(pe.dil(-1665632250), pe.dil(-1665632238))
+			using (Process process = Process.Start(new ProcessStartInfo(OsInfoStrings.GetString(-1665632250), OsInfoStrings.GetString(-1665632238))
 			{
 				CreateNoWindow = true,
 				UseShellExecute = false,
@@ -92,9 +92,9 @@ internal static partial class OsInfo
 			{
 				// The tokens are split on single spaces. With one token, the first and last
 				// entries are the same word, and empty output gives two empty strings joined.
-				string[] array = process.StandardOutput.ReadToEnd().Replace(pe.dil(-1665632232), string.Empty).Split(' ');
-				text = array[0] + pe.dil(-1665632461) + array[array.Length - 1];
-				if (text.StartsWith(pe.dil(-1665632224)))
+				string[] array = process.StandardOutput.ReadToEnd().Replace(OsInfoStrings.GetString(-1665632232), string.Empty).Split(' ');
+				text = array[0] + OsInfoStrings.GetString(-1665632461) + array[array.Length - 1];
+				if (text.StartsWith(OsInfoStrings.GetString(-1665632224)))
 				{
 					text = text.Substring(1);
 				}
@@ -121,10 +121,10 @@ internal static partial class OsInfo
 					switch (productType)
 					{
 					case 1:
-						text = pe.dil(-1665632216);
+						text = OsInfoStrings.GetString(-1665632216);
 						break;
 					case 3:
-						text = (((suiteMask & 2) != 0) ? pe.dil(-1665632194) : pe.dil(-1665632170));
+						text = (((suiteMask & 2) != 0) ? OsInfoStrings.GetString(-1665632194) : OsInfoStrings.GetString(-1665632170));
 						break;
 					}
 				}
@@ -136,7 +136,7 @@ internal static partial class OsInfo
 						switch (productType)
 						{
 						case 1:
-							text = (((suiteMask & 0x200) == 0) ? pe.dil(-1665632137) : pe.dil(-1665632152));
+							text = (((suiteMask & 0x200) == 0) ? OsInfoStrings.GetString(-1665632137) : OsInfoStrings.GetString(-1665632152));
 							break;
 						case 3:
 							// Minor 0 and later minors use different strings for the same suite
@@ -145,28 +145,28 @@ internal static partial class OsInfo
 							{
 								if ((suiteMask & 0x80) != 0)
 								{
-									text = pe.dil(-1665631862);
+									text = OsInfoStrings.GetString(-1665631862);
 								}
 								else if ((suiteMask & 2) != 0)
 								{
-									text = pe.dil(-1665631838);
+									text = OsInfoStrings.GetString(-1665631838);
 								}
 								else
 								{
-									text = pe.dil(-1665631820);
+									text = OsInfoStrings.GetString(-1665631820);
 								}
 							}
 							else if ((suiteMask & 0x80) != 0)
 							{
-								text = pe.dil(-1665631807);
+								text = OsInfoStrings.GetString(-1665631807);
 							}
 							else if ((suiteMask & 2) != 0)
 							{
-								text = pe.dil(-1665631786);
+								text = OsInfoStrings.GetString(-1665631786);
 							}
 							else
 							{
-								text = (((suiteMask & 0x400) == 0) ? pe.dil(-1665631755) : pe.dil(-1665631769));
+								text = (((suiteMask & 0x400) == 0) ? OsInfoStrings.GetString(-1665631755) : OsInfoStrings.GetString(-1665631769));
 							}
 							break;
 						}
@@ -178,43 +178,43 @@ internal static partial class OsInfo
 					// false return from GetProductInfo also leaves the name empty.
 					text = productKind switch
 					{
-						6 => pe.dil(-1665631996), 
-						16 => pe.dil(-1665631977), 
-						18 => pe.dil(-1665631964), 
-						8 => pe.dil(-1665631862), 
-						12 => pe.dil(-1665631942), 
-						4 => pe.dil(-1665631786), 
-						27 => pe.dil(-1665631898), 
-						10 => pe.dil(-1665632194), 
-						14 => pe.dil(-1665631883), 
-						41 => pe.dil(-1665631583), 
-						15 => pe.dil(-1665631523), 
-						38 => pe.dil(-1665631725), 
-						2 => pe.dil(-1665631685), 
-						5 => pe.dil(-1665631672), 
-						3 => pe.dil(-1665631649), 
-						26 => pe.dil(-1665631630), 
-						42 => pe.dil(-1665631353), 
-						30 => pe.dil(-1665631322), 
-						32 => pe.dil(-1665631275), 
-						31 => pe.dil(-1665631477), 
-						24 => pe.dil(-1665631432), 
-						35 => pe.dil(-1665631391), 
-						9 => pe.dil(-1665637218), 
-						7 => pe.dil(-1665632170), 
-						13 => pe.dil(-1665637182), 
-						40 => pe.dil(-1665637144), 
-						36 => pe.dil(-1665637338), 
-						11 => pe.dil(-1665637304), 
-						23 => pe.dil(-1665637286), 
-						20 => pe.dil(-1665637254), 
-						21 => pe.dil(-1665636969), 
-						22 => pe.dil(-1665636943), 
-						0 => pe.dil(-1665636912), 
-						1 => pe.dil(-1665636886), 
-						28 => pe.dil(-1665636875), 
-						17 => pe.dil(-1665637110), 
-						29 => pe.dil(-1665637093), 
+						6 => OsInfoStrings.GetString(-1665631996), 
+						16 => OsInfoStrings.GetString(-1665631977), 
+						18 => OsInfoStrings.GetString(-1665631964), 
+						8 => OsInfoStrings.GetString(-1665631862), 
+						12 => OsInfoStrings.GetString(-1665631942), 
+						4 => OsInfoStrings.GetString(-1665631786), 
+						27 => OsInfoStrings.GetString(-1665631898), 
+						10 => OsInfoStrings.GetString(-1665632194), 
+						14 => OsInfoStrings.GetString(-1665631883), 
+						41 => OsInfoStrings.GetString(-1665631583), 
+						15 => OsInfoStrings.GetString(-1665631523), 
+						38 => OsInfoStrings.GetString(-1665631725), 
+						2 => OsInfoStrings.GetString(-1665631685), 
+						5 => OsInfoStrings.GetString(-1665631672), 
+						3 => OsInfoStrings.GetString(-1665631649), 
+						26 => OsInfoStrings.GetString(-1665631630), 
+						42 => OsInfoStrings.GetString(-1665631353), 
+						30 => OsInfoStrings.GetString(-1665631322), 
+						32 => OsInfoStrings.GetString(-1665631275), 
+						31 => OsInfoStrings.GetString(-1665631477), 
+						24 => OsInfoStrings.GetString(-1665631432), 
+						35 => OsInfoStrings.GetString(-1665631391), 
+						9 => OsInfoStrings.GetString(-1665637218), 
+						7 => OsInfoStrings.GetString(-1665632170), 
+						13 => OsInfoStrings.GetString(-1665637182), 
+						40 => OsInfoStrings.GetString(-1665637144), 
+						36 => OsInfoStrings.GetString(-1665637338), 
+						11 => OsInfoStrings.GetString(-1665637304), 
+						23 => OsInfoStrings.GetString(-1665637286), 
+						20 => OsInfoStrings.GetString(-1665637254), 
+						21 => OsInfoStrings.GetString(-1665636969), 
+						22 => OsInfoStrings.GetString(-1665636943), 
+						0 => OsInfoStrings.GetString(-1665636912), 
+						1 => OsInfoStrings.GetString(-1665636886), 
+						28 => OsInfoStrings.GetString(-1665636875), 
+						17 => OsInfoStrings.GetString(-1665637110), 
+						29 => OsInfoStrings.GetString(-1665637093), 
 						_ => text, 
 					};
 				}
@@ -253,17 +253,17 @@ internal static partial class OsInfo
 		}
 		// This default is kept when the platform is neither WinCE nor Win32NT, or when
 		// GetVersionEx fails.
-		string text = pe.dil(-1665637060);
+		string text = OsInfoStrings.GetString(-1665637060);
 		if (OperatingSystem.IsLinux())
 		{
-			using (Process process = Process.Start(new ProcessStartInfo(pe.dil(-1665632250))
+			using (Process process = Process.Start(new ProcessStartInfo(OsInfoStrings.GetString(-1665632250))
 			{
 				CreateNoWindow = true,
 				UseShellExecute = false,
 				RedirectStandardOutput = true
 			}))
 			{
-				text = process.StandardOutput.ReadToEnd().Replace(pe.dil(-1665632232), string.Empty);
+				text = process.StandardOutput.ReadToEnd().Replace(OsInfoStrings.GetString(-1665632232), string.Empty);
 			}
 			// On Linux the command output is cached as it is, with the same text removed as in
 			// GetOsName.
@@ -276,7 +276,7 @@ internal static partial class OsInfo
 		{
 			if (GetVersionEx(ref versionInfo))
 			{
-				text = new gr(Environment.OSVersion.Platform, versionInfo.MajorVersion, versionInfo.MinorVersion, versionInfo.BuildNumber, versionInfo.SuiteMask, versionInfo.ProductType).ToString();
+				text = new OsVersionDescription(Environment.OSVersion.Platform, versionInfo.MajorVersion, versionInfo.MinorVersion, versionInfo.BuildNumber, versionInfo.SuiteMask, versionInfo.ProductType).ToString();
 			}
 		}
 		cachedOsDescription = text;
@@ -339,7 +339,7 @@ internal static partial class OsInfo
 		StringBuilder stringBuilder2 = new StringBuilder(256);
 		uint fileSystemFlags = 0u;
 		// The return value is not checked, so a failed call returns the initial 0.
-		GetVolumeInformation(pe.dil(-1665637042), stringBuilder, (uint)stringBuilder.Capacity, ref serialNumber, ref maximumComponentLength, ref fileSystemFlags, stringBuilder2, (uint)stringBuilder2.Capacity);
+		GetVolumeInformation(OsInfoStrings.GetString(-1665637042), stringBuilder, (uint)stringBuilder.Capacity, ref serialNumber, ref maximumComponentLength, ref fileSystemFlags, stringBuilder2, (uint)stringBuilder2.Capacity);
 		return serialNumber;
 	}
 
