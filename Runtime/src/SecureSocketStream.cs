@@ -45,7 +45,7 @@ internal sealed class SecureSocketStream : IDisposable
         this.socket = socket;
         lock (nativeLock)
         {
-            handle = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.CreateStream(server);
+            handle = NativeTls.CreateStream(server);
         }
         if (handle == IntPtr.Zero)
         {
@@ -102,7 +102,7 @@ internal sealed class SecureSocketStream : IDisposable
     {
         lock (nativeLock)
         {
-            dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SetTrustStore(trustStore);
+            NativeTls.SetTrustStore(trustStore);
         }
     }
 
@@ -111,18 +111,18 @@ internal sealed class SecureSocketStream : IDisposable
     /// </summary>
     public static X509Certificate2 GenerateServerCertificate(string subjectName)
     {
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.CertificateKind kind = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.CertificateKind.Default;
+        NativeTls.CertificateKind kind = NativeTls.CertificateKind.Default;
         if (OperatingSystem.IsWindows())
         {
             Version version = Environment.OSVersion.Version;
             if (version.Major < 10 || version.Major == 10 && version.Build < 17763)
             {
-                kind = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.CertificateKind.Legacy;
+                kind = NativeTls.CertificateKind.Legacy;
             }
         }
         lock (nativeLock)
         {
-            return dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GenerateServerCertificate(subjectName, kind);
+            return NativeTls.GenerateServerCertificate(subjectName, kind);
         }
     }
 
@@ -133,7 +133,7 @@ internal sealed class SecureSocketStream : IDisposable
     {
         lock (nativeLock)
         {
-            dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SetServerCertificate(certificate);
+            NativeTls.SetServerCertificate(certificate);
         }
     }
 
@@ -144,7 +144,7 @@ internal sealed class SecureSocketStream : IDisposable
     {
         lock (nativeLock)
         {
-            return dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GenerateAndStoreServerCertificate(subjectName, certificatePath, password);
+            return NativeTls.GenerateAndStoreServerCertificate(subjectName, certificatePath, password);
         }
     }
 
@@ -155,7 +155,7 @@ internal sealed class SecureSocketStream : IDisposable
     {
         lock (nativeLock)
         {
-            dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SetStoredServerCertificate(certificatePath, password);
+            NativeTls.SetStoredServerCertificate(certificatePath, password);
         }
     }
 
@@ -200,7 +200,7 @@ internal sealed class SecureSocketStream : IDisposable
     /// </summary>
     public X509Certificate2 GetPeerCertificate()
     {
-        return dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetPeerCertificate(handle);
+        return NativeTls.GetPeerCertificate(handle);
     }
 
     /// <summary>
@@ -208,7 +208,7 @@ internal sealed class SecureSocketStream : IDisposable
     /// </summary>
     public IAsyncResult BeginAuthenticateAsClient(string targetHost, AsyncCallback callback, object state)
     {
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SslDataResult result;
+        NativeTls.SslDataResult result;
         lock (streamLock)
         {
             lock (nativeLock)
@@ -217,8 +217,8 @@ internal sealed class SecureSocketStream : IDisposable
                 {
                     throw new ObjectDisposedException(ObfuscatedStrings.GetString(1865670110));
                 }
-                dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.StartHandshake(handle, targetHost);
-                result = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetEncryptedData(handle);
+                NativeTls.StartHandshake(handle, targetHost);
+                result = NativeTls.GetEncryptedData(handle);
             }
         }
         if (result.Data == null)
@@ -266,7 +266,7 @@ internal sealed class SecureSocketStream : IDisposable
                 {
                     throw new ObjectDisposedException(ObfuscatedStrings.GetString(1865670110));
                 }
-                dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.ContinueServerHandshake(handle);
+                NativeTls.ContinueServerHandshake(handle);
             }
         }
         connection.Phase = ConnectionState.ConnectionPhase.Pending;
@@ -318,14 +318,14 @@ internal sealed class SecureSocketStream : IDisposable
             bool copiedAll = CopyReceivedData();
             return CompleteRead(true, copiedAll);
         }
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SslDataResult result;
+        NativeTls.SslDataResult result;
         lock (streamLock)
         {
             if (disposed)
             {
                 throw new ObjectDisposedException(ObfuscatedStrings.GetString(1865670110));
             }
-            result = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetDecryptedData(handle);
+            result = NativeTls.GetDecryptedData(handle);
         }
         if (result.Data != null)
         {
@@ -387,7 +387,7 @@ internal sealed class SecureSocketStream : IDisposable
         request.Size = count;
         write.Request = request;
         bool encrypted;
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SslDataResult result;
+        NativeTls.SslDataResult result;
         lock (streamLock)
         {
             if (disposed)
@@ -395,7 +395,7 @@ internal sealed class SecureSocketStream : IDisposable
                 throw new ObjectDisposedException(ObfuscatedStrings.GetString(1865670110));
             }
             encrypted = EncryptData(buffer, offset, count);
-            result = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetEncryptedData(handle);
+            result = NativeTls.GetEncryptedData(handle);
         }
         if (!encrypted)
         {
@@ -530,7 +530,7 @@ internal sealed class SecureSocketStream : IDisposable
                 {
                     if (handle != IntPtr.Zero)
                     {
-                        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.CloseStream(handle);
+                        NativeTls.CloseStream(handle);
                     }
                     handle = IntPtr.Zero;
                 }
@@ -619,7 +619,7 @@ internal sealed class SecureSocketStream : IDisposable
     private PumpResult ClientHandshakeStep(int received)
     {
         SslErrorCode status;
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SslDataResult result;
+        NativeTls.SslDataResult result;
         lock (streamLock)
         {
             lock (nativeLock)
@@ -628,9 +628,9 @@ internal sealed class SecureSocketStream : IDisposable
                 {
                     return PumpResult.Disposed;
                 }
-                dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.FlushRead(handle, receiveBuffer, 0, received);
-                status = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.ContinueHandshake(handle);
-                result = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetEncryptedData(handle);
+                NativeTls.FlushRead(handle, receiveBuffer, 0, received);
+                status = NativeTls.ContinueHandshake(handle);
+                result = NativeTls.GetEncryptedData(handle);
             }
         }
         if (result.Data != null && !SendAllOrFail(result.Data, 0))
@@ -653,7 +653,7 @@ internal sealed class SecureSocketStream : IDisposable
     private PumpResult ServerHandshakeStep(int received)
     {
         SslErrorCode status;
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SslDataResult result;
+        NativeTls.SslDataResult result;
         lock (streamLock)
         {
             lock (nativeLock)
@@ -662,9 +662,9 @@ internal sealed class SecureSocketStream : IDisposable
                 {
                     return PumpResult.Disposed;
                 }
-                dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.FlushRead(handle, receiveBuffer, 0, received);
-                status = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.ContinueServerHandshake(handle);
-                result = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetEncryptedData(handle);
+                NativeTls.FlushRead(handle, receiveBuffer, 0, received);
+                status = NativeTls.ContinueServerHandshake(handle);
+                result = NativeTls.GetEncryptedData(handle);
             }
         }
         if (result.Data != null && !SendAllOrFail(result.Data, 0))
@@ -686,15 +686,15 @@ internal sealed class SecureSocketStream : IDisposable
 
     private void ProcessReceivedData(int received)
     {
-        dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.SslDataResult result;
+        NativeTls.SslDataResult result;
         lock (streamLock)
         {
             if (disposed)
             {
                 return;
             }
-            dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.FlushRead(handle, receiveBuffer, 0, received);
-            result = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetDecryptedData(handle);
+            NativeTls.FlushRead(handle, receiveBuffer, 0, received);
+            result = NativeTls.GetDecryptedData(handle);
         }
         if (result.Status != SslErrorCode.Success)
         {
@@ -920,7 +920,7 @@ internal sealed class SecureSocketStream : IDisposable
         string nativeMessage;
         lock (streamLock)
         {
-            nativeMessage = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetErrorMessage(handle);
+            nativeMessage = NativeTls.GetErrorMessage(handle);
         }
         if (nativeMessage.Length > 0)
         {
@@ -964,14 +964,14 @@ internal sealed class SecureSocketStream : IDisposable
     {
         lock (streamLock)
         {
-            SetErrorInfo(dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.GetHandshakeResult(handle));
+            SetErrorInfo(NativeTls.GetHandshakeResult(handle));
         }
         CompleteConnect(false, true);
     }
 
     private bool EncryptData(byte[] buffer, int offset, int count)
     {
-        SslErrorCode status = dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd.WriteData(handle, buffer, offset, count);
+        SslErrorCode status = NativeTls.WriteData(handle, buffer, offset, count);
         if (status == SslErrorCode.Success)
         {
             return true;

@@ -8,7 +8,7 @@ using System.Net.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
-internal static class dje_zKFAN3S85PHQM3TVZEP25PYVMD9PA_ejd
+internal static class NativeTls
 {
     internal enum CertificateKind
     {
