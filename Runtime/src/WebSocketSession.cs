@@ -319,8 +319,19 @@ internal sealed class WebSocketSession : IRemoteSession, IDisposable
         if (!disposed)
             if (disposing)
             {
-                // Disconnect sends the close frame first; cancelling then stops a pending receive
-                // or send, which aborts the socket.
+                // The close handshake runs to its end first (at most 5 s): cancelling stops a
+                // pending receive or send and aborts the socket, which would drop a close frame
+                // not yet on the wire. Disconnect then disposes the socket.
+                try
+                {
+                    WebSocket? socket = webSocket;
+                    if (socket?.State == WebSocketState.Open)
+                        socket.CloseAsync(WebSocketCloseStatus.NormalClosure, string.Empty,
+                            CancellationToken.None).Wait(TimeSpan.FromSeconds(5));
+                }
+                catch (Exception)
+                {
+                }
                 Disconnect();
                 cancellation.Cancel();
             }
