@@ -22,11 +22,11 @@ internal interface IServiceHost
 
     ScanRecord GetFolderPaths();
 
-    bool IsLinuxReady { get; }
+    bool HasLinuxDataDir { get; }
 
-    bool IsLinuxActive { get; }
+    bool IsLinuxPanel { get; }
 
-    bool IsLinuxReachable { get; }
+    bool IsUbiquityRouter { get; }
 }
 
 internal static class RuntimeHostTypeExtensions

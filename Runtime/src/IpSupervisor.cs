@@ -251,7 +251,7 @@ internal sealed class IpSupervisor : Runtime.ISupervisorsIP
             lastCheckTick = EnvironmentHelper.GetTickCount();
             RefreshState(out addressesChanged, out adaptersChanged, out interfacesChanged);
             QueueProbes(forced || addressesChanged);
-            if (serviceHost.IsLinuxReachable == true)
+            if (serviceHost.IsUbiquityRouter == true)
             {
                 LogLinuxState();
             }                

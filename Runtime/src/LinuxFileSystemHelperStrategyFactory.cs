@@ -23,7 +23,7 @@ internal sealed class LinuxFileSystemHelperStrategyFactory : IFileSystemHelperSt
     /// </summary>
     private static IRemovableDeviceStorageStrategy GetRemovableDeviceStorageStrategy(IServiceHost configuration)
     {
-        if (configuration.IsLinuxActive == false)
+        if (configuration.IsLinuxPanel == false)
         {
             return new NopRemovableDeviceStorageStrategy();
         }

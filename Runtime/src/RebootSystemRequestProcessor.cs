@@ -25,7 +25,7 @@ internal sealed class RebootSystemRequestProcessor
 
     protected override Task<EmptyMessageResponse> ProcessMessageAsync(EmptyMessageRequest request)
     {
-        if (_serviceHost.IsLinuxActive)
+        if (_serviceHost.IsLinuxPanel)
         {
             IpcMessageHub.RelayRuntimeMessage(RuntimeSystemManagerIPCMessageEnum.RHC_REQUEST_REBOOT, IntPtr.Zero);
             return Task.FromResult(new EmptyMessageResponse());

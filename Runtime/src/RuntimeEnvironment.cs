@@ -76,12 +76,6 @@ internal sealed class RuntimeEnvironment : IServiceHost
 
     public RuntimeHostTypeEnum GetPlatform() => _runtimeHost;
 
-    public bool IsLinuxReady => HasLinuxDataDir;
-
-    public bool IsLinuxActive => IsLinuxPanel;
-
-    public bool IsLinuxReachable => IsUbiquityRouter;
-
     public void SetBrandProfile(VendorInfo vendorInfo) => _vendorInfo = vendorInfo;
 
     public byte[] GetSecretBytes() => _secretBytes;

@@ -189,7 +189,7 @@ internal sealed class Startup : IHostStartup
     {
         // Only when the host is Linux-ready and the environment variable does not hold the opt-out
         // value; otherwise the server listens on localhost only.
-        return serviceHost.IsLinuxReady
+        return serviceHost.HasLinuxDataDir
             ? Environment.GetEnvironmentVariable(ObfuscatedStrings.GetString(1865624451)) != ObfuscatedStrings.GetString(1865664026)
             : false;
     }

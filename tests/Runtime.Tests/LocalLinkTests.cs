@@ -150,12 +150,12 @@ public sealed class LocalLinkTests(LocalLinkTests.RunningService service) : ICla
 
     private static Tool Hmi(params string[] args) => new Tool("python3", [Path.Combine(RunningService.Repo(), "stubs/hmi-runtime/hmi_runtime.py"), .. args]);
 
-    /// <summary>A host whose IsLinuxActive holds (an HMI panel); its other members are not used.</summary>
+    /// <summary>A host whose IsLinuxPanel holds (an HMI panel); its other members are not used.</summary>
     public class LinuxPanel : DispatchProxy
     {
         internal static IServiceHost Create() => Create<IServiceHost, LinuxPanel>();
 
-        protected override object Invoke(MethodInfo method, object[] args) => method.Name == "get_IsLinuxActive" ? true : throw new NotSupportedException(method.Name);
+        protected override object Invoke(MethodInfo method, object[] args) => method.Name == "get_IsLinuxPanel" ? true : throw new NotSupportedException(method.Name);
     }
 
     /// <summary>A program run to its end or until disposed, with its output.</summary>

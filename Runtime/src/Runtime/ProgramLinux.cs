@@ -56,13 +56,13 @@ namespace Runtime
             try
             {
                 IServiceHost serviceHost = app.Services.GetRequiredService<IServiceHost>() ?? throw new InvalidOperationException("Unable to get required KestrelSettings instance.");
-                if (serviceHost.IsLinuxReady)
+                if (serviceHost.HasLinuxDataDir)
                 {
                     ILoggerManager LoggerManager = app.Services.GetRequiredService<ILoggerManager>();
                     LoggerManager.RegisterSink(new PostLogEventSink((message) => Console.WriteLine(message)));
                 }
 
-                Serilog.Log.Logger.Information("Starting ALDEREL RuntimeService " + VersionInfo.VersionText + (serviceHost.IsLinuxReady ? " (Secure Mode)" : string.Empty));
+                Serilog.Log.Logger.Information("Starting ALDEREL RuntimeService " + VersionInfo.VersionText + (serviceHost.HasLinuxDataDir ? " (Secure Mode)" : string.Empty));
 
                 // This is registered after the startup log, so an earlier failure is caught only
                 // by the surrounding catch.
