@@ -79,7 +79,7 @@ internal sealed class ProbeOptions : IDisposable
 /// <summary>
 /// Peer-to-peer request kinds carried in JobRecord.Request.
 /// </summary>
-internal enum aph
+internal enum PeerRequestKind
 {
     NPP_CONNECT_RESPONSE,
     NIA_PEER_CLIST_ENTRY,
@@ -97,7 +97,7 @@ internal struct JobRecord
     [Order(1)]
     public int Code;
     [Order(2)]
-    public aph Request;
+    public PeerRequestKind Request;
     [Order(3)]
     public int Retries;
     [Order(4)]

@@ -145,7 +145,7 @@ sealed class PeerSession : IDisposable
 		{
 			Response = networkType,
 			Code = sessionCode,
-			Request = aph.NPP_CONNECT_RESPONSE,
+			Request = PeerRequestKind.NPP_CONNECT_RESPONSE,
 			Retries = succeeded ? 1 : (-1),
 		}, SendOptions2.None);
 	}
@@ -190,7 +190,7 @@ sealed class PeerSession : IDisposable
 			{
 				Response = networkType,
 				Code = sessionCode,
-				Request = aph.NIA_PEER_CLIST_ENTRY,
+				Request = PeerRequestKind.NIA_PEER_CLIST_ENTRY,
 				Input = data
 			}, SendOptions2.None);
 
@@ -277,7 +277,7 @@ sealed class PeerSession : IDisposable
 			{
 				Response = networkType,
 				Code = sessionCode,
-				Request = aph.NIA_PEER_FAILOVER
+				Request = PeerRequestKind.NIA_PEER_FAILOVER
 			}, SendOptions2.None);
 			// Blocks the calling thread for two seconds after the failover frame, before the
 			// forced port is reset.
@@ -293,7 +293,7 @@ sealed class PeerSession : IDisposable
 		{
 			Response = networkType,
 			Code = sessionCode,
-			Request = aph.NIA_PEER_CLIST_ENTRY,
+			Request = PeerRequestKind.NIA_PEER_CLIST_ENTRY,
 			Input = data
 		}, SendOptions2.None);
 	}
