@@ -123,7 +123,7 @@ sealed class PeerSession : IDisposable
 			}
 			else
 			{
-				rg sender = new rg(connection, false);
+				VpnPacketSender sender = new VpnPacketSender(connection, false);
 				sender.SetLabel(ObfuscatedStrings.GetString(1865627296));
 				// VPN traffic may drop packets past the threshold, while other types only disable
 				// delay.

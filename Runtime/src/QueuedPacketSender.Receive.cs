@@ -55,4 +55,4 @@ internal partial class QueuedPacketSender
 /// <summary>
 /// Sender of the VPN packets of a relayed peer connection.
 /// </summary>
-internal sealed class rg(IRemoteSession inner, bool ownsSession) : QueuedPacketSender(inner);
+internal sealed class VpnPacketSender(IRemoteSession inner, bool ownsSession) : QueuedPacketSender(inner);
