@@ -29,9 +29,10 @@ internal sealed class FileTransferHelper : IFileSystemHelperStrategy
     public bool IsPathAccessibleByFileTransfer(string path)
     {
         if (path == AppPaths.TempProductPath) return true;
-        // StartsWith is a plain, case-sensitive string prefix test, so a sibling folder that
-        // shares a name prefix also matches.
-        if (forbiddenForFileTransfer.Any(path.StartsWith)) return false;
+        // The full path is compared without letter case, as Windows compares paths; a sibling
+        // folder that shares a name prefix also matches.
+        string fullPath = System.IO.Path.GetFullPath(path);
+        if (forbiddenForFileTransfer.Any(folder => fullPath.StartsWith(folder, System.StringComparison.OrdinalIgnoreCase))) return false;
         if (_shortcutProfile.GetSecondaryNames().Any(path.StartsWith)) return true;
         if (_shortcutProfile.GetPrimaryNames().Any(path.StartsWith)) return false;
         return true;
