@@ -17,6 +17,16 @@ internal sealed class DeviceStatusNotifier : INotificationGenerator<DeviceStatus
 
     public DeviceStatusNotifier(ISessionEvents deviceStatusService)
     {
+        // The channel is unbounded, so WriteAsync never waits for space and an event handler is
+        // never held up by a slow reader. Notifications queue in memory until they are read. It
+        // exists before any handler is attached, as an event may come from another thread at once.
+        Channel<DeviceStatusNotification> channel = Channel.CreateUnbounded<DeviceStatusNotification>(new UnboundedChannelOptions
+        {
+            SingleWriter = false,
+            SingleReader = true,
+            AllowSynchronousContinuations = true
+        });
+        this._eventChannel = channel;
         deviceStatusService.SubscribeStringPropertyChanged(this.OnDeviceNameChanged);
         deviceStatusService.AttachStringPropertyChanged(this.OnDomainNameChanged);
         deviceStatusService.SubscribeDomainRegistrationChanged(this.OnDomainRegistrationStatusChanged);
@@ -31,15 +41,6 @@ internal sealed class DeviceStatusNotifier : INotificationGenerator<DeviceStatus
         deviceStatusService.SubscribeSslErrorStatus(this.OnSslErrorStatusChanged);
         deviceStatusService.SubscribeUecStatusChanged(this.OnUecStatusChanged);
         deviceStatusService.SubscribeWebUIPasswordProtectionChanged(this.OnPasswordProtectionChanged);
-        // The channel is unbounded, so WriteAsync never waits for space and an event handler is
-        // never held up by a slow reader. Notifications queue in memory until they are read.
-        Channel<DeviceStatusNotification> channel = Channel.CreateUnbounded<DeviceStatusNotification>(new UnboundedChannelOptions
-        {
-            SingleWriter = false,
-            SingleReader = true,
-            AllowSynchronousContinuations = true
-        });
-        this._eventChannel = channel;
         deviceStatusService.ClearSubscriptions();
         this._deviceStatusService = deviceStatusService;
     }
