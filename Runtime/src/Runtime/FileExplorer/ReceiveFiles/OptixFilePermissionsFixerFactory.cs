@@ -3,10 +3,10 @@ namespace Runtime.FileExplorer.ReceiveFiles;
 public class OptixFilePermissionsFixerFactory : IOptixFilePermissionsFixerFactory
 {
     /// <summary>
-    /// Always hands out the no-op fixer, so the Linux fixer is never produced here.
+    /// Hands out the Linux fixer on Linux and the no-op fixer elsewhere.
     /// </summary>
     public IOptixFilePermissionsFixer MakeOptixFilePermissionsFixer()
     {
-        return new NopOptixFilePermissionsFixer();
+        return OperatingSystem.IsLinux() ? new LinuxOptixFilePermissionsFixer() : new NopOptixFilePermissionsFixer();
     }
 }
