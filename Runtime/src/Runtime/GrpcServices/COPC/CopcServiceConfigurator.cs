@@ -56,6 +56,7 @@ public class CopcServiceConfigurator : IHostStartup
             new System.Security.Principal.NTAccount(BrandingResources.AppResources.RuntimeAccountServiceName),
             System.Security.AccessControl.FileSystemRights.FullControl,
             System.Security.AccessControl.AccessControlType.Allow));
+        dirInfo.SetAccessControl(accessControl);
       }
 
       else if (OperatingSystem.IsLinux())
