@@ -64,7 +64,7 @@ internal sealed class SecureSocketStream : IDisposable
             int remaining = sendBuffer.Buffer.Length - sendBuffer.Offset - sent;
             if (remaining > 0)
             {
-                if (!SendAllOrThrow(sendBuffer.Buffer, sendBuffer.Offset + sent))
+                if (!SendAllOrFail(sendBuffer.Buffer, sendBuffer.Offset + sent))
                 {
                     return;
                 }
@@ -596,6 +596,11 @@ internal sealed class SecureSocketStream : IDisposable
             {
                 CompleteHandshake();
             }
+            else if (result == PumpResult.Disposed)
+            {
+                SetPendingError(new ObjectDisposedException(ObfuscatedStrings.GetString(1865670110)));
+                FailPending();
+            }
         }
     }
 
@@ -612,6 +617,11 @@ internal sealed class SecureSocketStream : IDisposable
             else if (result == PumpResult.Finished)
             {
                 CompleteHandshake();
+            }
+            else if (result == PumpResult.Disposed)
+            {
+                SetPendingError(new ObjectDisposedException(ObfuscatedStrings.GetString(1865670110)));
+                FailPending();
             }
         }
     }
