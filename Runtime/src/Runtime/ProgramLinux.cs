@@ -37,7 +37,9 @@ namespace Runtime
                     StreamWriter.WriteLine(System.Diagnostics.Process.GetCurrentProcess().Id);
                     return false;
                 }
-                catch 
+                // Only an I/O failure, such as the lock held by the running instance, marks a clone;
+                // any other failure to open the lock file stops the start with its own error.
+                catch (IOException)
                 {
                     return true;
                 }
