@@ -351,7 +351,7 @@ internal sealed class IpSupervisor : Runtime.ISupervisorsIP
                             return false;
                         }
                     }
-                    if (index > 0)
+                    if (addresses.Length > 0)
                     {
                         addresses += ObfuscatedStrings.GetString(1865676117);
                         details += ObfuscatedStrings.GetString(1865676117);
