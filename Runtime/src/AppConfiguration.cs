@@ -374,6 +374,7 @@ internal sealed class AppConfiguration
                     _appSettings[kvp.Key] = kvp.Value;
                 }
             }
+            File.Delete(originalSettingsFile);
         }
         catch (Exception ex)
         {
@@ -381,9 +382,8 @@ internal sealed class AppConfiguration
         }
         finally
         {
-            // Runs even when the import failed, so the import file is deleted and the current
-            // settings are saved either way.
-            File.Delete(originalSettingsFile);
+            // The import file is deleted only once it has been imported; the current settings are
+            // saved either way.
             SaveSettings();
         }
     }
