@@ -147,6 +147,7 @@ internal partial class RuntimeHostService : IHostedService, IAccessServer, ISupe
         {
             _logger.Information("Setting up server listener");
 
+            this.serverListener?.Dispose();
             this.serverListener = new RuntimeGrpcServer(m_AccessCtx, new ServerSettings(LocalConnectionPort), localConnectionAuth);
 
             // A failed Start is only logged; serverListener is still kept, so later checks go
