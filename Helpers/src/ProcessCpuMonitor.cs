@@ -38,7 +38,7 @@ internal sealed class ProcessCpuMonitor : ProcessMonitorBase{
 				result.Add(new ProcessInfo{
 					CpuUsage	= (int)(info.CpuShare * 10000),
 					ProcessId	= info.ProcessId,
-					MemoryBytes	= (int)info.WorkingSetBytes,
+					MemoryBytes	= info.WorkingSetBytes,
 					Name		= info.ProcessName,
 				});
 			}

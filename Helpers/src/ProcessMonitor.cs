@@ -18,7 +18,7 @@ internal sealed class ProcessMonitor : ProcessMonitorBase
         public bool hasBaseline;
         public bool isPresent;
         public double CpuUsage;
-        public uint MemoryBytes;
+        public long MemoryBytes;
         public long PreviousTimeA;
         public long PreviousTimeB;
     }
@@ -64,7 +64,7 @@ internal sealed class ProcessMonitor : ProcessMonitorBase
                     // 0.0125 becomes 125, meaning 1.25%.
                     item.CpuUsage = (int)(entry.CpuUsage * 10000.0);
                     item.ProcessId = (int)entry.ProcessId;
-                    item.MemoryBytes = (int)entry.MemoryBytes;
+                    item.MemoryBytes = entry.MemoryBytes;
                     item.Name = entry.ProcessName;
                     list.Add(item);
                 }
@@ -269,14 +269,14 @@ internal sealed class ProcessMonitor : ProcessMonitorBase
         lastTick = tickCount;
     }
 
-    private uint GetWorkingSet(uint processId)
+    private long GetWorkingSet(uint processId)
     {
-        uint result = 0u;
+        long result = 0;
         try
         {
             // This throws if the process exited after the snapshot. The catch turns that, and any
             // other failure, into 0.
-            uint workingSet = (uint)System.Diagnostics.Process.GetProcessById((int)processId).WorkingSet64;
+            long workingSet = System.Diagnostics.Process.GetProcessById((int)processId).WorkingSet64;
             return workingSet;
         }
         catch

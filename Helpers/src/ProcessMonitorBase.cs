@@ -9,7 +9,7 @@ internal struct ProcessInfo
 {
     public int CpuUsage;
     public int ProcessId;
-    public int MemoryBytes;
+    public long MemoryBytes;
     public string Name;
 }
 
