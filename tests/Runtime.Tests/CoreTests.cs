@@ -189,6 +189,15 @@ public sealed class CoreTests : IDisposable
         var rest = await files.ReadFileContentAsync(R("big.bin"), 100_000).Select(r => ((ReadFileContentChunkSuccess)r).FileContentChunk).ToListAsync();
         Assert.Equal((50_000, 50_000), (rest.Single().TotalSize, rest.Single().Length));
         Assert.Equal(ReadFileContentChunkErrorCode.NotFound, ((ReadFileContentChunkError)await files.ReadFileContentAsync(R("none"), 0).SingleAsync()).ErrorCode);
+        // A second download replaces the first: the first ends, the second reads only its own file.
+        File.WriteAllBytes(R("next.bin"), Enumerable.Repeat((byte)7, 150_000).ToArray());
+        await using var first = files.ReadFileContentAsync(R("big.bin"), 0).GetAsyncEnumerator();
+        await using var second = files.ReadFileContentAsync(R("next.bin"), 0).GetAsyncEnumerator();
+        Assert.True(await first.MoveNextAsync() && await second.MoveNextAsync());
+        Assert.False(await first.MoveNextAsync());
+        var others = new List<Chunk>();
+        while (await second.MoveNextAsync()) others.Add(((ReadFileContentChunkSuccess)second.Current).FileContentChunk);
+        Assert.Equal([65536, 18928], others.Select(p => p.Length));
 
         Chunk Piece(string path, params Chunk.FileContentActionType[] actions) => new(path, 2, actions, 2, [1, 2], new Metadata(0, "x", path, false));
         async IAsyncEnumerable<Chunk> Stream(params Chunk[] chunks) { foreach (var c in chunks) { await Task.Yield(); yield return c; } }

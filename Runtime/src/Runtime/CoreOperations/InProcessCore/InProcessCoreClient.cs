@@ -247,53 +247,56 @@ public class InProcessCoreClient : IInProcessCoreClient, ICoreCertificateGenerat
         }
 
         ReadFileContentChunkResult result;
+        FileReader? fileReader = null;
 
         try
         {
             // The reader is shared with StopSendFiles, which may dispose it from another call at
             // any time. For that reason every assignment, read and dispose of the field happens
-            // under this lock.
+            // under this lock. A new download replaces the one before it, as a stop would.
+            fileReader = new FileReader(path, offset);
             lock (_fileReaderLock)
             {
-                _fileReader = new FileReader(path, offset);
+                _fileReader?.Dispose();
+                _fileReader = fileReader;
             }
 
-            result = await GetFileContent(_fileReader);
+            result = await GetFileContent(fileReader);
         }
         catch (UnauthorizedAccessException)
         {
             result = new ReadFileContentChunkError(ReadFileContentChunkErrorCode.UnauthorizedAccess);
             // Disposing here also clears the field, so HasFileReaderGetMoreData returns false and
             // the loop below never runs. The caller gets exactly one error chunk.
-            StopSendFiles();
+            StopSendFiles(fileReader);
         }
         catch (Exception exception)
         {
             _logger.LogError(exception, "Unable to read the file '{path}'.", path);
             result = new ReadFileContentChunkError(ReadFileContentChunkErrorCode.GenericError);
-            StopSendFiles();
+            StopSendFiles(fileReader);
         }
 
         // The first result is always yielded, whether it is a success or an error, before any
         // further chunk is read.
         yield return result;
 
-        // The loop ends when the reader reports end of file or when the field has been cleared.
-        // The field can be cleared by an error or by StopSendFilesAsync arriving from another
-        // caller.
-        while (HasFileReaderGetMoreData())
+        // The loop ends when the reader reports end of file or when the field no longer holds
+        // it. The field can be cleared by an error or by StopSendFilesAsync arriving from another
+        // caller, or hold the reader of a later download.
+        while (HasFileReaderGetMoreData(fileReader))
         {
             try
             {
-                // The reader may have been disposed and set to null since the check above. In that
-                // case this call fails and ends up in the catch below.
-                result = await GetNextFileContent(_fileReader!);
+                // The reader may have been disposed since the check above. In that case this call
+                // fails and ends up in the catch below.
+                result = await GetNextFileContent(fileReader!);
             }
             catch (Exception exception)
             {
                 _logger.LogError(exception, "Unable to stop the stream with the content of the file '{path}'.", path);
                 result = new ReadFileContentChunkError(ReadFileContentChunkErrorCode.GenericError);
-                StopSendFiles();
+                StopSendFiles(fileReader);
             }
 
             yield return result;
@@ -301,16 +304,16 @@ public class InProcessCoreClient : IInProcessCoreClient, ICoreCertificateGenerat
 
         // Runs after the last chunk is produced, so the file handle is released even when the
         // stream finishes normally.
-        StopSendFiles();
+        StopSendFiles(fileReader);
     }
 
-    private bool HasFileReaderGetMoreData()
+    private bool HasFileReaderGetMoreData(FileReader? fileReader)
     {
         lock (_fileReaderLock)
         {
-            // Returns false when no reader exists, so a stopped transfer reads the same as a
-            // finished one.
-            return _fileReader is { IsEndOfFile: false };
+            // Returns false when the field holds no reader or another download's, so a stopped
+            // transfer reads the same as a finished one.
+            return _fileReader == fileReader && _fileReader is { IsEndOfFile: false };
         }
     }
 
@@ -371,13 +374,13 @@ public class InProcessCoreClient : IInProcessCoreClient, ICoreCertificateGenerat
 
     /// <summary>
     /// Safe to call more than once: after the first dispose the field is null and later calls do
-    /// nothing.
+    /// nothing. Given a reader, it stops the download only while the field still holds that reader.
     /// </summary>
-    private void StopSendFiles()
+    private void StopSendFiles(FileReader? fileReader = null)
     {
         lock (_fileReaderLock)
         {
-            if (_fileReader != null!)
+            if (_fileReader != null! && (fileReader == null || _fileReader == fileReader))
             {
                 _fileReader.Dispose();
                 _fileReader = null;
