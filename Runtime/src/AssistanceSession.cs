@@ -63,7 +63,7 @@ internal sealed class AssistanceSession : IDataSource
     }
 
     /// <summary>
-    /// This is true only when the status is Disconnected, the opposite of what the name suggests.
+    /// True only while the status is Disconnected.
     /// </summary>
     public bool IsDisconnected() => _prirozaAgentService.ServerConn.ConnectionStatus == ConnectionState.Disconnected;
 
