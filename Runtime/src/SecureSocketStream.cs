@@ -828,11 +828,6 @@ internal sealed class SecureSocketStream : IDisposable
         }
     }
 
-    private bool SendAllOrThrow(byte[] data, int offset)
-    {
-        return SendAll(data, offset, true);
-    }
-
     private bool SendAllOrFail(byte[] data, int offset)
     {
         return SendAll(data, offset, false);
